@@ -1,0 +1,12 @@
+using Call911.Utility;
+using UnityEngine;
+
+namespace Call911.GameLogic
+{
+    /// <summary>
+    /// Adds nothing to EventPerson; only the type differs.
+    /// </summary>
+    public class EventPasserby : EventPerson
+    {
+    }
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+using Call911.General;
+using Call911.Managers;
+using Call911.Lights;
+
+using TouchScript.Gestures;
+
+using Call911.GameLogic;
+using Call911.GUI;
+using Call911.Firefight;
+
+namespace Call911.Managers
+{
+    public class EffectsManager : Singleton<EffectsManager>
+    {
+        public EffectsManager()
+        {
+
+        }
+
+        /// <summary>
+        /// Empty: this singleton does no setup when it initializes.
+        /// </summary>
+        protected override void InitializeSingleton()
+        {
+
+        }
+    }
+}
