@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
 using Call911.GameLogic;
-using Call911.State;
 using Call911.Managers;
 using Assets.Scripts.General;
 using Call911.Assets;

@@ -3,8 +3,6 @@ using Call911.General;
 using UnityEngine.UI;
 using Call911.Assets;
 using Call911.Managers;
-using LIttleBitUI;
-using LogicCode;
 
 public class BcgControll : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Xml.Serialization;
-using Call911.Utility;
 using Call911.Managers;
 using Call911.General;
 using TouchScript.Gestures;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Call911.General;
-using Tacticsoft;
 using Call911.Managers;
 using Call911.GameLogic;
 using UnityEngine.EventSystems;

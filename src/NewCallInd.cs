@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using Call911.GUI;
 using Call911.General;
 using Call911.Managers;
-using Call911.Sound;
 
 /**
  * Description: Handles new call indicator system behavior.

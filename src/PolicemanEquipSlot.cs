@@ -1,7 +1,6 @@
 using UnityEngine;
 using Call911.Managers;
 using Call911.General;
-using Tacticsoft;
 using Call911.Assets;
 using Call911.GameLogic;
 using UnityEngine.EventSystems;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Call911.General;
 using Call911.Managers;
-using Tacticsoft;
 public class PolicemanSlot : MonoBehaviour, IDropHandler {
 
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using Call911.General;
 using Call911.Managers;
 using UnityEngine.EventSystems;
-using Tacticsoft;
 
 using UnityEngine.UI;
 using UnityEngine.Events;

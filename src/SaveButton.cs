@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using Call911.GameLogic.States;
 using UnityEngine;
 using UnityEngine.UI;
 

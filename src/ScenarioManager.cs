@@ -2,7 +2,6 @@ using UnityEngine;
 using Call911.GameLogic;
 using Random = System.Random;
 using Call911.General;
-using BansheeGz.BGDatabase;
 
 public class ScenarioManager : Call911.General.Singleton<ScenarioManager> {
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Call911.General;
 using Call911.Managers;
-using Tacticsoft;
 using Call911.GameLogic;
 public class ShopLabel : MonoBehaviour {
 

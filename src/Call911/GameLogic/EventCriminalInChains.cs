@@ -1,8 +1,5 @@
 using UnityEngine;
 
-using Call911.Utils;
-using Call911.UI;
-using Call911.Graphics;
 
 using Call911.Managers;
 

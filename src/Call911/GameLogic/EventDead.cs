@@ -1,6 +1,5 @@
 using Call911.Managers;
 using UnityEngine;
-using Call911.UI;
 using UnityEngine.UI;
 using Call911.General;
 

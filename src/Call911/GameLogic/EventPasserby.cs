@@ -1,4 +1,3 @@
-using Call911.Utility;
 using UnityEngine;
 
 namespace Call911.GameLogic

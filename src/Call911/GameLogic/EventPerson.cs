@@ -3,7 +3,6 @@ using System.Xml.Serialization;
 using UnityEngine;
 using System.Collections.Generic;
 using Call911.Managers;
-using Call911.Utils;
 
 namespace Call911.GameLogic
 {

@@ -1,7 +1,6 @@
 using Call911.General;
 using UnityEngine;
 using Call911.Managers;
-using Call911.Essential;
 
 namespace Call911.GameLogic {
 	/// <summary>

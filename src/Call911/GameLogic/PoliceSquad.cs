@@ -1,5 +1,4 @@
 using System;
-using Call911.Essential;
 using Call911.General;
 using UnityEngine;
 using Call911.Managers;

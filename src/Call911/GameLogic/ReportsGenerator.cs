@@ -6,7 +6,6 @@ using Assets.Scripts.General;
 using UnityEngine;
 using Call911.Report;
 using Call911.Managers;
-using TouchScript.Layers;
 using Call911.General;
 using Random = UnityEngine.Random;
 using Debug = UnityEngine.Debug;

@@ -8,17 +8,9 @@ using System.Xml.Serialization;
 using System.Text;
 using UnityEngine;
 using Assets.Scripts.General;
-using Assets.Scripts.Interfaces;
-using Call911.Misc.API;
 using Call911.General;
-using Assets.Scripts.Misc;
 using Assets.Scripts.Utils;
-using Call911.Interactions;
-using Call911.Commons;
-using UnityEngine.AI;
-using Call911.Communications;
 using System.Text.RegularExpressions;
-using Assets.ExpansionContent.Scripts;
 
 namespace Call911.GameLogic {
 	[System.Serializable]

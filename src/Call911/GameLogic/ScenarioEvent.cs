@@ -1,8 +1,6 @@
 using Assets.Scripts.GameLogic;
-using Call911;
 using Call911.General;
 using Call911.Managers;
-using Call911.Options;
 using Call911.Police;
 using Call911.Report;
 using LocalizationEditor;

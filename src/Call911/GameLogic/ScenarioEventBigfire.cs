@@ -8,7 +8,6 @@ using Call911.General;
 using Call911.Managers;
 using Call911.Report;
 using Call911.Follower;
-using Call911.Report.Events;
 
 namespace Call911.GameLogic
 {

@@ -89,7 +89,7 @@ namespace Call911.GameLogic {
 		private IEnumerator blizzard ()
 		{
 			UnityEngine.Debug.LogWarning ("BLIZZARD START!");
-			Singleton<Assets.Scripts.GameLogic.ScenarioEventBehaviour>.instance.playBackgroundMusic ("Audio/bg_blizzard");
+			Singleton<global::Assets.Scripts.GameLogic.ScenarioEventBehaviour>.instance.playBackgroundMusic ("Audio/bg_blizzard");
 			// This reads vehicles[0], so every squad in policeList needs at least one vehicle at
 			// this point.
 			for (int i = 0; i < Singleton<GameManager>.instance.policeList.Count; i++) {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Call911.General;
 using Call911.GameLogic;
-using Call911.Essential;
 using Call911.Managers;
 using Call911.Police;
 using Call911.Report;
@@ -98,7 +97,7 @@ namespace Call911.GameLogic {
 		{
 			UnityEngine.Debug.LogWarning ("CONCERT START!");
 			concertReport.timeLeftToReact = 500f;
-			Singleton<Assets.Scripts.GameLogic.ScenarioEventBehaviour>.instance.playBackgroundMusic ("Audio/bg_festival");
+			Singleton<global::Assets.Scripts.GameLogic.ScenarioEventBehaviour>.instance.playBackgroundMusic ("Audio/bg_festival");
 			// A time of 1,000,000 keeps the scene elements from resolving during the shift. Fire
 			// jobs take it as workChange and all other elements as timeToResolve.
 			foreach (EventElement eventElement in concertReport.eventScene.elements.Values) {

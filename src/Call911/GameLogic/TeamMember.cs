@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using UnityEngine;
-using Call911.GameLogic.States;
 using Call911.Managers;
 
 namespace Call911.GameLogic

@@ -1,6 +1,5 @@
 namespace Call911.General
 {
-    using Assets.Commons.General;
     using UnityEngine;
 
     /// <summary>

@@ -1,6 +1,5 @@
 namespace Call911.General
 {
-    using Assets.Commons.AI;
     using Call911.Follower;
     using UnityEngine;
 

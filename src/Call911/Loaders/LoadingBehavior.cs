@@ -3,7 +3,6 @@ namespace Call911.Loaders
     using UnityEngine;
 
 
-    using Call911.Dispatch;
     using Call911.GameLogic;
     using Call911.Managers;
 

@@ -6,7 +6,6 @@ namespace Call911.Loaders {
 
 	using Call911.GameLogic;
 	using Call911.Managers;
-	using Call911.Dispatch;
 	using UnityEngine.SceneManagement;
 
 	/// <summary>

@@ -1,14 +1,10 @@
-using Assets.Scripts.Dispatch;
 using UnityEngine;
 using UnityEngine.UI;
 using Pathfinding.Serialization.JsonFx;
 using System.Xml.Serialization;
 using Call911.Assets;
-using Call911.Assets.Scripts.GameLogic;
 using Call911.Follower;
 using Call911.GameLogic;
-using Call911.GameLogic.Units;
-using Call911.GUI.Controllers;
 using Call911.Managers;
 using LocalizationEditor;
 using Priority_Queue;

@@ -3,7 +3,6 @@ namespace Call911.Loaders
     using UnityEngine;
 
     using Call911.Assets;
-    using Call911.DataManagement;
     using Call911.Managers;
 
 	/// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Call911.General;
-using Call911.Conversation;
 using Call911.GameLogic;
 
 

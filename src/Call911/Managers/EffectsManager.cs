@@ -2,13 +2,11 @@ using UnityEngine;
 
 using Call911.General;
 using Call911.Managers;
-using Call911.Lights;
 
 using TouchScript.Gestures;
 
 using Call911.GameLogic;
 using Call911.GUI;
-using Call911.Firefight;
 
 namespace Call911.Managers
 {

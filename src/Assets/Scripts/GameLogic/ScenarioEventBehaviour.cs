@@ -1,4 +1,3 @@
-using Call911.Essential;
 using Call911.General;
 using Call911.GameLogic;
 using Call911.Managers;

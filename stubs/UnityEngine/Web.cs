@@ -1,0 +1,140 @@
+// Stand-in for the Unity engine: WWW downloads and JsonUtility.
+namespace UnityEngine
+{
+    using System;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Net.Http;
+    using System.Reflection;
+    using System.Runtime.CompilerServices;
+    using System.Text;
+    using System.Text.Json;
+    using System.Text.Json.Serialization.Metadata;
+    using System.Threading.Tasks;
+
+    /// <summary>
+    /// Starts the download at once, in the background: http(s) through HttpClient, file:// from
+    /// the local disk. error is null on success, else a message (for HTTP, "404 Not Found").
+    /// </summary>
+    public class WWW : CustomYieldInstruction
+    {
+        private static readonly HttpClient client = new HttpClient();
+        private readonly Task<byte[]> download;
+
+        public WWW(string url)
+        {
+            download = Task.Run(() => Fetch(url));
+        }
+
+        private static async Task<byte[]> Fetch(string url)
+        {
+            var uri = new Uri(url);
+            if (uri.IsFile)
+            {
+                return await File.ReadAllBytesAsync(uri.LocalPath);
+            }
+            using (HttpResponseMessage response = await client.GetAsync(uri))
+            {
+                if (!response.IsSuccessStatusCode)
+                {
+                    throw new HttpRequestException((int)response.StatusCode + " " + response.ReasonPhrase);
+                }
+                return await response.Content.ReadAsByteArrayAsync();
+            }
+        }
+
+        public bool isDone
+        {
+            get { return download.IsCompleted; }
+        }
+
+        public string error
+        {
+            get { return download.IsFaulted ? download.Exception.GetBaseException().Message : null; }
+        }
+
+        public byte[] bytes
+        {
+            get { return download.IsCompletedSuccessfully ? download.Result : new byte[0]; }
+        }
+
+        public string text
+        {
+            get { return Encoding.UTF8.GetString(bytes); }
+        }
+
+        public override bool keepWaiting
+        {
+            get { return !isDone; }
+        }
+    }
+
+    /// <summary>
+    /// JSON over the fields Unity serializes: public ones and private ones marked
+    /// [SerializeField], not static, readonly or [NonSerialized], of a value type, string,
+    /// [Serializable] class, or an array or List of those. Properties are ignored.
+    /// </summary>
+    public static class JsonUtility
+    {
+        private static readonly JsonSerializerOptions options = new JsonSerializerOptions
+        {
+            TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { UseFields } },
+        };
+
+        private static readonly JsonSerializerOptions pretty = new JsonSerializerOptions(options) { WriteIndented = true, IndentSize = 4 };
+
+        public static string ToJson(object obj)
+        {
+            return ToJson(obj, false);
+        }
+
+        public static string ToJson(object obj, bool prettyPrint)
+        {
+            return obj == null ? string.Empty : JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? pretty : options);
+        }
+
+        public static T FromJson<T>(string json)
+        {
+            return JsonSerializer.Deserialize<T>(json, options);
+        }
+
+        private static void UseFields(JsonTypeInfo info)
+        {
+            if (info.Kind != JsonTypeInfoKind.Object)
+            {
+                return;
+            }
+            info.Properties.Clear();
+            if (info.CreateObject == null)
+            {
+                info.CreateObject = () => RuntimeHelpers.GetUninitializedObject(info.Type);
+            }
+            for (Type type = info.Type; type != null; type = type.BaseType)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if ((field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && !field.IsInitOnly && !field.IsDefined(typeof(NonSerializedAttribute), false) && Serializable(field.FieldType))
+                    {
+                        JsonPropertyInfo property = info.CreateJsonPropertyInfo(field.FieldType, field.Name);
+                        property.Get = field.GetValue;
+                        property.Set = field.SetValue;
+                        info.Properties.Add(property);
+                    }
+                }
+            }
+        }
+
+        private static bool Serializable(Type type)
+        {
+            if (type.IsArray)
+            {
+                return Serializable(type.GetElementType());
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                return Serializable(type.GetGenericArguments()[0]);
+            }
+            return type.IsValueType || type == typeof(string) || type.IsDefined(typeof(SerializableAttribute), false);
+        }
+    }
+}
