@@ -42,7 +42,7 @@ public class NewsTopPanel : MonoBehaviour
             var no = PrefabsDatabase.instance.Spawn("NewsButtonDown");
             no.transform.SetParent(restContainer, false);
             no.transform.SetAsFirstSibling();
-            no.GetComponentInChildren<Text>().text = latest.GetComponentInChildren<Text>().text;
+            no.GetComponentInChildren<Text>(true).text = latest.GetComponentInChildren<Text>().text;
             no.GetComponent<NewsButton>().reporter = latest.GetComponent<NewsButton>().reporter;
             // After inserting at the top, a 15th entry is despawned from the end, leaving 14.
             if (restContainer.childCount >= 15) { PrefabsDatabase.instance.Despawn(restContainer.GetChild(14).gameObject); }

@@ -132,8 +132,8 @@ public class PlayerProfileManager : Call911.General.Singleton<PlayerProfileManag
             else if (path.Contains("Career"))
             {
                 open =
-                     int.Parse(getFromXML(path, "globalStatistics", "reputation")) >=
-                     int.Parse(getFromXML(path, "reputationBorder"));
+                     float.Parse(getFromXML(path, "globalStatistics", "reputation"), System.Globalization.CultureInfo.InvariantCulture) >=
+                     float.Parse(getFromXML(path, "reputationBorder"), System.Globalization.CultureInfo.InvariantCulture);
             }
         }
         return open;

@@ -6,7 +6,7 @@ using Call911.General;
 public class PolicemanPanel : MonoBehaviour {
 
 	public TeamMember policeman;
-	public PolicemanSlotSquad memberSlot;
+	public PolicemanSlot memberSlot;
 	public PolicemanEquipSlot equipSlot1;
 	public PolicemanEquipSlot equipSlot2;
 	// Use this for initialization

@@ -22,6 +22,7 @@ public class Screenshoter : MonoBehaviour {
                     string date = "911Operator_" + DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss");
                     string screenShotPath = Application.persistentDataPath + "/Screenshots/" + date + ".png";
                     Debug.LogWarning("make screenshot: " + screenShotPath);
+                    System.IO.Directory.CreateDirectory(Application.persistentDataPath + "/Screenshots");
                     Application.CaptureScreenshot(screenShotPath);
                 }
                 catch (Exception e)

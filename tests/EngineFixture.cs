@@ -16,6 +16,37 @@ namespace Tests
             EngineHost.Reset();
             Application.persistentDataPath = dataFolder;
             UnityEngine.Random.InitState(1);
+            // A city card's click leaves the career flags set for whatever opens a level next.
+            Call911.GameLogic.LevelData.isCareer = false;
+            Call911.GameLogic.LevelData.careerMode = default(Call911.GameLogic.CareerModes);
+        }
+
+        /// <summary>
+        /// The city's map, as if it had been downloaded from the content server.
+        /// </summary>
+        protected void copyMap(string cityId)
+        {
+            Directory.CreateDirectory(dataFolder + "/Maps");
+            File.Copy(Application.dataPath + "/MapServer/" + cityId + ".xml", dataFolder + "/Maps/" + cityId + ".xml", true);
+        }
+
+        /// <summary>
+        /// The object at the path below root, made empty where it is missing.
+        /// </summary>
+        protected static GameObject child(GameObject root, string path)
+        {
+            Transform parent = root.transform;
+            foreach (string name in path.Split('/'))
+            {
+                Transform found = parent.Find(name);
+                if (found == null)
+                {
+                    found = new GameObject(name).transform;
+                    found.SetParent(parent, false);
+                }
+                parent = found;
+            }
+            return parent.gameObject;
         }
 
         public void Dispose()

@@ -120,13 +120,12 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One frame: triggers, Start, Update, coroutines, LateUpdate, end-of-frame coroutines,
+        /// One frame: Start, triggers, Update, coroutines, LateUpdate, end-of-frame coroutines,
         /// then destruction and scene loading.
         /// </summary>
         public static void Frame()
         {
             Time.Advance(FrameStep);
-            TriggerStep();
             List<MonoBehaviour> live = Behaviours();
             foreach (MonoBehaviour b in live)
             {
@@ -136,6 +135,7 @@ namespace UnityEngine
                     Send(b, "Start");
                 }
             }
+            TriggerStep();
             foreach (MonoBehaviour b in live)
             {
                 if (b.started && b.isActiveAndEnabled && !b.destroyed)

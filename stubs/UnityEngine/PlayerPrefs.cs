@@ -2,6 +2,7 @@
 namespace UnityEngine
 {
     using System.Collections.Generic;
+    using System.Globalization;
     using System.IO;
     using System.Text;
 
@@ -70,6 +71,16 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
+
+        public static float GetFloat(string key) { return GetFloat(key, 0f); }
+
+        public static float GetFloat(string key, float defaultValue)
+        {
+            float value;
+            return float.TryParse(GetString(key, null), NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
+        }
+
+        public static void SetFloat(string key, float value) { SetString(key, value.ToString(CultureInfo.InvariantCulture)); }
 
         public static void DeleteKey(string key)
         {

@@ -13,27 +13,37 @@ namespace UnityEngine
     using System.Threading.Tasks;
 
     /// <summary>
-    /// Starts the download at once, in the background: http(s) through HttpClient, file:// from
-    /// the local disk. error is null on success, else a message (for HTTP, "404 Not Found").
+    /// Starts the download at once: http(s) in the background through HttpClient, file:// read
+    /// from the local disk there and then. error is null on success, else a message (for HTTP, "404 Not Found").
     /// </summary>
     public class WWW : CustomYieldInstruction
     {
         private static readonly HttpClient client = new HttpClient();
         private readonly Task<byte[]> download;
+        private readonly string url;
 
         public WWW(string url)
         {
-            download = Task.Run(() => Fetch(url));
+            this.url = url;
+            Uri uri;
+            download = Uri.TryCreate(url, UriKind.Absolute, out uri) && uri.IsFile ? ReadLocal(uri.LocalPath) : Task.Run(() => Fetch(url));
+        }
+
+        private static Task<byte[]> ReadLocal(string path)
+        {
+            try
+            {
+                return Task.FromResult(File.ReadAllBytes(path));
+            }
+            catch (Exception e)
+            {
+                return Task.FromException<byte[]>(e);
+            }
         }
 
         private static async Task<byte[]> Fetch(string url)
         {
-            var uri = new Uri(url);
-            if (uri.IsFile)
-            {
-                return await File.ReadAllBytesAsync(uri.LocalPath);
-            }
-            using (HttpResponseMessage response = await client.GetAsync(uri))
+            using (HttpResponseMessage response = await client.GetAsync(new Uri(url)))
             {
                 if (!response.IsSuccessStatusCode)
                 {
@@ -66,6 +76,14 @@ namespace UnityEngine
         public override bool keepWaiting
         {
             get { return !isDone; }
+        }
+
+        /// <summary>
+        /// Nothing is decoded: a blank clip named after the downloaded file.
+        /// </summary>
+        public AudioClip GetAudioClip(bool threeD)
+        {
+            return new AudioClip { name = Path.GetFileNameWithoutExtension(new Uri(url).AbsolutePath) };
         }
     }
 

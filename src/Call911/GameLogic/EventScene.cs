@@ -305,7 +305,7 @@ namespace Call911.GameLogic
 				{
 					EventCriminal ec=(el as EventCriminal);
 					// Criminals at 50 HP or below no longer count as fighting.
-					if(ec.state==EventCriminal.STATE.IS_FIGHTING && ec.getHealthPoints()>50f)
+					if(ec.state==CRIMINAL_STATES.STATE_FIGHTING && ec.getHealthPoints()>50f)
 					crimsOnScene.Add( (el as EventCriminal));
 				}
 			}

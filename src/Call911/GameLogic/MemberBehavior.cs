@@ -178,7 +178,7 @@ namespace Call911.GameLogic
                 {
                     // Retarget when there is no target, when it dropped below 50 health points, or
                     // when it stopped fighting.
-                    if (this.shootTarget == null || this.shootTarget.getHealthPoints() < 50 || (this.shootTarget as EventCriminal).state != EventCriminal.CriminalState.FIGHTING)
+                    if (this.shootTarget == null || this.shootTarget.getHealthPoints() < 50 || (this.shootTarget as EventCriminal).state != CRIMINAL_STATES.STATE_FIGHTING)
                     {
                         this.shootTarget = this.pickRandomCriminal();
                         this.shootTargetDebug = this.shootTarget as EventCriminal;

@@ -106,7 +106,7 @@ namespace Call911.GameLogic {
 			return vehicles [0].ofType.placesInjuried;
 		}
 
-		public bool canWork() {
+		public override bool canWork() {
 			foreach(TeamMember member in members) {
 				if (member.canWork())
 					return true;
@@ -114,7 +114,7 @@ namespace Call911.GameLogic {
 			return false;
 		}
 
-		public bool isFighting() {
+		public override bool isFighting() {
 			foreach(TeamMember member in members) {
 				if (member.getBehavior().state == Call911.GameLogic.MemberBehavior.MemberState.FIGHTING)
 					return true;
@@ -126,7 +126,7 @@ namespace Call911.GameLogic {
 		/// Search multiplier. It is 1 without a "SEARCH" buff. With the buff it is 5.5 for air and
 		/// 1.5 for ground, and off patrol it is scaled by 0.7, giving 3.85 and 1.05.
 		/// </summary>
-		public float getVehBuff(bool patrolling) {
+		public override float getVehBuff(bool patrolling) {
 			float result = 1f;
 			if (vehicles [0].ofType.getBuff ().Contains ("SEARCH")) {
 				if (vehicles [0].ofType.terrain == "air") {

@@ -277,12 +277,12 @@ namespace Call911.GameLogic {
 						// calls are not split again next start; the formatted copy stays in
 						// regenConv.xml.
 						File.Delete(Application.persistentDataPath + "/rawConversations.xml");
-						File.Create(Application.persistentDataPath + "/rawConversations.xml");
+						File.Create(Application.persistentDataPath + "/rawConversations.xml").Dispose();
 					}
 				}
 				else
 				{										
-					File.Create(Application.persistentDataPath + "/rawConversations.xml");
+					File.Create(Application.persistentDataPath + "/rawConversations.xml").Dispose();
 					UnityEngine.Debug.LogWarning("RawConversations created at " + Application.persistentDataPath + "/rawConversations.xml");
 				}
 			}

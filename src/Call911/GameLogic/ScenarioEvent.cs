@@ -227,20 +227,20 @@ namespace Call911.GameLogic
 			eventReport.reportWindow.gameObject.SetActive(false);               
 			if(polNeeded){
 				// Only the title part before the first ':' of the localized text is kept.
-				eventReport.reportWindow.reportDetailsPanel.polField.GetComponentInChildren<Text>().text = LEManager.Get("reportDetailsPanel.policeIntervention").Split(':')[0];	//losing so much time - just to swop text on dlc title, interventions title
+				eventReport.reportWindow.reportDetailsPanel.polField.GetComponentInChildren<Text>(true).text = LEManager.Get("reportDetailsPanel.policeIntervention").Split(':')[0];	//losing so much time - just to swop text on dlc title, interventions title
 				}
 			if(fireNeeded){
-				eventReport.reportWindow.reportDetailsPanel.fireField.GetComponentInChildren<Text>().text = LEManager.Get("reportDetailsPanel.fireIntervention").Split(':')[0];
+				eventReport.reportWindow.reportDetailsPanel.fireField.GetComponentInChildren<Text>(true).text = LEManager.Get("reportDetailsPanel.fireIntervention").Split(':')[0];
 				}
 			if(medNeeded){
-				eventReport.reportWindow.reportDetailsPanel.medField.GetComponentInChildren<Text>().text = LEManager.Get("reportDetailsPanel.medicalAssistance").Split(':')[0];
+				eventReport.reportWindow.reportDetailsPanel.medField.GetComponentInChildren<Text>(true).text = LEManager.Get("reportDetailsPanel.medicalAssistance").Split(':')[0];
 				}
 			ReportWindow.makeOnSiteDetailsPanel(eventReport.reportWindow);
 			// The hit markers and person-type icons in the criminals panel are hidden for event
 			// windows.
-			foreach(OnSiteElementUI osUI in eventReport.reportWindow.onSiteDetailsPanel.criminalsPanel.GetComponentsInChildren<OnSiteElementUI>()){
+			foreach(OnSiteElementUI osUI in eventReport.reportWindow.onSiteDetailsPanel.criminalsPanel.GetComponentsInChildren<OnSiteElementUI>(true)){
 				osUI.hit.gameObject.SetActive(false);
-				DragableTagPoliceman helperPic = osUI.icon.GetComponentInChildren<DragableTagPoliceman>();
+				DragableTagPoliceman helperPic = osUI.icon.GetComponentInChildren<DragableTagPoliceman>(true);
 				if(helperPic != null)
 					helperPic.personType.gameObject.SetActive(false);
 			}

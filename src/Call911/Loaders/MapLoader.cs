@@ -9,9 +9,20 @@ namespace Call911.Loaders {
 	using UnityEngine.SceneManagement;
 
 	/// <summary>
-	/// Empty MonoBehaviour; it declares no fields or methods of its own.
+	/// Opens the chosen city when the Game scene wakes, before GameManager.Start: the map into
+	/// CityData, the level from its save for this city and mode or else from LevelDataGenerator,
+	/// then the old-save check and the level's buildings. It sits last in the scene, so every
+	/// other Awake has run.
 	/// </summary>
 	public class MapLoader : MonoBehaviour 
 	{
+		void Awake()
+		{
+			GameManager game = GameManager.instance;
+			game.cityData.LoadMapOpt();
+			game.levelData = LevelData.LoadXML() ?? LevelDataGenerator.getLevelData();
+			game.checkIfOldSave();
+			game.createObjects();
+		}
 	}
 }

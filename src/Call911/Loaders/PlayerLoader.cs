@@ -11,9 +11,17 @@ using Priority_Queue;
 
 namespace Call911.Loaders {
 	/// <summary>
-	/// Empty MonoBehaviour; it declares no fields or methods of its own beyond the base class.
+	/// Makes the player's data folders that the game saves into, reads and clears (the console's
+	/// resetcamp and clearall list them), when the menu wakes.
 	/// </summary>
 	public class PlayerLoader : MonoBehaviour {
-		
+
+		void Awake()
+		{
+			foreach (string folder in new[] { "Career", "Stories", "FreeGames", "Maps", "OneCity" })
+			{
+				System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Application.persistentDataPath, folder));
+			}
+		}
 	}
 }

@@ -148,17 +148,14 @@ namespace Call911.Managers
 
         /// <summary>
         /// Shows the loader, then yields one frame so it is drawn before the possibly long
-        /// coroutine starts. It hides the loader and the pop-up only after the inner coroutine
-        /// finishes, including when that coroutine stops early with yield break.
+        /// coroutine starts. It hides the loader only after the inner coroutine finishes,
+        /// including when that coroutine stops early with yield break.
         /// </summary>
         IEnumerator loaderBeforeCoroutine(IEnumerator coroutine){
             TipManager.instance.displayLoaderWithTip (LEManager.Get ("popup.loader.please_wait"), false, true);
             yield return null; 
             yield return coroutine;
             TipManager.instance.loader.SetActive (false);
-            // The pop-up is hidden here too. A validation message shown by startDeploymentCtn is
-            // therefore closed as soon as the wrapped coroutine ends.
-            PopUpManager.instance.popUp.SetActive (false);
         }
 
         public IEnumerator startDeploymentCtn()
@@ -727,6 +724,7 @@ namespace Call911.Managers
             // and vehicles open once the duty count and efficiency targets are met. Nothing
             // happens on the last chapter.
             if (LevelData.careerMode == CareerModes.SINGLECITY && LevelData.isCareer && levelData.statistics.reputation >= 0) {
+                PlayerProfileManager.profileInstance.campaign.LoadChapters();
                 int chapter = levelData.globalStatistics.chapter;
                 if (chapter < PlayerProfileManager.profileInstance.campaign.GetChaptersCount && levelData.globalStatistics.dutiesDone >= levelData.endCityAfterDuties && levelData.globalStatistics.getEfficiency (levelData.globalStatistics.maxReputationToGet) >= levelData.endConditions.efficiency) {
                     LevelData newCity = PlayerProfileManager.profileInstance.campaign.getChapterByNumber (chapter + 1);

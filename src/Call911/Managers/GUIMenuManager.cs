@@ -1,0 +1,138 @@
+namespace Call911.Managers
+{
+    using System.Collections;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Linq;
+    using Call911.Assets;
+    using Call911.GameLogic;
+    using Call911.General;
+    using LocalizationEditor;
+    using UnityEngine;
+    using UnityEngine.UI;
+
+    /// <summary>
+    /// The menu: its windows, the campaign cards (CityWindow), the play button, the options with
+    /// the tutorial switch and the language list.
+    /// </summary>
+    public class GUIMenuManager : Singleton<GUIMenuManager>
+    {
+        public CityWindow cityWindow;
+        public OptionsWindow options;
+        public Transform citiesList;
+        public Button playButton;
+        public Toggle tutorialToggle;
+
+        /// <summary>
+        /// The menu opens on the campaign. Its cards are made when the profile is loaded (in the
+        /// Start pass), so they are set up a frame later.
+        /// </summary>
+        IEnumerator Start()
+        {
+            LevelData.careerMode = CareerModes.CAMPAIGN;
+            tutorialToggle.onValueChanged.AddListener(v =>
+            {
+                Preferences.showTutorial = v;
+                PlayerPrefs.SetInt("showTutorial", v ? 1 : 0);
+            });
+            setTutorialToggle();
+            addListenerAndTitle(Preferences.cityID, Preferences.showTutorial ? "Menu.button.startTutorial" : "Menu.button.play");
+            yield return null;
+            cityWindow.CheckMode();
+            if (ScenarioManager.canShowUnlockedCity)
+            {
+                ScenarioManager.canShowUnlockedCity = false;
+                PopUpManager.instance.displayPopUp(LEManager.Get("popup.message.cityUnlocked"));
+            }
+        }
+
+        /// <summary>
+        /// Opens a closed window and closes an open one.
+        /// </summary>
+        public void changeStateWindow(GameObject window)
+        {
+            window.SetActive(!window.activeSelf);
+        }
+
+        /// <summary>
+        /// The regular campaign cards describe their city.
+        /// </summary>
+        public void setCityDescription()
+        {
+            foreach (Transform card in cityWindow.regularCareerCities)
+            {
+                City city = card.GetComponent<City>();
+                string key = "career.citydesc." + city.cityId;
+                city.description.GetComponent<LELocalize>().localized_string_key = key;
+                city.description.text = LEManager.Get(key);
+            }
+        }
+
+        /// <summary>
+        /// The play button opens the city as a free game; its title is the key's text.
+        /// </summary>
+        public void addListenerAndTitle(string cityId, string titleKey)
+        {
+            Text title = playButton.GetComponentInChildren<Text>();
+            title.GetComponent<LELocalize>().localized_string_key = titleKey;
+            title.text = LEManager.Get(titleKey);
+            playButton.onClick.RemoveAllListeners();
+            playButton.onClick.AddListener(() => StartCoroutine(play(cityId)));
+        }
+
+        /// <summary>
+        /// Fetches the city's map if it is missing, then opens the city (only with its map).
+        /// </summary>
+        private IEnumerator play(string cityId)
+        {
+            yield return StartCoroutine(MapDownloader.instance.checkMaps(cityId, cityId));
+            if (!File.Exists(Application.persistentDataPath + "/Maps/" + cityId + ".xml"))
+                yield break;
+            LevelData.isCareer = false;
+            yield return StartCoroutine(TipManager.instance.levelLoadCoroutine());
+        }
+
+        public void setTutorialToggle()
+        {
+            tutorialToggle.isOn = Preferences.showTutorial;
+        }
+
+        /// <summary>
+        /// Fetches the maps of the campaign's cities that are not downloaded yet, one a frame.
+        /// </summary>
+        public IEnumerator preloadAll()
+        {
+            foreach (Scenario city in PlayerProfileManager.profileInstance.campaign.levelList)
+            {
+                if (!File.Exists(Application.persistentDataPath + "/Maps/" + city.cityId + ".xml"))
+                    MapDownloader.instance.downloadCity(city.cityId);
+                yield return null;
+            }
+        }
+
+        /// <summary>
+        /// A button in the language list for each language file: the game's own
+        /// (StreamingAssets/Languages), the player's (StreamingAssets/CustomLanguages) and the
+        /// subscribed ones.
+        /// </summary>
+        public void GetLanguages()
+        {
+            List<string> files = languageFiles(Application.streamingAssetsPath + "/Languages");
+            files.AddRange(languageFiles(Application.streamingAssetsPath + "/CustomLanguages"));
+            files.AddRange(WorkShopTest.instance.languageFiles);
+            foreach (string file in files)
+            {
+                GameObject button = PrefabsDatabase.instance.Spawn("LanguageButton");
+                button.transform.SetParent(options.languageList.transform, false);
+                button.GetComponent<LanguageButton>().initalize(file);
+            }
+        }
+
+        private static List<string> languageFiles(string folder)
+        {
+            if (!Directory.Exists(folder))
+                return new List<string>();
+            return Directory.GetFiles(folder, "*.txt").OrderBy(x => x).ToList();
+        }
+    }
+}

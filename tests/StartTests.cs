@@ -1,0 +1,66 @@
+using System.Linq;
+using Call911.Assets;
+using Call911.Managers;
+using Scenes;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class StartTests : EngineTest
+    {
+        public StartTests()
+        {
+            SceneBuilder.RegisterScenes();
+            Preferences.cityID = null;
+            EngineHost.StartScene("Menu");
+            EngineHost.RunSeconds(0.2f);
+        }
+
+        private static City[] Cards()
+        {
+            return GameObject.Find("Canvas/CityWindow/RegularCareerCities").GetComponentsInChildren<City>();
+        }
+
+        [Fact]
+        public void MenuOpensWithACardPerCityOfTheProfileOnlyTheFirstUnlocked()
+        {
+            Assert.Equal(PlayerProfileManager.profileInstance.campaign.levelList.Select(s => s.cityId), Cards().Select(c => c.cityId));
+            Assert.Equal(new[] { false, true }, Cards().Take(2).Select(c => c.lockImage.activeSelf));
+        }
+
+        [Fact]
+        public void ClickingTheFirstCityOpensTheGameWithItsLevelAndMap()
+        {
+            City first = Cards()[0];
+            EngineHost.Click(first.gameObject);
+            EngineHost.RunSeconds(1f);
+
+            Assert.Equal("Game", Application.loadedLevelName);
+            GameManager game = GameManager.instance;
+            Assert.Equal(first.cityId, game.levelData.cityId);
+            Assert.NotEmpty(game.cityData.POIs["police"]);
+            Assert.Equal(game.levelData.infrastructure.Count, game.infastructureList.Count);
+            Assert.True(game.managementUI.gameObject.activeSelf);
+            Assert.False(game.dutyUI.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ConsoleCommandsAnswerOnlyInTheirScene()
+        {
+            Text message = GameObject.Find("Console").transform.Find("Canvas/ConsolePanel/TextField/Image/Message").GetComponent<Text>();
+            EngineHost.PressKey(KeyCode.BackQuote);
+            EngineHost.Frame();
+            foreach (string command in new[] { "unlockallmaps", "givemethemoney" })
+            {
+                EngineHost.SetInput(GameObject.Find("Console/Canvas/ConsolePanel/InputPanel/InputField"), command);
+                EngineHost.PressKey(KeyCode.Return);
+                EngineHost.Frame();
+            }
+
+            Assert.Equal("unlockallmaps\nAll maps are unlocked.\ngivemethemoney\nUnknow command", message.text);
+            Assert.All(PlayerProfileManager.profileInstance.campaign.levelList, s => Assert.False(s.locked));
+        }
+    }
+}
