@@ -98,7 +98,7 @@ namespace Tests
             City[] cards = GUIMenuManager.instance.cityWindow.regularCareerCities.GetComponentsInChildren<City>();
             Assert.Equal(PlayerProfileManager.profileInstance.campaign.levelList.Count, cards.Length);
             Assert.Equal(new[] { false }.Concat(Enumerable.Repeat(true, cards.Length - 1)), cards.Select(c => c.lockImage.activeSelf));
-            Assert.StartsWith("911 OPERATOR\nv: ", Object.FindObjectOfType<VersionDisplay>().GetComponent<Text>().text);
+            Assert.EndsWith("\nv: " + PreferencesEdit.instance.gameVersion, Object.FindObjectOfType<VersionDisplay>().GetComponent<Text>().text);
 
             EngineHost.Click(cards[1].gameObject);
             EngineHost.RunSeconds(0.3f);

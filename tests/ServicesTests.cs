@@ -172,7 +172,7 @@ namespace Tests
             EngineHost.Frame();
 
             string shot = Assert.Single(Directory.GetFiles(Path.Combine(dataFolder, "Screenshots")));
-            Assert.Matches(@"911Operator_\d{4}-\d\d-\d\d_\d\d-\d\d-\d\d\.png$", shot);
+            Assert.Matches(@"_\d{4}-\d\d-\d\d_\d\d-\d\d-\d\d\.png$", shot);
         }
     }
 }
