@@ -16,7 +16,6 @@ namespace Tests
         {
             // As in a fresh run: the people database is loaded once a run, when first drawn from.
             RandomPersonDatabase.instance = null;
-            LevelData.isCareer = false;
             Preferences.cityID = Kapolei;
         }
 

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Tests
 {
@@ -47,6 +49,21 @@ namespace Tests
                 parent = found;
             }
             return parent.gameObject;
+        }
+
+        /// <summary>
+        /// Types the command into the developer console and gives its last answer line.
+        /// </summary>
+        protected static string console(string command)
+        {
+            EngineHost.PressKey(KeyCode.BackQuote);
+            EngineHost.Frame();
+            EngineHost.SetInput(GameObject.Find("Console/Canvas/ConsolePanel/InputPanel/InputField"), command);
+            EngineHost.Click(GameObject.Find("Console/Canvas/ConsolePanel/InputPanel/Button"));
+            string answer = GameObject.Find("Console/Canvas/ConsolePanel/TextField/Image/Message").GetComponent<Text>().text;
+            EngineHost.PressKey(KeyCode.BackQuote);
+            EngineHost.Frame();
+            return answer.Split('\n').Last();
         }
 
         public void Dispose()

@@ -26,7 +26,6 @@ namespace Tests
         private static readonly AppId_t ELM = new AppId_t(580731), SaR = new AppId_t(606971);
 
         private readonly List<string> log = new List<string>();
-        private readonly CareerModes careerMode = LevelData.careerMode;
         private GameManager game;
 
         public EventTests()
@@ -34,7 +33,6 @@ namespace Tests
             SceneBuilder.RegisterScenes();
             PlayerPrefs.SetInt("showTutorial", 0);
             Preferences.searchTutorialCompleted = true;
-            LevelData.isCareer = false;
             copyMap(Kapolei);
             Preferences.cityID = Kapolei;
             Debug.logged += log.Add;
@@ -44,8 +42,6 @@ namespace Tests
         {
             Debug.logged -= log.Add;
             own(false);
-            LevelData.isCareer = false;
-            LevelData.careerMode = careerMode;
             Dispose();
         }
 
@@ -60,18 +56,6 @@ namespace Tests
             EngineHost.StartScene("Game");
             EngineHost.RunSeconds(0.5f);
             game = GameManager.instance;
-        }
-
-        private static string console(string command)
-        {
-            EngineHost.PressKey(KeyCode.BackQuote);
-            EngineHost.Frame();
-            EngineHost.SetInput(GameObject.Find("Console/Canvas/ConsolePanel/InputPanel/InputField"), command);
-            EngineHost.Click(GameObject.Find("Console/Canvas/ConsolePanel/InputPanel/Button"));
-            string answer = GameObject.Find("Console/Canvas/ConsolePanel/TextField/Image/Message").GetComponent<Text>().text;
-            EngineHost.PressKey(KeyCode.BackQuote);
-            EngineHost.Frame();
-            return answer.Split('\n').Last();
         }
 
         /// <summary>

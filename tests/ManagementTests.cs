@@ -17,7 +17,7 @@ namespace Tests
     /// The menu's cards and achievements, the management screen, deployment, the duty's clock
     /// and speed, and the end of a duty, on the Menu and Game scenes of the first city.
     /// </summary>
-    public class ManagementTests : EngineTest, System.IDisposable
+    public class ManagementTests : EngineTest
     {
         public ManagementTests()
         {
@@ -26,17 +26,6 @@ namespace Tests
             SteamUserStats.ResetAllStats(true);
             Preferences.cityID = "150921582";
             copyMap("150921582");
-            LevelData.isCareer = false;
-        }
-
-        /// <summary>
-        /// Opening a card leaves a career running: the next test starts outside it.
-        /// </summary>
-        public new void Dispose()
-        {
-            LevelData.isCareer = false;
-            LevelData.careerMode = default(CareerModes);
-            base.Dispose();
         }
 
         private static GameManager OpenGame()

@@ -234,16 +234,6 @@ namespace Tests
             }
         }
 
-        private static void console(string command)
-        {
-            EngineHost.PressKey(KeyCode.BackQuote);
-            EngineHost.Frame();
-            EngineHost.SetInput(GameObject.Find("Console/Canvas/ConsolePanel/InputPanel/InputField"), command);
-            EngineHost.Click(GameObject.Find("Console/Canvas/ConsolePanel/InputPanel/Button"));
-            EngineHost.PressKey(KeyCode.BackQuote);
-            EngineHost.Frame();
-        }
-
         /// <summary>
         /// The squad arrives at the report as its unit's on-way state would bring it.
         /// </summary>

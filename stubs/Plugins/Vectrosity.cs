@@ -1,5 +1,5 @@
-// Stand-in for the Vectrosity plug-in (line drawing): the line keeps its points; drawing only
-// counts the draws.
+// Stand-in for the Vectrosity plug-in (line drawing): the line keeps its points; drawing draws
+// nothing.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,11 +9,8 @@ namespace Vectrosity
     {
         public List<Vector2> points2 = new List<Vector2>();
 
-        public int drawCount { get; private set; }
-
         public void Draw()
         {
-            drawCount++;
         }
     }
 

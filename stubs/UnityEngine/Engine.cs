@@ -461,7 +461,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return down.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return mouseDown.Contains(button); }
         public static bool GetMouseButtonUp(int button) { return mouseDown.Contains(button); }
-        public static bool GetMouseButton(int button) { return mouseDown.Contains(button); }
 
         internal static void Clear()
         {

@@ -26,8 +26,6 @@ namespace UnityEngine.Events
             }
         }
 
-        protected void Remove(Delegate call) => calls.Remove(call);
-
         protected void Each<T>(Action<T> run) where T : Delegate
         {
             foreach (T call in calls.ToArray())
@@ -52,16 +50,12 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) => Add(call);
 
-        public void RemoveListener(UnityAction call) => Remove(call);
-
         public void Invoke() => Each<UnityAction>(call => call());
     }
 
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
-
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
 
         public void Invoke(T0 arg0) => Each<UnityAction<T0>>(call => call(arg0));
     }

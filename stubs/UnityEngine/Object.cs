@@ -128,16 +128,6 @@ namespace UnityEngine
             return (T)Instantiate((Object)original, null);
         }
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent);
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Instantiate(original, null);
-        }
-
         /// <summary>
         /// Copies the whole hierarchy; references inside it point at the copies.
         /// </summary>
@@ -374,11 +364,6 @@ namespace UnityEngine
             return components.FirstOrDefault(c => type.IsInstanceOfType(c));
         }
 
-        public Component GetComponent(string type)
-        {
-            return components.FirstOrDefault(c => c.GetType().Name == type);
-        }
-
         public T[] GetComponents<T>()
         {
             return components.OfType<T>().ToArray();
@@ -407,11 +392,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-        }
-
-        public Component[] GetComponentsInChildren(Type type)
-        {
-            return GetComponentsInChildren(type, false);
         }
 
         public Component[] GetComponentsInChildren(Type type, bool includeInactive)
@@ -656,14 +636,6 @@ namespace UnityEngine
             if (routine != null)
             {
                 routine.Stop();
-            }
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine co in coroutines.Where(c => c.routine.GetType().Name.Contains("<" + methodName + ">")).ToList())
-            {
-                co.Stop();
             }
         }
 

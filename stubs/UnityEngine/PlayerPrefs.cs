@@ -46,8 +46,6 @@ namespace UnityEngine
             }
         }
 
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
         public static string GetString(string key) { return GetString(key, string.Empty); }
 
         public static string GetString(string key, string defaultValue)
@@ -81,12 +79,6 @@ namespace UnityEngine
         }
 
         public static void SetFloat(string key, float value) { SetString(key, value.ToString(CultureInfo.InvariantCulture)); }
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-            Save();
-        }
 
         public static void DeleteAll()
         {

@@ -52,11 +52,6 @@ namespace UnityEngine
     {
         private List<Vector3> points = new List<Vector3>();
 
-        public int positionCount
-        {
-            get { return points.Count; }
-        }
-
         public void SetVertexCount(int count)
         {
             var resized = new List<Vector3>(new Vector3[count]);
@@ -70,11 +65,6 @@ namespace UnityEngine
         public void SetPosition(int index, Vector3 position)
         {
             points[index] = position;
-        }
-
-        public Vector3 GetPosition(int index)
-        {
-            return points[index];
         }
     }
 

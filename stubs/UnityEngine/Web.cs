@@ -99,18 +99,6 @@ namespace UnityEngine
             TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { UseFields } },
         };
 
-        private static readonly JsonSerializerOptions pretty = new JsonSerializerOptions(options) { WriteIndented = true, IndentSize = 4 };
-
-        public static string ToJson(object obj)
-        {
-            return ToJson(obj, false);
-        }
-
-        public static string ToJson(object obj, bool prettyPrint)
-        {
-            return obj == null ? string.Empty : JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? pretty : options);
-        }
-
         public static T FromJson<T>(string json)
         {
             return JsonSerializer.Deserialize<T>(json, options);

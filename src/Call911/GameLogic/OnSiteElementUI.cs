@@ -110,6 +110,10 @@ namespace Call911.GameLogic
             }
         }
 
+        /// <summary>
+        /// Nothing moves; having a drag handler is what lets a member's entry be dragged onto an
+        /// element.
+        /// </summary>
         public void OnDrag(PointerEventData eventData)
         {
         }
