@@ -268,6 +268,7 @@ public class CityWindow : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDr
         c.singleCareerMode = false;
         // The scenario keeps a reference to its menu entry so locking can act on it.
         sm.menuUIelement = c;
+        c.scenario = sm;
         if (sm.locked) sm.menuUIelement.lockImg();
         c.transform.SetParent(regularCareerCities, false);
     }

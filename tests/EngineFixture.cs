@@ -21,6 +21,7 @@ namespace Tests
             // A city card's click leaves the career flags set for whatever opens a level next.
             Call911.GameLogic.LevelData.isCareer = false;
             Call911.GameLogic.LevelData.careerMode = default(Call911.GameLogic.CareerModes);
+            Preferences.currentScenario = null;
         }
 
         /// <summary>

@@ -207,6 +207,32 @@ namespace Tests
         }
 
         [Fact]
+        public void AnAddOnCityCardOpensItsOwnLevelWhoseConcertWarnsBeforeTheFirstDuty()
+        {
+            LevelData.isCareer = true;
+            LevelData.careerMode = CareerModes.CAMPAIGN;
+            new LevelData { endCityAfterDuties = 1, globalStatistics = { dutiesDone = 1 } }.SaveXML();
+            EngineHost.StartScene("Menu");
+            EngineHost.RunSeconds(0.2f);
+            own(true);
+            EngineHost.StartScene("Menu");
+            EngineHost.RunSeconds(0.2f);
+
+            EngineHost.Click(GameObject.Find("Canvas/CityWindow/RegularCareerCities").GetComponentsInChildren<Call911.Assets.City>().First(c => c.cityId == "campaign_miami").gameObject);
+            EngineHost.RunSeconds(1f);
+            game = GameManager.instance;
+            Assert.Equal(20000, game.levelData.cash);
+            foreach (PoliceSquad squad in game.levelData.squads.Where(s => s.members.Count == 0).ToList())
+            {
+                squad.assignPoliceman(game.levelData.unassignedPoliceman[0], true);
+                game.levelData.unassignedPoliceman.RemoveAt(0);
+            }
+            Assert.Equal(LEManager.Get("event_concert.desc"), startDuty());
+            Assert.IsType<ScenarioEventConcert>(game.levelData.scenarioEvent);
+            Assert.Contains(game.reportList, r => r.reportInstance.ofType.name == "CONCERT" && r.reportInstance.address.Contains("NE 14th Street"));
+        }
+
+        [Fact]
         public void ASingleCityDutyEndLoadsTheChaptersOfTheOwnedAddOns()
         {
             LevelData.isCareer = true;

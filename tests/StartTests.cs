@@ -34,12 +34,15 @@ namespace Tests
         public void ClickingTheFirstCityOpensTheGameWithItsLevelAndMap()
         {
             City first = Cards()[0];
+            Preferences.searchTutorialCompleted = false;
             EngineHost.Click(first.gameObject);
             EngineHost.RunSeconds(1f);
 
             Assert.Equal("Game", Application.loadedLevelName);
             GameManager game = GameManager.instance;
             Assert.Equal(first.cityId, game.levelData.cityId);
+            // The campaign card's scenario opens the city's own level, whose first call is scripted.
+            Assert.Equal("81", game.levelData.scenarioConversations.conversationsSpec[0].callID);
             Assert.NotEmpty(game.cityData.POIs["police"]);
             Assert.Equal(game.levelData.infrastructure.Count, game.infastructureList.Count);
             Assert.True(game.managementUI.gameObject.activeSelf);

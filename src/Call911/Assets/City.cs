@@ -65,7 +65,8 @@ namespace Call911.Assets
         }
 
         /// <summary>
-        /// Fetches the city's map if it is missing, then opens the city (only with its map).
+        /// Fetches the city's map if it is missing, then opens the city (only with its map); a
+        /// campaign card opens its scenario's hand-built level.
         /// </summary>
         private IEnumerator open()
         {
@@ -74,6 +75,7 @@ namespace Call911.Assets
             if (downloadInfo.activeSelf)
                 yield break;
             Preferences.cityID = cityId;
+            Preferences.currentScenario = scenario;
             LevelData.isCareer = true;
             LevelData.careerMode = singleCareerMode ? CareerModes.SINGLECITY : CareerModes.CAMPAIGN;
             yield return StartCoroutine(TipManager.instance.levelLoadCoroutine());

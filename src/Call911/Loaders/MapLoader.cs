@@ -20,7 +20,15 @@ namespace Call911.Loaders {
 		{
 			GameManager game = GameManager.instance;
 			game.cityData.LoadMapOpt();
-			game.levelData = LevelData.LoadXML() ?? LevelDataGenerator.getLevelData();
+			game.levelData = LevelData.LoadXML();
+			if (game.levelData == null)
+			{
+				// A hand-built level holds back the search reports through the report generator,
+				// whose constructor reads the level: a blank level stands in while it is made.
+				game.levelData = new LevelData();
+				game.reportGenerator = new ReportsGenerator();
+				game.levelData = LevelDataGenerator.getLevelData();
+			}
 			game.checkIfOldSave();
 			game.createObjects();
 		}
