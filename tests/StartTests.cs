@@ -47,6 +47,14 @@ namespace Tests
             Assert.Equal(game.levelData.infrastructure.Count, game.infastructureList.Count);
             Assert.True(game.managementUI.gameObject.activeSelf);
             Assert.False(game.dutyUI.gameObject.activeSelf);
+
+            // The menu's play button then opens the same city as a free game, with the default level.
+            EngineHost.StartScene("Menu");
+            EngineHost.RunSeconds(0.2f);
+            EngineHost.Click(GameObject.Find("Canvas/PlayButton"));
+            EngineHost.RunSeconds(1f);
+            Assert.Equal(first.cityId, GameManager.instance.levelData.cityId);
+            Assert.Empty(GameManager.instance.levelData.scenarioConversations.conversationsSpec);
         }
 
         [Fact]

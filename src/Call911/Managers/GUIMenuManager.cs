@@ -89,6 +89,7 @@ namespace Call911.Managers
             if (!File.Exists(Application.persistentDataPath + "/Maps/" + cityId + ".xml"))
                 yield break;
             LevelData.isCareer = false;
+            Preferences.currentScenario = null;
             yield return StartCoroutine(TipManager.instance.levelLoadCoroutine());
         }
 
