@@ -531,7 +531,7 @@ public class ConsoleManager : Singleton<ConsoleManager>
 
         // Preferences are reloaded after the wipe. cityID is empty at this point, after cleanUp.
         Singleton<PreferencesEdit>.instance.loadPreferences();       
-        Singleton<GUIMenuManager>.instance.addListenerAndTitle(Preferences.cityID, "Menu.button.startTutorial");
+        Singleton<GUIMenuManager>.instance.addListenerAndTitle("Menu.button.startTutorial");
         LevelData.isCareer = true;
         if (Singleton<GUIMenuManager>.instance)
         {

@@ -20,7 +20,7 @@ namespace Tests
             UnityEngine.Random.InitState(1);
             // A city card's click leaves the career flags set for whatever opens a level next.
             Call911.GameLogic.LevelData.isCareer = false;
-            Call911.GameLogic.LevelData.careerMode = default(Call911.GameLogic.CareerModes);
+            Call911.GameLogic.LevelData.careerMode = Call911.GameLogic.CareerModes.CAMPAIGN;
             Preferences.currentScenario = null;
         }
 

@@ -245,6 +245,12 @@ namespace Tests
 
             Campaign campaign = PlayerProfileManager.profileInstance.campaign;
             Assert.Equal(9, campaign.GetChaptersCount);
+            Assert.Equal(1, game.levelData.globalStatistics.chapter);
+            startDuty();
+            console("finishd");
+            EngineHost.RunSeconds(1f);
+            // The second chapter's shop: its add-on pepper spray.
+            Assert.Contains("e_peppers", game.levelData.buyableEquipent);
             Assert.Equal(new[] { "event_blizzard", "event_concert", "event_bigfire", "event_riot" }, Enumerable.Range(6, 4).Select(n => campaign.getChapterByNumber(n).eventsLog[0].id));
         }
 

@@ -28,19 +28,14 @@ namespace Tests
         }
 
         [Fact]
-        public void LanguageListSwitchesTextsAndCityNamesAndRefusesAFileThatCantBeLoaded()
+        public void LanguageListSwitchesTextsAndCityNamesForGoodAndRefusesAFileThatCantBeLoaded()
         {
-            string maps = Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "Maps")).FullName;
-            foreach (string id in new[] { "150921582", "151364049", "153388690", "26819236", "61785451", "158368533" })
-            {
-                File.WriteAllText(Path.Combine(maps, id + ".xml"),
-                    "<map><city><tag k=\"name:en\" v=\"City " + id + "\"/><tag k=\"name:pl\" v=\"Miasto " + id + "\"/></city></map>");
-            }
             string bad = Path.Combine(Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "123")).FullName, "xx.txt");
             File.WriteAllText(bad, "not a language");
             Scenes.SceneBuilder.RegisterScenes();
             EngineHost.StartScene("Menu");
-            EngineHost.RunSeconds(0.2f);
+            // The menu fetches the campaign's maps, one a frame.
+            EngineHost.RunSeconds(0.5f);
             WorkShopTest.instance.languageFiles.Add(bad);
             EngineHost.Click(GameObject.Find("Canvas/OptionsButton"));
             EngineHost.Click(GameObject.Find("Canvas/Options/LanguageButton"));
@@ -53,13 +48,17 @@ namespace Tests
             Assert.Equal("polski", options.actualLanguage.text);
             Assert.Equal("Pożar", LEManager.Get("ee.fire"));
             Assert.Equal("pl", PlayerPrefs.GetString("language"));
-            Assert.Equal("Miasto 150921582", GUIMenuManager.instance.citiesList.GetChild(0).GetComponent<CityButton>().cityName);
+            Assert.Equal("Nowy Jork", GUIMenuManager.instance.citiesList.GetChild(4).GetComponent<CityButton>().cityName);
             Assert.Equal("Rozpocznij samouczek", GameObject.Find("Canvas/PlayButton/Text").GetComponent<Text>().text);
 
             EngineHost.Click(GameObject.Find("Canvas/Options/LanguageButton"));
             EngineHost.Click(language("xx"));
             Assert.Equal("Can't load language file!", PopUpManager.instance.message.text);
             Assert.Equal("pl", LEManager.CurrentLocSet);
+
+            EngineHost.StartScene("Menu");
+            EngineHost.RunSeconds(0.2f);
+            Assert.Equal("Nowy Jork", GUIMenuManager.instance.citiesList.GetChild(4).GetComponent<CityButton>().cityName);
         }
 
         [Fact]

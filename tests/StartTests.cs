@@ -1,5 +1,6 @@
 using System.Linq;
 using Call911.Assets;
+using Call911.GameLogic;
 using Call911.Managers;
 using Scenes;
 using UnityEngine;
@@ -58,6 +59,41 @@ namespace Tests
         }
 
         [Fact]
+        public void EachCareerModeShowsItsCardsWhichOpenTheirCityInThatMode()
+        {
+            EngineHost.Click(GameObject.Find("Canvas/CareerModes/SINGLECITY"));
+            Assert.Null(GameObject.Find("Canvas/CityWindow/RegularCareerCities"));
+            City single = GameObject.Find("Canvas/CityWindow/SingleCities").GetComponentsInChildren<City>()[0];
+            EngineHost.Click(single.gameObject);
+            EngineHost.RunSeconds(1f);
+            Assert.Equal(single.cityId, GameManager.instance.levelData.cityId);
+            Assert.Equal(CareerModes.SINGLECITY, LevelData.careerMode);
+
+            EngineHost.StartScene("Menu");
+            EngineHost.RunSeconds(0.2f);
+            Assert.NotNull(GameObject.Find("Canvas/CityWindow/SingleCities"));
+            EngineHost.Click(GameObject.Find("Canvas/CareerModes/DAILYROUTINE"));
+            EngineHost.Click(Cards()[0].gameObject);
+            EngineHost.RunSeconds(1f);
+            Assert.Equal("Game", Application.loadedLevelName);
+            Assert.Equal(CareerModes.DAILYROUTINE, LevelData.careerMode);
+        }
+
+        [Fact]
+        public void DetectedCitiesListTheTranslatorsCitiesAndTheOneChosenIsTheCityPlayOpens()
+        {
+            PlayerPrefs.SetInt("searchTowns", 1);
+            EngineHost.StartScene("Menu");
+            EngineHost.RunSeconds(0.2f);
+            DetectedCityTag tag = GameObject.Find("Canvas/DetectedCities").GetComponentsInChildren<DetectedCityTag>().First(t => t.GetComponentInChildren<Text>().text == "Sandomierz");
+            EngineHost.Click(tag.gameObject);
+            EngineHost.RunSeconds(0.2f);
+            EngineHost.Click(GameObject.Find("Canvas/PlayButton"));
+            EngineHost.RunSeconds(1f);
+            Assert.Equal("31888577", GameManager.instance.levelData.cityId);
+        }
+
+        [Fact]
         public void ConsoleCommandsAnswerOnlyInTheirScene()
         {
             Text message = GameObject.Find("Console").transform.Find("Canvas/ConsolePanel/TextField/Image/Message").GetComponent<Text>();
@@ -72,6 +108,9 @@ namespace Tests
 
             Assert.Equal("unlockallmaps\nAll maps are unlocked.\ngivemethemoney\nUnknow command", message.text);
             Assert.All(PlayerProfileManager.profileInstance.campaign.levelList, s => Assert.False(s.locked));
+            EngineHost.Click(Cards()[1].gameObject);
+            EngineHost.RunSeconds(1f);
+            Assert.Equal("Game", Application.loadedLevelName);
         }
     }
 }

@@ -1,6 +1,8 @@
 namespace Scenes
 {
+    using System;
     using Call911.Assets;
+    using Call911.GameLogic;
     using Call911.General;
     using Call911.Loaders;
     using Call911.Managers;
@@ -9,8 +11,9 @@ namespace Scenes
     using UnityEngine.UI;
 
     /// <summary>
-    /// The "Menu" scene: the campaign screen with a card per city, the options and language
-    /// list, the achievements window, the version line, the background camera and the console.
+    /// The "Menu" scene: the campaign screen with a card per city and the career mode buttons, the
+    /// options and language list, the detected cities, the achievements window, the version line,
+    /// the background camera and the console.
     /// </summary>
     public class MenuScene : SceneBuilder
     {
@@ -37,6 +40,11 @@ namespace Scenes
             Wire(cities, ("scrollRect", cities.GetComponent<ScrollRect>()), ("regularCareerCities", regular), ("singleCitiesContainer", single),
                 ("activeContainer", regular), ("prevButton", Button(cities.transform, "PrevButton", "<")), ("nextButton", Button(cities.transform, "NextButton", ">")));
             cities.GetComponent<ScrollRect>().content = regular;
+            Transform modes = Ui(canvas, "CareerModes").transform;
+            foreach (CareerModes mode in Enum.GetValues(typeof(CareerModes)))
+            {
+                Button(modes, mode.ToString(), mode.ToString()).onClick.AddListener(() => menu.chooseMode(mode));
+            }
 
             Ui(canvas, "Version", typeof(Text), typeof(VersionDisplay));
 
@@ -59,7 +67,8 @@ namespace Scenes
             achievementsWindow.gameObject.SetActive(false);
             Button showAchievements = Button(canvas, "AchievementsButton", "Achievements");
 
-            Wire(menu, ("cityWindow", cities), ("options", options), ("citiesList", regular), ("playButton", play), ("tutorialToggle", tutorial));
+            Wire(menu, ("cityWindow", cities), ("options", options), ("citiesList", regular), ("playButton", play), ("tutorialToggle", tutorial),
+                ("detectedCitiesList", Ui(canvas, "DetectedCities")));
             PopUps(scene);
 
             managers.AddComponent<PlayerProfileManager>();

@@ -11,8 +11,8 @@ namespace Call911.Assets
 
     /// <summary>
     /// A city's card on the campaign screen: its name and description, whether it is locked,
-    /// whether its map is downloaded and whether it has a save. Clicking an unlocked card opens
-    /// the city in the career mode of its list.
+    /// whether its map is downloaded and whether it has a save; it is named from its map once that
+    /// is downloaded. Clicking an unlocked card opens the city in the career mode shown.
     /// </summary>
     public class City : MonoBehaviour, IPointerClickHandler
     {
@@ -31,13 +31,19 @@ namespace Call911.Assets
         {
             CityButton button = GetComponent<CityButton>();
             button.cityId = cityId;
-            button.setName(cityName);
+            button.setName(File.Exists(Application.persistentDataPath + "/Maps/" + cityId + ".xml") ? GameContent.instance.getLocalizedName(cityId) : cityName);
         }
 
         public void lockImg()
         {
             locked = true;
             lockImage.SetActive(true);
+        }
+
+        public void unlockImg()
+        {
+            locked = false;
+            lockImage.SetActive(false);
         }
 
         /// <summary>
@@ -77,7 +83,6 @@ namespace Call911.Assets
             Preferences.cityID = cityId;
             Preferences.currentScenario = scenario;
             LevelData.isCareer = true;
-            LevelData.careerMode = singleCareerMode ? CareerModes.SINGLECITY : CareerModes.CAMPAIGN;
             yield return StartCoroutine(TipManager.instance.levelLoadCoroutine());
         }
     }

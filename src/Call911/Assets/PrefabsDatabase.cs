@@ -95,6 +95,10 @@ namespace Call911.Assets
                     Builder.Wire(root.GetComponent<LanguageButton>(), ("uploadButton", Hidden(Builder.Button(t, "UploadButton", "Upload"))),
                         ("updateButton", Hidden(Builder.Button(t, "UpdateButton", "Update"))));
                     break;
+                case "DetectedCityTag":
+                    Add(root, typeof(Image), typeof(Button), typeof(DetectedCityTag));
+                    Builder.Label(t, "Name");
+                    break;
                 case "BadgePanel":
                     Builder.Wire(root.AddComponent<Badge>(), ("title", Localized(t, "Title")), ("description", Localized(t, "Description")),
                         ("imageBadge", Builder.Ui<Image>(t, "ImageBadge")), ("lightEffects", Builder.Ui(t, "LightEffects")));

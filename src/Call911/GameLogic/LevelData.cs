@@ -16,10 +16,11 @@ namespace Call911.GameLogic
     public class LevelData
     {
         /// <summary>
-        /// Whether the open city is played in a career mode (careerMode) or as a free game.
+        /// Whether the open city is played in a career mode (careerMode, the campaign until the
+        /// menu chooses another) or as a free game.
         /// </summary>
         public static bool isCareer;
-        public static CareerModes careerMode;
+        public static CareerModes careerMode = CareerModes.CAMPAIGN;
 
         public string cityId;
         public float difficulty;

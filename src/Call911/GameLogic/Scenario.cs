@@ -5,7 +5,7 @@ namespace Call911.GameLogic
 
     /// <summary>
     /// A campaign city of the player's profile. It starts locked; the menu card showing it is not
-    /// saved.
+    /// saved, and unlocks with it.
     /// </summary>
     public class Scenario
     {
@@ -29,6 +29,8 @@ namespace Call911.GameLogic
         public void unlock()
         {
             locked = false;
+            if (menuUIelement != null)
+                menuUIelement.unlockImg();
         }
     }
 }

@@ -12,8 +12,8 @@ namespace Call911.Managers
     using UnityEngine.UI;
 
     /// <summary>
-    /// The menu: its windows, the campaign cards (CityWindow), the play button, the options with
-    /// the tutorial switch and the language list.
+    /// The menu: its windows, the career modes and their cards (CityWindow), the play button, the
+    /// options with the tutorial switch and the language list, and the detected cities.
     /// </summary>
     public class GUIMenuManager : Singleton<GUIMenuManager>
     {
@@ -22,23 +22,27 @@ namespace Call911.Managers
         public Transform citiesList;
         public Button playButton;
         public Toggle tutorialToggle;
+        public Transform detectedCitiesList;
 
         /// <summary>
-        /// The menu opens on the campaign. Its cards are made when the profile is loaded (in the
-        /// Start pass), so they are set up a frame later.
+        /// The menu opens on the career mode last chosen. Its cards are made when the profile is
+        /// loaded (in the Start pass), so they are set up a frame later.
         /// </summary>
         IEnumerator Start()
         {
-            LevelData.careerMode = CareerModes.CAMPAIGN;
             tutorialToggle.onValueChanged.AddListener(v =>
             {
                 Preferences.showTutorial = v;
                 PlayerPrefs.SetInt("showTutorial", v ? 1 : 0);
             });
             setTutorialToggle();
-            addListenerAndTitle(Preferences.cityID, Preferences.showTutorial ? "Menu.button.startTutorial" : "Menu.button.play");
+            addListenerAndTitle(Preferences.showTutorial ? "Menu.button.startTutorial" : "Menu.button.play");
+            if (Preferences.searchTowns)
+                StartCoroutine(listDetectedCities());
             yield return null;
             cityWindow.CheckMode();
+            if (Preferences.preloadImages)
+                StartCoroutine(preloadAll());
             if (ScenarioManager.canShowUnlockedCity)
             {
                 ScenarioManager.canShowUnlockedCity = false;
@@ -52,6 +56,15 @@ namespace Call911.Managers
         public void changeStateWindow(GameObject window)
         {
             window.SetActive(!window.activeSelf);
+        }
+
+        /// <summary>
+        /// A career mode button: the mode's cards show.
+        /// </summary>
+        public void chooseMode(CareerModes mode)
+        {
+            LevelData.careerMode = mode;
+            cityWindow.CheckMode();
         }
 
         /// <summary>
@@ -69,24 +82,26 @@ namespace Call911.Managers
         }
 
         /// <summary>
-        /// The play button opens the city as a free game; its title is the key's text.
+        /// The play button opens the chosen city as a free game; its title is the key's text.
         /// </summary>
-        public void addListenerAndTitle(string cityId, string titleKey)
+        public void addListenerAndTitle(string titleKey)
         {
             Text title = playButton.GetComponentInChildren<Text>();
             title.GetComponent<LELocalize>().localized_string_key = titleKey;
             title.text = LEManager.Get(titleKey);
             playButton.onClick.RemoveAllListeners();
-            playButton.onClick.AddListener(() => StartCoroutine(play(cityId)));
+            playButton.onClick.AddListener(() => StartCoroutine(play(Preferences.cityID)));
         }
 
         /// <summary>
-        /// Fetches the city's map if it is missing, then opens the city (only with its map).
+        /// Fetches the city's map if it is missing, then opens the city (only with its map), named
+        /// from its map when that is there.
         /// </summary>
         private IEnumerator play(string cityId)
         {
-            yield return StartCoroutine(MapDownloader.instance.checkMaps(cityId, cityId));
-            if (!File.Exists(Application.persistentDataPath + "/Maps/" + cityId + ".xml"))
+            string map = Application.persistentDataPath + "/Maps/" + cityId + ".xml";
+            yield return StartCoroutine(MapDownloader.instance.checkMaps(cityId, File.Exists(map) ? GameContent.instance.getLocalizedName(cityId) : cityId));
+            if (!File.Exists(map))
                 yield break;
             LevelData.isCareer = false;
             Preferences.currentScenario = null;
@@ -108,6 +123,26 @@ namespace Call911.Managers
                 if (!File.Exists(Application.persistentDataPath + "/Maps/" + city.cityId + ".xml"))
                     MapDownloader.instance.downloadCity(city.cityId);
                 yield return null;
+            }
+        }
+
+        /// <summary>
+        /// A tag for each city that the content server's translator names; choosing one makes it
+        /// the chosen city.
+        /// </summary>
+        private IEnumerator listDetectedCities()
+        {
+            WWW www = new WWW(MapDownloader.instance.serverUrl + "translator.txt");
+            yield return www;
+            foreach (string line in www.text.Split('\n'))
+            {
+                string[] pair = line.Trim().Split(';');
+                if (pair.Length != 2)
+                    continue;
+                GameObject tag = PrefabsDatabase.instance.Spawn("DetectedCityTag");
+                tag.transform.SetParent(detectedCitiesList, false);
+                tag.GetComponent<DetectedCityTag>().cityName = pair[0];
+                tag.GetComponentInChildren<Text>().text = pair[0];
             }
         }
 

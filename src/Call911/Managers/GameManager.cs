@@ -728,6 +728,7 @@ namespace Call911.Managers
                 int chapter = levelData.globalStatistics.chapter;
                 if (chapter < PlayerProfileManager.profileInstance.campaign.GetChaptersCount && levelData.globalStatistics.dutiesDone >= levelData.endCityAfterDuties && levelData.globalStatistics.getEfficiency (levelData.globalStatistics.maxReputationToGet) >= levelData.endConditions.efficiency) {
                     LevelData newCity = PlayerProfileManager.profileInstance.campaign.getChapterByNumber (chapter + 1);
+                    levelData.globalStatistics.chapter = chapter + 1;
                     foreach (string s in newCity.buyableEquipent) {
                         if (!levelData.buyableEquipent.Contains (s))
                             levelData.buyableEquipent.Add (s);
