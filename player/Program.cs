@@ -50,8 +50,8 @@ namespace Player
         }
 
         /// <summary>
-        /// click PATH, drag FROM TO, type PATH TEXT, key NAME, wait SECONDS, screen. A path
-        /// with spaces is written in double quotes.
+        /// click PATH, drag FROM TO, type PATH TEXT, key NAME, mouse X Y [left|right], wait
+        /// SECONDS, screen. A path with spaces is written in double quotes.
         /// </summary>
         private static void Act(string line)
         {
@@ -70,6 +70,20 @@ namespace Player
                 case "key":
                     EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), Next(ref line), true));
                     EngineHost.Frame();
+                    break;
+                case "mouse":
+                    EngineHost.SetMouse(new Vector3(float.Parse(Next(ref line), CultureInfo.InvariantCulture), float.Parse(Next(ref line), CultureInfo.InvariantCulture), 0f));
+                    if (line.Length > 0)
+                    {
+                        string button = Next(ref line);
+                        if (button != "left" && button != "right")
+                        {
+                            Console.WriteLine("! unknown button " + button);
+                            break;
+                        }
+                        EngineHost.PressMouse(button == "left" ? 0 : 1);
+                        EngineHost.Frame();
+                    }
                     break;
                 case "wait":
                     EngineHost.RunSeconds(float.Parse(Next(ref line), CultureInfo.InvariantCulture));

@@ -120,8 +120,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One frame: Start, triggers, Update, coroutines, LateUpdate, end-of-frame coroutines,
-        /// then destruction and scene loading.
+        /// One frame: Start, triggers, OnMouseOver, Update, coroutines, LateUpdate, end-of-frame
+        /// coroutines, then destruction and scene loading.
         /// </summary>
         public static void Frame()
         {
@@ -136,6 +136,7 @@ namespace UnityEngine
                 }
             }
             TriggerStep();
+            MouseStep();
             foreach (MonoBehaviour b in live)
             {
                 if (b.started && b.isActiveAndEnabled && !b.destroyed)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: colliders and the trigger step; raycasts hit nothing.
+// Stand-in for the Unity engine: colliders, the trigger step, raycasts and the pointer's OnMouseOver.
 namespace UnityEngine
 {
     using System;
@@ -16,9 +16,16 @@ namespace UnityEngine
             get { return Vector3.zero; }
         }
 
+        /// <summary>
+        /// Center and size follow the transform's position and scale.
+        /// </summary>
         public Bounds bounds
         {
-            get { return new Bounds(transform.position + center, Size); }
+            get
+            {
+                Vector3 scale = transform.lossyScale;
+                return new Bounds(transform.position + Vector3.Scale(center, scale), Vector3.Scale(Size, scale));
+            }
         }
     }
 
@@ -54,7 +61,11 @@ namespace UnityEngine
 
         public Bounds bounds
         {
-            get { return new Bounds((Vector3)((Vector2)transform.position + offset), Size); }
+            get
+            {
+                Vector3 scale = transform.lossyScale;
+                return new Bounds((Vector3)((Vector2)transform.position + (Vector2)Vector3.Scale(offset, scale)), Vector3.Scale(Size, scale));
+            }
         }
     }
 
@@ -93,12 +104,59 @@ namespace UnityEngine
     public static class Physics
     {
         /// <summary>
-        /// Nothing is hit: the stand-in has no physics scene.
+        /// Hits the nearest enabled collider of an active object that the ray meets (its bounds
+        /// box), and gives the point where the ray meets it; a miss leaves hitInfo empty.
         /// </summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo)
         {
-            hitInfo = new RaycastHit();
-            return false;
+            Collider hit = Nearest(ray, out float distance);
+            hitInfo = hit == null ? new RaycastHit() : new RaycastHit { point = ray.origin + ray.direction * distance };
+            return hit != null;
+        }
+
+        internal static Collider Nearest(Ray ray, out float nearest)
+        {
+            Collider hit = null;
+            nearest = 0f;
+            foreach (Collider c in EngineHost.roots.ToList().SelectMany(r => r.GetComponentsInChildren<Collider>(false)))
+            {
+                float distance;
+                if (c.enabled && Meets(ray, c.bounds, out distance) && (hit == null || distance < nearest))
+                {
+                    hit = c;
+                    nearest = distance;
+                }
+            }
+            return hit;
+        }
+
+        /// <summary>
+        /// Where the ray, from its origin on, first meets the box: the slab test on each axis.
+        /// </summary>
+        private static bool Meets(Ray ray, Bounds box, out float distance)
+        {
+            float[] origin = { ray.origin.x, ray.origin.y, ray.origin.z };
+            float[] direction = { ray.direction.x, ray.direction.y, ray.direction.z };
+            float[] min = { box.min.x, box.min.y, box.min.z };
+            float[] max = { box.max.x, box.max.y, box.max.z };
+            float leave = float.PositiveInfinity;
+            distance = 0f;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                if (direction[axis] == 0f)
+                {
+                    if (origin[axis] < min[axis] || origin[axis] > max[axis])
+                    {
+                        return false;
+                    }
+                    continue;
+                }
+                float near = (min[axis] - origin[axis]) / direction[axis];
+                float far = (max[axis] - origin[axis]) / direction[axis];
+                distance = Math.Max(distance, Math.Min(near, far));
+                leave = Math.Min(leave, Math.Max(near, far));
+            }
+            return distance <= leave;
         }
     }
 
@@ -144,6 +202,47 @@ namespace UnityEngine
             }
             touching.Clear();
             touching.UnionWith(now);
+        }
+
+        /// <summary>
+        /// Each frame the collider that the pointer's ray from the main camera hits first gets
+        /// OnMouseOver.
+        /// </summary>
+        private static void MouseStep()
+        {
+            Camera camera = Camera.main;
+            Collider under = camera == null ? null : Physics.Nearest(camera.ScreenPointToRay(Input.mousePosition), out _);
+            if (under != null)
+            {
+                foreach (MonoBehaviour mb in under.GetComponents<MonoBehaviour>())
+                {
+                    Send(mb, "OnMouseOver");
+                }
+            }
+        }
+
+        /// <summary>
+        /// A drag has carried the dragged object onto the drop target: their 2D colliders that
+        /// overlap there, one a trigger, get OnTriggerEnter2D, as the physics step sends it when
+        /// the one comes over the other. Nothing is laid out here, so where they rested before
+        /// does not count.
+        /// </summary>
+        internal static void Carried(GameObject dragged, GameObject target)
+        {
+            foreach (Collider2D a in dragged.GetComponentsInChildren<Collider2D>())
+            {
+                foreach (Collider2D b in target.GetComponentsInChildren<Collider2D>())
+                {
+                    if (a.enabled && b.enabled && (a.isTrigger || b.isTrigger) && a.bounds.Intersects(b.bounds))
+                    {
+                        SendPair(Tuple.Create((Component)a, (Component)b), "OnTriggerEnter");
+                        if (!touching.Contains(Tuple.Create((Component)b, (Component)a)))
+                        {
+                            touching.Add(Tuple.Create((Component)a, (Component)b));
+                        }
+                    }
+                }
+            }
         }
 
         private static void SendPair(Tuple<Component, Component> pair, string message)

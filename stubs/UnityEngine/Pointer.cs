@@ -35,8 +35,9 @@ namespace UnityEngine
 
         /// <summary>
         /// Drags the nearest object (from or a parent) with a drag handler, as Unity does: begin
-        /// drag and drag on it, drop on the nearest drop handler at to, then end drag. Returns
-        /// false when there is nothing to drag.
+        /// drag on it, the pointer moved onto to and drag, the 2D triggers between the dragged
+        /// object and to, drop on the nearest drop handler at to, then end drag. Returns false
+        /// when there is nothing to drag.
         /// </summary>
         public static bool Drag(GameObject from, GameObject to)
         {
@@ -45,11 +46,17 @@ namespace UnityEngine
             {
                 return false;
             }
+            bool over = to != null && to.activeInHierarchy;
             PointerEventData data = new PointerEventData { pointerDrag = dragged };
             Deliver<IBeginDragHandler>(dragged, h => h.OnBeginDrag(data));
-            Deliver<IDragHandler>(dragged, h => h.OnDrag(data));
-            if (to != null && to.activeInHierarchy)
+            if (over)
             {
+                SetMouse(to.transform.position);
+            }
+            Deliver<IDragHandler>(dragged, h => h.OnDrag(data));
+            if (over)
+            {
+                Carried(dragged, to);
                 Deliver<IDropHandler>(HandlerOf<IDropHandler>(to), h => h.OnDrop(data));
             }
             Deliver<IEndDragHandler>(dragged, h => h.OnEndDrag(data));

@@ -24,11 +24,12 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// A ray from the screen point straight along the z axis.
+        /// A ray from the screen point, at the camera's depth, straight along the z axis: a
+        /// screen point stands for the map point (x, y).
         /// </summary>
         public Ray ScreenPointToRay(Vector3 pos)
         {
-            return new Ray(pos, new Vector3(0f, 0f, 1f));
+            return new Ray(new Vector3(pos.x, pos.y, transform.position.z), new Vector3(0f, 0f, 1f));
         }
     }
 

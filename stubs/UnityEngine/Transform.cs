@@ -6,7 +6,8 @@ namespace UnityEngine
     using System.Linq;
 
     /// <summary>
-    /// Positions add up along the parents; rotation and scale do not move children here.
+    /// Positions add up along the parents, each scaled by the scale of the parents above it;
+    /// rotation is not kept.
     /// </summary>
     public class Transform : Component, IEnumerable
     {
@@ -18,8 +19,26 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get { return parentTransform == null ? localPosition : parentTransform.position + localPosition; }
-            set { localPosition = parentTransform == null ? value : value - parentTransform.position; }
+            get { return parentTransform == null ? localPosition : parentTransform.position + Vector3.Scale(localPosition, parentTransform.lossyScale); }
+            set
+            {
+                if (parentTransform == null)
+                {
+                    localPosition = value;
+                    return;
+                }
+                Vector3 offset = value - parentTransform.position;
+                Vector3 scale = parentTransform.lossyScale;
+                localPosition = new Vector3(offset.x / scale.x, offset.y / scale.y, offset.z / scale.z);
+            }
+        }
+
+        /// <summary>
+        /// The scale in the world: the local scales multiplied along the parents.
+        /// </summary>
+        internal Vector3 lossyScale
+        {
+            get { return parentTransform == null ? localScale : Vector3.Scale(localScale, parentTransform.lossyScale); }
         }
 
         public Transform parent
