@@ -7,6 +7,7 @@ using Call911.GameLogic;
 using Call911.GUI;
 using Call911.Managers;
 using Call911.Police;
+using Call911.Report;
 using LocalizationEditor;
 using Scenes;
 using Steamworks;
@@ -261,15 +262,50 @@ namespace Tests
             startDuty();
             EngineHost.Click(UnitsTab.instance.reinforcementButton.gameObject);
             EngineHost.RunSeconds(0.2f);
+            Assert.False(UnitsTab.instance.tabController.hidden);
             UnitPanel[] offers = UnitsTab.instance.reinforcementsTab.GetComponentsInChildren<UnitPanel>();
             Assert.Equal(11, offers.Length);
             int cash = game.levelData.cash;
             EngineHost.Click(offers[1].gameObject);
             Assert.Equal(LEManager.Get("popUp.reinforcements"), PopUpManager.instance.message.text);
+            Vector3 place = game.policeList[0].transform.position + new Vector3(3f, 0f, 0f);
+            EngineHost.SetMouse(place);
             EngineHost.PressMouse(1);
             EngineHost.Frame();
             Assert.Equal(cash - GameContent.instance.allTypeVehicle["ve_policevan"].upkeep, game.levelData.cash);
             Assert.False(PopUpManager.instance.popUp.activeSelf);
+
+            EngineHost.RunSeconds(3.5f);
+            PoliceBase van = game.policeList.Last();
+            Assert.Equal("ve_policevan", van.squad.vehicles[0].ofType.id);
+            Assert.Equal("ONWAY", van.behaviour.getStateName());
+            Assert.Equal(place, van.Follower.myPath.Last());
+        }
+
+        [Fact]
+        public void TheArmedFirePlaneIsSentOnlyToAClickedFire()
+        {
+            own(true);
+            openGame();
+            game.levelData.cash = 100000;
+            startDuty();
+            ReportBase beating = game.addReportByID("rep_beating").eventScene.reportBase;
+            ReportBase fire = game.addReportByID("rep_trashfire").eventScene.reportBase;
+            EngineHost.Click(UnitsTab.instance.reinforcementButton.gameObject);
+            EngineHost.RunSeconds(0.2f);
+            EngineHost.Click(UnitsTab.instance.reinforcementsTab.GetComponentsInChildren<UnitPanel>()[2].gameObject);
+            int cash = game.levelData.cash;
+
+            EngineHost.Click(beating.gameObject);
+            EngineHost.PressMouse(1);
+            EngineHost.Frame();
+            Assert.Equal(cash, game.levelData.cash);
+            EngineHost.Click(fire.gameObject);
+            EngineHost.PressMouse(1);
+            EngineHost.RunSeconds(3.5f);
+            PoliceBase plane = game.policeList.Last();
+            Assert.Equal("ve_fireplane", plane.squad.vehicles[0].ofType.id);
+            Assert.Same(fire, plane.behaviour.getTargetReport());
         }
     }
 }

@@ -215,6 +215,18 @@ namespace Tests
         }
 
         [Fact]
+        public void ASquadCardDroppedOnAnotherTakesItsPlace()
+        {
+            GameManager game = OpenGame();
+            SquadPanel[] cards = Screen.SquadsGrid.GetComponentsInChildren<SquadPanel>();
+
+            EngineHost.Drag(cards[2].gameObject, cards[0].gameObject);
+            EngineHost.Frame();
+            Assert.Equal(new[] { cards[2], cards[0], cards[1] }, Screen.SquadsGrid.GetComponentsInChildren<SquadPanel>().Take(3));
+            Assert.Same(cards[2].policeSquad, game.levelData.squads[0]);
+        }
+
+        [Fact]
         public void DeploymentIsRefusedWithItsReasonUntilTheRosterIsValid()
         {
             GameManager game = OpenGame();

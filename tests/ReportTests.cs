@@ -186,11 +186,13 @@ namespace Tests
             Assert.NotNull(hidden.reportInstance.eventScene.getElement("son"));
             Assert.DoesNotContain(ReportsTab.instance.tabController.container.GetComponentsInChildren<ReportPanel>(), p => p.related == hidden);
 
-            SearchCollider found = sectors.Single(s => s.containsReport);
+            // The sectors take the report type's scale, and a patrol standing in one searches it.
+            Bounds found = sectors.Single(s => s.containsReport).GetComponent<BoxCollider>().bounds;
+            Assert.Equal(call.reportInstance.ofType.searchArea, found.size.x);
             PoliceBase police = unit("police");
             for (int frame = 0; frame < 400 && hidden.hided; frame++)
             {
-                found.startSearchingArea(police.behaviour, true);
+                police.transform.position = found.center;
                 EngineHost.Frame();
             }
             Assert.False(hidden.hided);

@@ -58,6 +58,18 @@ namespace Tests
         }
 
         [Fact]
+        public void TheMenuCameraDriftsTowardThePointerOverTheBackground()
+        {
+            Transform camera = Camera.main.transform;
+            Vector3 start = camera.position;
+            EngineHost.SetMouse(new Vector3(1f, 1.7f, 0f));
+            EngineHost.RunSeconds(0.2f);
+            Assert.True(camera.position.x > start.x && camera.position.y > start.y);
+            EngineHost.RunSeconds(2f);
+            Assert.Equal(new Vector3(1f, 1.7f, start.z), camera.position);
+        }
+
+        [Fact]
         public void ConsoleCommandsAnswerOnlyInTheirScene()
         {
             Text message = GameObject.Find("Console").transform.Find("Canvas/ConsolePanel/TextField/Image/Message").GetComponent<Text>();

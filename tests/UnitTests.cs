@@ -130,6 +130,22 @@ namespace Tests
         }
 
         [Fact]
+        public void ARightPressOnTheMapSendsTheSelectedUnitThere()
+        {
+            startDuty();
+            PoliceBase police = unit("police");
+            Vector3 place = police.transform.position + new Vector3(3f, 0f, 0f);
+            EngineHost.Click(police.transform.GetChild(0).gameObject);
+            EngineHost.SetMouse(place);
+            EngineHost.PressMouse(1);
+            EngineHost.Frame();
+
+            Assert.Equal("ONWAY", police.behaviour.getStateName());
+            Assert.Equal(place, police.Follower.myPath.Last());
+            Assert.True(runUntil(() => police.behaviour.getStateName() == "PATROL", 30));
+        }
+
+        [Fact]
         public void OnTheWayAUnitReturnsToPatrolAtAPlaceAndChasesAFleeingReportUntilOnSite()
         {
             startDuty();

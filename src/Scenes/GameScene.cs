@@ -24,7 +24,9 @@ namespace Scenes
             Transform scene = Holder("Game");
 
             Transform rig = Obj(scene, "CameraRig", typeof(CameraWork)).transform;
-            Obj(rig, "Main Camera", typeof(Camera), typeof(Blur), typeof(Animator)).tag = "MainCamera";
+            GameObject camera = Obj(rig, "Main Camera", typeof(Camera), typeof(Blur), typeof(Animator));
+            camera.tag = "MainCamera";
+            camera.transform.localPosition = new Vector3(0f, 0f, -10f);
             RadioControllerNew radio = Obj(scene, "Radio", typeof(AudioSource), typeof(RadioControllerNew)).GetComponent<RadioControllerNew>();
             Wire(radio, ("chatter", radio.GetComponent<AudioSource>()));
 
@@ -37,7 +39,7 @@ namespace Scenes
             MenuAudio music = Obj(scene, "MenuAudio", typeof(AudioSource), typeof(MenuAudio)).GetComponent<MenuAudio>();
             Wire(music, ("music", music.GetComponent<AudioSource>()));
 
-            MapBase map = Obj(scene, "Map", typeof(MapBase), typeof(CityData), typeof(CityImput)).GetComponent<MapBase>();
+            MapBase map = Obj(scene, "Map", typeof(MapBase), typeof(CityData), typeof(CityImput), typeof(BoxCollider)).GetComponent<MapBase>();
             foreach (string node in new[] { "PathsNode", "OtherNode", "PoliceNode", "ReportNode" })
             {
                 Wire(map, (node, Obj(map.transform, node)));
@@ -87,7 +89,7 @@ namespace Scenes
 
             UnitsTab units = Ui(duty.transform, "UnitsTab", typeof(TabScrollController), typeof(UnitsTab)).GetComponent<UnitsTab>();
             ScrollRect unitList = Tab(units.GetComponent<TabScrollController>(), "Units");
-            ScrollRect reinforcementList = Scroll(units.transform, "Reinforcements");
+            ScrollRect reinforcementList = TabList(units.transform, "Reinforcements");
             reinforcementList.gameObject.SetActive(false);
             Wire(units, ("reinforcementButton", Button(units.transform, "ReinforcementButton", "Reinforcements")),
                 ("activeTab", unitList), ("unitTab", unitList), ("reinforcementsTab", reinforcementList));
@@ -143,10 +145,20 @@ namespace Scenes
         private static ScrollRect Tab(TabScrollController tab, string listName)
         {
             Transform header = Ui(tab.transform, "Header").transform;
-            ScrollRect list = Scroll(tab.transform, listName);
-            list.content.parent.gameObject.AddComponent<ScrollRect>().content = list.content;
+            ScrollRect list = TabList(tab.transform, listName);
             Wire(tab, ("container", list.content), ("headerPanel", header), ("thisWindow", tab.transform),
                 ("scrollbar", list.transform.GetChild(0)), ("clicker", Button(header, "Clicker")));
+            return list;
+        }
+
+        /// <summary>
+        /// A tab's list: a scroll view whose viewport scrolls the content too, as
+        /// TabScrollController reads it.
+        /// </summary>
+        private static ScrollRect TabList(Transform tab, string listName)
+        {
+            ScrollRect list = Scroll(tab, listName);
+            list.content.parent.gameObject.AddComponent<ScrollRect>().content = list.content;
             return list;
         }
     }

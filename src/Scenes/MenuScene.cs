@@ -21,7 +21,7 @@ namespace Scenes
             GameObject camera = Obj(scene, "Main Camera", typeof(Camera), typeof(MainCamera));
             camera.tag = "MainCamera";
             camera.transform.position = new Vector3(0f, 1f, -40f);
-            Obj(scene, "Background", typeof(BcgControll));
+            Obj(scene, "Background", typeof(BcgControll), typeof(BoxCollider)).GetComponent<BoxCollider>().size = new Vector3(20f, 20f, 1f);
 
             GameObject managers = Obj(scene, "Managers", typeof(PreferencesEdit), typeof(GameContent), typeof(PrefabsDatabase),
                 typeof(WorkShopTest), typeof(MapDownloader), typeof(ScenarioManager), typeof(Screenshoter), typeof(Launcher), typeof(PlayerLoader));

@@ -242,15 +242,16 @@ namespace Call911.Assets
 
         /// <summary>
         /// Four sectors around the report, each searched on its own: a sector's rect hangs from
-        /// its top-left corner, as ReportsGenerator reads it.
+        /// its top-left corner, as ReportsGenerator reads it; the pointer over its collider
+        /// reaches its SearchArea.
         /// </summary>
         private static void SearchSectors(GameObject root)
         {
             foreach (Vector2 corner in new[] { new Vector2(-1f, 1f), new Vector2(0f, 1f), new Vector2(-1f, 0f), new Vector2(0f, 0f) })
             {
-                GameObject sector = Builder.Ui(root.transform, "Sector", typeof(Image), typeof(SearchArea), typeof(Animator));
+                GameObject sector = Builder.Ui(root.transform, "Sector", typeof(Image), typeof(Animator));
                 sector.GetComponent<Animator>().enabled = false;
-                GameObject area = Builder.Ui(sector.transform, "Area", typeof(Image), typeof(SearchCollider), typeof(BoxCollider2D), typeof(BoxCollider));
+                GameObject area = Builder.Ui(sector.transform, "Area", typeof(Image), typeof(SearchArea), typeof(SearchCollider), typeof(BoxCollider2D), typeof(BoxCollider));
                 area.transform.localPosition = corner;
                 ((RectTransform)area.transform).sizeDelta = new Vector2(1f, 1f);
                 area.GetComponent<BoxCollider2D>().offset = new Vector2(0.5f, -0.5f);
@@ -260,7 +261,7 @@ namespace Call911.Assets
 
         /// <summary>
         /// A squad card: its name (double-clicked to rename), members, vehicle slot and remove
-        /// button.
+        /// button, and the 2D trigger that a dragged card enters.
         /// </summary>
         private static void SquadCard(GameObject root)
         {
@@ -268,6 +269,7 @@ namespace Call911.Assets
             SquadPanel card = root.AddComponent<SquadPanel>();
             root.AddComponent<Image>();
             root.AddComponent<LayoutElement>().preferredHeight = 120f;
+            root.AddComponent<BoxCollider2D>().isTrigger = true;
             Text unitNo = Builder.Ui(t, "UnitNo", typeof(Text), typeof(EventTrigger)).GetComponent<Text>();
             unitNo.GetComponent<EventTrigger>().triggers.Add(new EventTrigger.Entry());
             Builder.Wire(card, ("unitNo", unitNo), ("inputField", Hidden(Builder.Field(t, "InputField"))), ("warningMessage", Builder.Label(t, "Warning")),

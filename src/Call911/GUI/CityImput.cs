@@ -26,7 +26,8 @@ namespace Call911.GUI
             }
             else if (GameManager.instance.dutyMode && Input.GetMouseButtonDown(1))
             {
-                rightClickNum++;
+                if (UnitsTab.instance.checkReinforceHandler())
+                    rightClickNum++;
                 GameManager.instance.mapPointSelected(mapPoint());
             }
         }

@@ -20,6 +20,10 @@ namespace Call911.Loaders {
 		{
 			GameManager game = GameManager.instance;
 			game.cityData.LoadMapOpt();
+			// The map's collider, which the pointer's rays hit, covers the city.
+			BoxCollider ground = game.cityData.GetComponent<BoxCollider>();
+			ground.size = game.latLonToVect(game.cityData.ymax, game.cityData.xmax);
+			ground.center = ground.size / 2f;
 			game.levelData = LevelData.LoadXML();
 			if (game.levelData == null)
 			{

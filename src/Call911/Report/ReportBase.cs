@@ -5,6 +5,7 @@ namespace Call911.Report
     using Call911.Assets;
     using Call911.GameLogic;
     using Call911.General;
+    using Call911.GUI;
     using Call911.Managers;
     using Call911.Police;
     using UnityEngine;
@@ -13,7 +14,7 @@ namespace Call911.Report
     /// <summary>
     /// A report's object on the map. It keeps the units assigned to it, shows the crews on site in
     /// the on-site window, can hold a search area and can move along the roads (a fleeing car).
-    /// A click opens the report, or sends the selected unit to it.
+    /// A click opens the report, or sends the selected unit or the armed reinforcement to it.
     /// </summary>
     public class ReportBase : BaseLivingThing, IPointerClickHandler
     {
@@ -41,7 +42,17 @@ namespace Call911.Report
         public void select()
         {
             GameManager gm = GameManager.instance;
-            if (gm.SelectedPoliceTeam != null)
+            if (UnitsTab.instance.checkReinforceHandler())
+            {
+                // The armed reinforcement (the fire plane only to a fire) comes when the right
+                // button is next released. The click counts as the placing's first press, so the
+                // right press that places it does not send one more to the map point.
+                if (++CityImput.rightClickNum == 1 && UnitsTab.instance.canSendReinforcement(reportInstance))
+                {
+                    StartCoroutine(UnitsTab.instance.startSpawnReinforcement(() => { gm.SelectedPoliceTeam.GoToReport(this); }));
+                }
+            }
+            else if (gm.SelectedPoliceTeam != null)
             {
                 gm.gameEvents.RaiseOnReportSelected(this);
             }
