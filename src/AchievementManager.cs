@@ -49,6 +49,7 @@ using Random = UnityEngine.Random;
             // The local list is built before Steam stats are requested. Steam must deliver current
             // stats before achievements can be read or set.
             loadAchievements();
+            PlayerProfileManager.profileInstance.checkAchievements();
             SteamUserStats.RequestCurrentStats();
         }
 
@@ -165,6 +166,7 @@ using Random = UnityEngine.Random;
                 tmpValue += changeValue;
                 SteamUserStats.SetStat(stat_ID, tmpValue);
                 SteamUserStats.StoreStats();
+                checkAchievementState(achivID, changeValue);
             }
             catch (Exception e)
             {
@@ -185,6 +187,7 @@ using Random = UnityEngine.Random;
                 if (!unlocked)
                 {
                     Debug.LogWarning("achivement added! " + v);
+                    checkAchievementState(v);
                     SteamUserStats.SetAchievement(v);
                     SteamUserStats.StoreStats();
                 }

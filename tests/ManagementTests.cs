@@ -120,6 +120,28 @@ namespace Tests
         }
 
         [Fact]
+        public void AnUnlockedAchievementIsInTheProfileAndLitAgainAfterARestartOfItsPlayerOnly()
+        {
+            EngineHost.StartScene("Menu");
+            EngineHost.RunSeconds(0.3f);
+            AchievementManager.instance.unlockAchievement("achiv_field");
+            PlayerProfile saved = (PlayerProfile)PlayerProfileManager.instance.deserializeXML(dataFolder + "/PlayerProfile.xml", typeof(PlayerProfile));
+            Assert.True(saved.getAchivBId("achiv_field").unlocked);
+
+            Assert.Empty(LitAfterRestart(dataFolder + "/OtherPlayer"));
+            Assert.Equal(new[] { "achiv_field" }, LitAfterRestart(dataFolder));
+        }
+
+        private static string[] LitAfterRestart(string folder)
+        {
+            EngineHost.Reset();
+            Application.persistentDataPath = folder;
+            EngineHost.StartScene("Menu");
+            EngineHost.RunSeconds(0.3f);
+            return AchievementManager.instance.allAchievements.Values.Where(a => a.unlocked).Select(a => a.id).ToArray();
+        }
+
+        [Fact]
         public void EquipmentIsBoughtByDragIntoACrewSlotAndSoldAtTheMarketForHalf()
         {
             GameManager game = OpenGame();

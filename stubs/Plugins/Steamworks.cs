@@ -1,8 +1,10 @@
 // Stand-in for the Steamworks.NET plug-in (Steam client API) and its SteamManager: no Steam
-// client. DLC answers "not owned" unless a test sets it; stats and achievements live in memory;
-// the workshop is a folder under persistentDataPath.
+// client. DLC answers "not owned" unless a test sets it; stats and achievements are kept in a file
+// and the workshop in a folder, both under persistentDataPath.
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>The plug-in's start-up component; the stand-in is always ready.</summary>
@@ -163,9 +165,15 @@ namespace Steamworks
             return new SteamAPICall_t(0);
         }
 
+        /// <summary>A new item takes the id after the highest one published or installed.</summary>
         public static SteamAPICall_t CreateItem(AppId_t nConsumerAppId, EWorkshopFileType eFileType)
         {
-            var id = new PublishedFileId_t((ulong)Directory.GetDirectories(Folder("published")).Length + 1);
+            ulong last = 0;
+            foreach (string item in Directory.GetDirectories(Folder("published")).Concat(Directory.GetDirectories(Folder("content"))))
+            {
+                last = Math.Max(last, ulong.Parse(Path.GetFileName(item)));
+            }
+            var id = new PublishedFileId_t(last + 1);
             Directory.CreateDirectory(Folder("published", id));
             return CallResult<CreateItemResult_t>.Answer(new CreateItemResult_t { m_eResult = EResult.k_EResultOK, m_nPublishedFileId = id });
         }
@@ -260,55 +268,110 @@ namespace Steamworks
         }
     }
 
-    /// <summary>Stats and achievements of the signed-in user, kept in memory; every call succeeds
-    /// and answers true, as Steam does once the current stats have arrived.</summary>
+    /// <summary>Stats and achievements of the signed-in user, kept as the Steam client keeps them:
+    /// in a file (Steam/UserGameStats.txt under persistentDataPath, one "stat name value" or
+    /// "achievement name" a line, tab-separated), read on first use and again whenever that folder
+    /// changes, and written by StoreStats. Every call succeeds and answers true, as Steam does once
+    /// the current stats have arrived.</summary>
     public static class SteamUserStats
     {
         static readonly Dictionary<string, int> stats = new Dictionary<string, int>();
         static readonly HashSet<string> achieved = new HashSet<string>();
+        static string loadedFrom;
+
+        static string FilePath
+        {
+            get { return Path.Combine(Application.persistentDataPath, "Steam", "UserGameStats.txt"); }
+        }
+
+        static void Load()
+        {
+            if (loadedFrom == FilePath)
+            {
+                return;
+            }
+            loadedFrom = FilePath;
+            stats.Clear();
+            achieved.Clear();
+            if (File.Exists(loadedFrom))
+            {
+                foreach (string line in File.ReadAllLines(loadedFrom))
+                {
+                    string[] parts = line.Split('\t');
+                    if (parts[0] == "stat")
+                    {
+                        stats[parts[1]] = int.Parse(parts[2]);
+                    }
+                    else if (parts[0] == "achievement")
+                    {
+                        achieved.Add(parts[1]);
+                    }
+                }
+            }
+        }
 
         public static bool RequestCurrentStats()
         {
+            Load();
             return true;
         }
 
         public static bool GetStat(string pchName, out int pData)
         {
+            Load();
             stats.TryGetValue(pchName, out pData);
             return true;
         }
 
         public static bool SetStat(string pchName, int nData)
         {
+            Load();
             stats[pchName] = nData;
             return true;
         }
 
         public static bool GetAchievement(string pchName, out bool pbAchieved)
         {
+            Load();
             pbAchieved = achieved.Contains(pchName);
             return true;
         }
 
         public static bool SetAchievement(string pchName)
         {
+            Load();
             achieved.Add(pchName);
             return true;
         }
 
         public static bool StoreStats()
         {
+            Load();
+            var lines = new List<string>();
+            foreach (KeyValuePair<string, int> stat in stats)
+            {
+                lines.Add("stat\t" + stat.Key + "\t" + stat.Value);
+            }
+            foreach (string name in achieved)
+            {
+                lines.Add("achievement\t" + name);
+            }
+            Directory.CreateDirectory(Path.GetDirectoryName(loadedFrom));
+            File.WriteAllLines(loadedFrom, lines);
             return true;
         }
 
+        /// <summary>Clears the stats (and the achievements too, when asked) and stores at once,
+        /// as Steam does.</summary>
         public static bool ResetAllStats(bool bAchievementsToo)
         {
+            Load();
             stats.Clear();
             if (bAchievementsToo)
             {
                 achieved.Clear();
             }
-            return true;
+            return StoreStats();
         }
     }
 }
