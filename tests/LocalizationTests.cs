@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml;
 using Call911.GameLogic;
 using Call911.General;
@@ -80,6 +81,23 @@ namespace Tests
             Assert.EndsWith("xx language is not exists!", submit(console, "changelangto xx"));
             Assert.Equal("pl", LEManager.CurrentLocSet);
             Assert.Equal(LEMConstants.ErrorKeyNotFound + "no.such.key", LEManager.Get("no.such.key"));
+        }
+
+        [Fact]
+        public void AChosenWorkshopLanguageIsStillInUseAfterARestart()
+        {
+            string file = Path.Combine(dataFolder, "Workshop/content/7/de.txt");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, "{ \"ee.fire\": \"Feuer\" }");
+            PlayerPrefs.SetString("language", "de");
+            // A new start: no language loaded yet.
+            typeof(LEManager).GetField("dictionary", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Scenes.SceneBuilder.RegisterScenes();
+            EngineHost.StartScene("Menu");
+            EngineHost.RunSeconds(0.2f);
+
+            Assert.Equal("de", LEManager.CurrentLocSet);
+            Assert.Equal("Feuer", LEManager.Get("ee.fire"));
         }
 
         [Fact]

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Call911.GameLogic;
 using Call911.General;
+using Call911.Managers;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.UI;
@@ -124,6 +126,25 @@ namespace Tests
             Assert.False(subscribed.uploadButton.gameObject.activeSelf);
             EngineHost.Click(subscribed.updateButton.gameObject);
             Assert.Equal("second", File.ReadAllText(Path.Combine(dataFolder, "Workshop/published/1/qq.txt")));
+        }
+
+        [Fact]
+        public void ASubscribedGenerableCallJoinsTheCallsOfAFreeGame()
+        {
+            string folder = Path.Combine(dataFolder, "Workshop/content/9/");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(folder + "wcall.xml", File.ReadAllText(Application.streamingAssetsPath + "/Calls/gen12/gen12.xml")
+                .Replace("gen12", "wcall").Replace("opinioneffect=2", "type=generable;opinioneffect=2"));
+            copyMap("150921582");
+            Preferences.cityID = "150921582";
+            Scenes.SceneBuilder.RegisterScenes();
+            EngineHost.StartScene("Game");
+            EngineHost.RunSeconds(0.5f);
+
+            ScenarioConversations calls = GameManager.instance.levelData.scenarioConversations;
+            Assert.Contains("wcall", calls.getGenerableConversations());
+            Assert.Equal("wcall", calls.loadConversationByID("wcall").id);
+            Assert.Equal(folder, calls.allConversationsPaths["wcall"]);
         }
 
         [Fact]

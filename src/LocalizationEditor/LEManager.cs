@@ -3,6 +3,7 @@ namespace LocalizationEditor
     using System.Collections.Generic;
     using System.IO;
     using System.Text.Json;
+    using Call911.Managers;
     using UnityEngine;
 
     /// <summary>
@@ -96,7 +97,8 @@ namespace LocalizationEditor
         }
 
         /// <summary>
-        /// On first use loads the language saved under "language", or English when there is none
+        /// On first use loads the language saved under "language" from where the language list
+        /// finds it (the game's, the player's or a subscribed one), or English when there is none
         /// or its file is gone.
         /// </summary>
         private static void load()
@@ -104,11 +106,14 @@ namespace LocalizationEditor
             if (dictionary == null)
             {
                 string code = PlayerPrefs.GetString("language", "en");
-                if (!File.Exists(Application.streamingAssetsPath + "/Languages/" + code + ".txt"))
+                string file = GUIMenuManager.allLanguageFiles().Find(f => Path.GetFileNameWithoutExtension(f) == code);
+                if (file == null)
                 {
-                    code = "en";
+                    CurrentLocSet = "en";
+                    return;
                 }
-                CurrentLocSet = code;
+                getDictionary(file);
+                _locSet = code;
             }
         }
 

@@ -23,8 +23,8 @@ namespace Scenes
             camera.transform.position = new Vector3(0f, 1f, -40f);
             Obj(scene, "Background", typeof(BcgControll));
 
-            GameObject managers = Obj(scene, "Managers", typeof(PreferencesEdit), typeof(GameContent), typeof(PrefabsDatabase),
-                typeof(WorkShopTest), typeof(MapDownloader), typeof(ScenarioManager), typeof(Screenshoter), typeof(Launcher), typeof(PlayerLoader));
+            GameObject managers = Obj(scene, "Managers", typeof(PreferencesEdit), typeof(WorkShopTest), typeof(GameContent), typeof(PrefabsDatabase),
+                typeof(MapDownloader), typeof(ScenarioManager), typeof(Screenshoter), typeof(Launcher), typeof(PlayerLoader));
 
             Transform canvas = Ui(scene, "Canvas", typeof(Canvas), typeof(GUIMenuManager)).transform;
             GUIMenuManager menu = canvas.GetComponent<GUIMenuManager>();

@@ -471,7 +471,7 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, LinuxPlayer, LinuxEditor
+        OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor
     }
 
     public enum NetworkReachability
@@ -524,7 +524,10 @@ namespace UnityEngine
             }
         }
 
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        /// <summary>
+        /// The game is built for Windows, as its AssetBundles/Windows folder says.
+        /// </summary>
+        public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
         public static bool isEditor { get { return false; } }
         public static bool isMobilePlatform { get { return false; } }
         public static bool isWebPlayer { get { return false; } }

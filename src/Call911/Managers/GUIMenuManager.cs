@@ -112,21 +112,29 @@ namespace Call911.Managers
         }
 
         /// <summary>
-        /// A button in the language list for each language file: the game's own
-        /// (StreamingAssets/Languages), the player's (StreamingAssets/CustomLanguages) and the
-        /// subscribed ones.
+        /// A button in the language list for each language file.
         /// </summary>
         public void GetLanguages()
         {
-            List<string> files = languageFiles(Application.streamingAssetsPath + "/Languages");
-            files.AddRange(languageFiles(Application.streamingAssetsPath + "/CustomLanguages"));
-            files.AddRange(WorkShopTest.instance.languageFiles);
-            foreach (string file in files)
+            foreach (string file in allLanguageFiles())
             {
                 GameObject button = PrefabsDatabase.instance.Spawn("LanguageButton");
                 button.transform.SetParent(options.languageList.transform, false);
                 button.GetComponent<LanguageButton>().initalize(file);
             }
+        }
+
+        /// <summary>
+        /// The language files: the game's own (StreamingAssets/Languages), the player's
+        /// (StreamingAssets/CustomLanguages) and, once the workshop is read, the subscribed ones.
+        /// </summary>
+        public static List<string> allLanguageFiles()
+        {
+            List<string> files = languageFiles(Application.streamingAssetsPath + "/Languages");
+            files.AddRange(languageFiles(Application.streamingAssetsPath + "/CustomLanguages"));
+            if (WorkShopTest.instance)
+                files.AddRange(WorkShopTest.instance.languageFiles);
+            return files;
         }
 
         private static List<string> languageFiles(string folder)
