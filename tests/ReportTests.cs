@@ -282,6 +282,42 @@ namespace Tests
         }
 
         [Fact]
+        public void AlwaysfightMakesEveryCriminalFight()
+        {
+            startDuty();
+            Assert.Equal("AlwaysFight is True", console("alwaysfight"));
+            try
+            {
+                ReportInstance theft = game.addReportByID("rep_beating");
+                EventCriminal partner = new EventCriminal(theft.eventScene);
+                theft.eventScene.addElement("criminal1", partner);
+                arrive("police", theft.eventScene.reportBase);
+
+                Assert.True(runUntil(() => theft.eventScene.fightOnGoing, 10));
+                Assert.Equal(CRIMINAL_STATES.STATE_FIGHTING, ((EventCriminal)theft.eventScene.getElement("criminal0")).state);
+                Assert.Equal(CRIMINAL_STATES.STATE_FIGHTING, partner.state);
+            }
+            finally
+            {
+                Preferences.alwaysFight = false;
+            }
+        }
+
+        [Fact]
+        public void ResolveallEmptiesTheReportsTabAndTheNewReports()
+        {
+            startDuty();
+            game.addReportByID("rep_beating");
+            game.addReportByID("rep_uncons");
+
+            Assert.Equal("All reports are resolved!", console("resolveall"));
+            EngineHost.Frame();
+            Assert.Equal(0, ReportsTab.instance.tabController.container.childCount);
+            Assert.Empty(game.queuedReportsList);
+            Assert.Equal("Hidden", game.newReportPanel.GetComponent<Animator>().playedState);
+        }
+
+        [Fact]
         public void TheInjuredIsTreatedAndTakenToHospital()
         {
             startDuty();

@@ -49,8 +49,8 @@ namespace Call911.GameLogic
 
         /// <summary>
         /// A fighting criminal draws the resolver into the fight. The first approach may start
-        /// one; otherwise the work runs down and the criminal leaves the scene, arrested, fined or
-        /// let go.
+        /// one (always does with the console's alwaysfight); otherwise the work runs down and the
+        /// criminal leaves the scene, arrested, fined or let go.
         /// </summary>
         public override bool resolve(MemberBehavior resolver)
         {
@@ -62,7 +62,7 @@ namespace Call911.GameLogic
             if (!approached)
             {
                 approached = true;
-                if (aggression > Random.value)
+                if (Preferences.alwaysFight || aggression > Random.value)
                 {
                     scene.notifyFightStartsBy(this);
                     return false;
@@ -109,7 +109,7 @@ namespace Call911.GameLogic
 
         public override void notifyFightStarts()
         {
-            if (aggression > 0)
+            if (Preferences.alwaysFight || aggression > 0)
             {
                 state = CRIMINAL_STATES.STATE_FIGHTING;
             }

@@ -26,13 +26,15 @@ namespace Call911.GameLogic
         }
 
         /// <summary>
-        /// Follows the report's icon and clock; the entry of a report just taken off the map waits
-        /// for its own removal.
+        /// Follows the report's icon and clock; the entry of a report taken off the map leaves the
+        /// tab and the new reports.
         /// </summary>
         private void Update()
         {
             if (related == null)
             {
+                related.reportInstance.removeFromQueue();
+                ReportsTab.instance.tabController.removeReport(related);
                 return;
             }
             reportIcon.sprite = related.GetComponent<ReportVisual>().icon.sprite;
