@@ -272,6 +272,7 @@ namespace Tests
             game.levelData.cash = 1000000;
             int buildings = game.levelData.infrastructure.Count;
             GameObject buy = ShopTag(Screen.infrastructureShop, "i_radar").GetComponentInParent<ShopLabel>().transform.Find("Buy").gameObject;
+            Assert.Equal("SpeedCamera", buy.transform.parent.Find("Name").GetComponent<Text>().text);
 
             EngineHost.Click(buy);
             Assert.True(Screen.UIRootAssignment.gameObject.activeSelf);

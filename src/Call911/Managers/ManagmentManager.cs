@@ -521,7 +521,7 @@ namespace Call911.Managers
             label.SetParent(shop, false);
             tag.transform.SetParent(label.Find("Slot"), false);
             GameLogicObject glo = tag.GetComponent<DragableTag>().gameLogicObject;
-            label.Find("Name").GetComponent<Text>().text = glo.getName() ?? tag.name;
+            label.Find("Name").GetComponent<Text>().text = glo.getName() ?? (glo is InfrastructureType ? ((InfrastructureType)glo).name : tag.name);
             label.Find("Price").GetComponent<Text>().text = glo.price + " $";
         }
 
