@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Call911.Behaviour;
+using Call911.Follower;
 using Call911.GameLogic;
 using Call911.GUI;
 using Call911.Managers;
@@ -241,7 +242,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheRoadRouteIsTheCheapestAndEmptyWhenNoRoadJoins()
+        public void TheRoadRouteIsTheCheapestAndStraightWhenNoRoadJoins()
         {
             CityData city = new GameObject("SmallCity").AddComponent<CityData>();
             city.lonFactor = 1;
@@ -253,11 +254,14 @@ namespace Tests
             link(nodes[0], nodes[3], 3700);
             link(nodes[3], nodes[1], 3700);
             city.wayNodes = nodes;
-            RoadGraph roads = new RoadGraph { cityData = city };
-            roads.Scan();
+            game.cityData = city;
+            GroundFollower car = new GameObject("Car").AddComponent<GroundFollower>();
+            car.transform.position = new Vector3(-1, 0, 0);
 
-            Assert.Equal(new[] { new Vector3(0, 0, 0), new Vector3(2, 1, 0), new Vector3(4, 0, 0) }, AstarPath.FindPath(roads, new Vector3(-1, 0, 0), new Vector3(4, 0.5f, 0)));
-            Assert.Empty(AstarPath.FindPath(roads, Vector3.zero, new Vector3(9, 9, 0)));
+            car.GoTo(new Vector3(4, 0.5f, 0), null);
+            Assert.Equal(new[] { new Vector3(0, 0, 0), new Vector3(2, 1, 0), new Vector3(4, 0.5f, 0) }, car.myPath);
+            car.GoTo(new Vector3(9, 9, 0), null);
+            Assert.Equal(new[] { new Vector3(9, 9, 0) }, car.myPath);
         }
 
         private static WayNode node(int id, double lon, float lat)

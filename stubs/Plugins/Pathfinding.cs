@@ -1,12 +1,14 @@
 // Stand-in for the A* Pathfinding Project plug-in (graph-based path search): graphs of point
-// nodes, nearest-node queries, and a real A* search over the nodes' connections.
+// nodes, nearest-node queries, and paths (ABPath) found by a real A* search over the nodes'
+// connections.
 using System;
 using System.Collections.Generic;
 using Pathfinding;
 using Priority_Queue;
 using UnityEngine;
 
-/// <summary>The plug-in's central object: settings and the scanned graphs, plus the path search.</summary>
+/// <summary>The plug-in's central object: settings, the scanned graphs and the path search. There is
+/// no pathfinding thread: a path asked for waits in a queue until its caller blocks on it.</summary>
 public class AstarPath
 {
     public static AstarPath active = new AstarPath();
@@ -14,21 +16,36 @@ public class AstarPath
     public float maxNearestNodeDistanceSqr = 100f * 100f;
     public readonly List<NavGraph> graphs = new List<NavGraph>();
 
+    private static readonly Queue<ABPath> queued = new Queue<ABPath>();
+
+    public static void StartPath(ABPath path)
+    {
+        queued.Enqueue(path);
+    }
+
+    /// <summary>Calculates the queued paths, in order, up to this one.</summary>
+    public static void BlockUntilCalculated(ABPath path)
+    {
+        while (queued.Contains(path))
+        {
+            Calculate(queued.Dequeue());
+        }
+    }
+
     /// <summary>
-    /// The cheapest path on the graph between the nodes nearest to the two points (any distance
-    /// away), as the positions of its nodes from start to end; empty when no path joins them.
-    /// Edge weights are Connection.cost; the heuristic is the straight-line distance in the same
+    /// Fills vectorPath with the cheapest path between the nodes nearest to the two points, as the
+    /// positions of its nodes from start to end; it stays empty when no path joins them. Edge
+    /// weights are Connection.cost; the heuristic is the straight-line distance in the same
     /// integer units (Int3.Precision per world unit).
     /// </summary>
-    public static List<Vector3> FindPath(NavGraph graph, Vector3 from, Vector3 to)
+    private static void Calculate(ABPath p)
     {
-        var path = new List<Vector3>();
-        var constraint = new NNConstraint { constrainDistance = false };
-        GraphNode start = graph.GetNearest(from, constraint, null).constrainedNode;
-        GraphNode end = graph.GetNearest(to, constraint, null).constrainedNode;
+        List<Vector3> path = p.vectorPath;
+        GraphNode start = Nearest(p.startPoint, p.nnConstraint);
+        GraphNode end = Nearest(p.endPoint, p.nnConstraint);
         if (start == null || end == null)
         {
-            return path;
+            return;
         }
         Vector3 goal = (Vector3)end.position;
         var open = new SimplePriorityQueue<GraphNode, float>();
@@ -46,7 +63,7 @@ public class AstarPath
                     path.Add((Vector3)n.position);
                 }
                 path.Reverse();
-                return path;
+                return;
             }
             closed.Add(node);
             var point = node as PointNode;
@@ -74,7 +91,21 @@ public class AstarPath
                 }
             }
         }
-        return path;
+    }
+
+    /// <summary>The nearest node meeting the constraint over the graphs in its mask.</summary>
+    private static GraphNode Nearest(Vector3 point, NNConstraint constraint)
+    {
+        GraphNode best = null;
+        for (int i = 0; i < active.graphs.Count; i++)
+        {
+            GraphNode node = (constraint.graphMask >> i & 1) == 0 ? null : active.graphs[i].GetNearest(point, constraint, null).constrainedNode;
+            if (node != null && (best == null || (point - (Vector3)node.position).sqrMagnitude < (point - (Vector3)best.position).sqrMagnitude))
+            {
+                best = node;
+            }
+        }
+        return best;
     }
 }
 
@@ -154,11 +185,13 @@ namespace Pathfinding
         }
     }
 
-    /// <summary>Which nodes a nearest-node query may return: walkable ones, and by default only
-    /// those within AstarPath.maxNearestNodeDistanceSqr.</summary>
+    /// <summary>Which nodes a nearest-node query may return: walkable ones of the graphs in
+    /// graphMask (bit i for graph i), and by default only those within
+    /// AstarPath.maxNearestNodeDistanceSqr.</summary>
     public class NNConstraint
     {
         public bool constrainDistance = true;
+        public int graphMask = -1;
 
         public virtual bool Suitable(GraphNode node)
         {
@@ -182,9 +215,27 @@ namespace Pathfinding
         }
     }
 
+    /// <summary>A path asked for from one point to another; vectorPath is filled once it is
+    /// calculated.</summary>
+    public class ABPath
+    {
+        public Vector3 startPoint;
+        public Vector3 endPoint;
+        public NNConstraint nnConstraint = new NNConstraint();
+        public List<Vector3> vectorPath = new List<Vector3>();
+
+        public static ABPath Construct(Vector3 start, Vector3 end)
+        {
+            return new ABPath { startPoint = start, endPoint = end };
+        }
+    }
+
     public abstract class NavGraph
     {
         public AstarPath active = AstarPath.active;
+
+        /// <summary>The graph's index in AstarPath.graphs, set when it is registered.</summary>
+        public uint graphIndex;
 
         public abstract void GetNodes(Action<GraphNode> action);
 
@@ -205,6 +256,7 @@ namespace Pathfinding
             }
             if (!active.graphs.Contains(this))
             {
+                graphIndex = (uint)active.graphs.Count;
                 active.graphs.Add(this);
             }
         }

@@ -21,7 +21,11 @@ namespace Call911.Follower
 
         protected override List<Vector3> findPath(Vector3 target)
         {
-            List<Vector3> path = AstarPath.FindPath(roads(), transform.position, target);
+            ABPath route = ABPath.Construct(transform.position, target);
+            route.nnConstraint.graphMask = 1 << (int)roads().graphIndex;
+            AstarPath.StartPath(route);
+            AstarPath.BlockUntilCalculated(route);
+            List<Vector3> path = route.vectorPath;
             // A start or target lying on the road beyond its nearest node: that node is skipped
             // rather than driven to and back.
             if (path.Count > 1 && Vector2.Distance(transform.position, path[1]) < Vector2.Distance(path[0], path[1]))
