@@ -249,6 +249,19 @@ namespace Tests
         }
 
         [Fact]
+        public void WithoutTheSearchAddOnTheSecondFreeDutysSearchTutorialStartsFromTheSearchCall()
+        {
+            Preferences.searchTutorialCompleted = false;
+            openGame();
+            game.levelData.globalStatistics.dutiesDone = 1;
+            startDuty();
+
+            Assert.Equal(TutorialManager.TUTORIAL_PHASE.START_SEARCH, TutorialManager.instance.state);
+            Assert.Equal("gensearch", game.newCallButton.conversation.id);
+            Assert.False(game.newCallButton.hidden);
+        }
+
+        [Fact]
         public void ReinforcementsAndAddOnEventsNeedAnAddOnAndAReinforcementCostsItsUpkeep()
         {
             openGame();

@@ -87,6 +87,18 @@ namespace Tests
             return call;
         }
 
+        /// <summary>
+        /// A search call answered up to the hang-up: its report is now the marker.
+        /// </summary>
+        private Conversation searchCall()
+        {
+            Conversation call = answer("gensearch");
+            choose(call, "where");
+            choose(call, "bye");
+            Assert.True(runUntil(() => !call.rolling, 20));
+            return call;
+        }
+
         [Fact]
         public void TheFirstCallOfTheDaysListRingsAndFailsWhenNotAnswered()
         {
@@ -172,10 +184,7 @@ namespace Tests
         public void ASearchCallBecomesAMarkerWhoseSearchedSectorRevealsTheReport()
         {
             startDuty();
-            Conversation call = answer("gensearch");
-            choose(call, "where");
-            choose(call, "bye");
-            Assert.True(runUntil(() => !call.rolling, 20));
+            Conversation call = searchCall();
 
             ReportBase marker = call.reportInstance.eventScene.reportBase;
             Assert.Equal("marker", call.reportInstance.ofType.type);
@@ -196,6 +205,19 @@ namespace Tests
             Assert.False(hidden.hided);
             Assert.Contains(ReportsTab.instance.tabController.container.GetComponentsInChildren<ReportPanel>(), p => p.related == hidden);
             Assert.Contains(game.policeList, p => p.behaviour.getTargetReport() == hidden);
+        }
+
+        [Fact]
+        public void AUnitThatSearchedTheMarkerGoesOnToTheRevealedReportAndTreatsItsPerson()
+        {
+            startDuty();
+            Conversation call = searchCall();
+            ReportInstance hidden = (call.reportInstance.eventScene.getElement("SEARCH") as SearchElement).searchedReport.reportInstance;
+            unit("police").GoToReport(call.reportInstance.eventScene.reportBase);
+
+            Assert.True(runUntil(() => hidden.wayResolved != ReportInstance.ResolveType.NONEYET, 300));
+            Assert.Equal(ReportInstance.ResolveType.RESOLVED, hidden.wayResolved);
+            Assert.True(hidden.eventScene.getElement("son").isResolved());
         }
 
         [Fact]
@@ -326,6 +348,43 @@ namespace Tests
             Assert.Equal(-report.ofType.opinionEffect, game.levelData.statistics.reputation);
             Assert.Null(police.behaviour.getTargetReport());
             Assert.Empty(game.reportList);
+        }
+
+        [Fact]
+        public void EveryUnitLeavingAResolvedSceneTakesItsPrisonerOrPatientToBase()
+        {
+            startDuty();
+            ReportInstance theft = game.addReportByID("rep_beating");
+            theft.eventScene.addElement("criminal1", new EventCriminal(theft.eventScene));
+            theft.eventScene.addElement("injured1", new Injuried(theft.eventScene) { hpChange = -0.1f });
+            foreach (PoliceBase crew in game.policeList.Where(p => p.squad.vehicles[0].ofType.id == "ve_polcar").Append(unit("medical")))
+            {
+                crew.GoToReport(theft.eventScene.reportBase);
+            }
+
+            Assert.True(runUntil(() => theft.wayResolved == ReportInstance.ResolveType.RESOLVED, 200));
+            Assert.True(runUntil(() => game.levelData.statistics.criminalsCatched == 2 && game.levelData.statistics.injuriedInHospital == 1, 300));
+        }
+
+        [Fact]
+        public void ADutyWhoseUnitsAreAllOffEndsWithASummaryOfWhatHappenedToTheCrews()
+        {
+            startDuty();
+            ReportBase report = game.addReportByID("rep_fight").eventScene.reportBase;
+            foreach (PoliceBase crew in game.policeList)
+            {
+                crew.behaviour.GoToReport(report);
+                crew.behaviour.stateOnsite.setActive();
+                report.reportInstance.eventScene.addSquad(crew.squad);
+                crew.squad.members.ForEach(m => m.fighter.healthPoints = 40f);
+            }
+
+            EngineHost.RunSeconds(1f);
+            Assert.False(game.dutyMode);
+            Assert.Equal(ReportInstance.ResolveType.NOREACTION, report.reportInstance.wayResolved);
+            UnityEngine.UI.Text[] rows = game.dutySummary.teamMembersParent.GetComponentsInChildren<UnityEngine.UI.Text>();
+            Assert.NotEmpty(rows);
+            Assert.All(rows, r => Assert.DoesNotContain(LocalizationEditor.LEMConstants.ErrorKeyNotFound, r.text));
         }
     }
 }

@@ -151,6 +151,10 @@ namespace Tests
             Assert.True(runUntil(() => runner.getTeamsOnSite().Contains(police.squad), 120));
             Assert.IsAssignableFrom<PoliceBehaviourStateOnsite>(police.behaviour.getState());
             Assert.Null(police.Follower.myPath);
+            // Caught, the runner stops where it is.
+            Vector3 caught = runner.transform.position;
+            EngineHost.RunSeconds(5f);
+            Assert.Equal(caught, runner.transform.position);
         }
 
         [Fact]

@@ -39,12 +39,14 @@ namespace Call911.Behaviour
         }
 
         /// <summary>
-        /// Stops the drive, goes on site (onto the report) and joins its scene.
+        /// Stops the drive and a fleeing report (it is caught), goes on site (onto the report) and
+        /// joins its scene.
         /// </summary>
         public override void targetReached()
         {
             ReportBase report = controller.getTargetReport();
             controller.policeBase.Follower.Abort();
+            report.Follower.Abort();
             controller.stateOnsite.setActive();
             report.reportInstance.eventScene.addSquad(controller.policeBase.squad);
         }

@@ -90,10 +90,14 @@ namespace Call911.GameLogic
 
         /// <summary>
         /// Runs the scene actions written in actionOnEnd and adds the AAR entry named by addToAAR.
+        /// A search's "reveal" is not one of them: SearchElement reveals its report itself.
         /// </summary>
         public virtual void executeActionsOnEnd()
         {
-            OnEndParser.executeSceneActions(actionOnEnd, scene, this);
+            if (actionOnEnd != "reveal")
+            {
+                OnEndParser.executeSceneActions(actionOnEnd, scene, this);
+            }
             scene.reportInstance.addReportEntryByID(addToAAR);
         }
 

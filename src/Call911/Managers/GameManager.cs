@@ -539,9 +539,9 @@ namespace Call911.Managers
         {
             if (!this.anyTeamOperative())
             {
-                // failReport is expected to reach FailReport, which removes the report from
-                // reportList, but this loop enumerates that same list.
-                foreach (ReportBase reportBase in this.reportList)
+                // failReport reaches FailReport, which removes the report from reportList, so
+                // the loop runs over a copy.
+                foreach (ReportBase reportBase in new List<ReportBase>(this.reportList))
                 {
                     reportBase.reportInstance.finalOpinion = reportBase.reportInstance.getIgnoreOpinion();
                     reportBase.reportInstance.wayResolved = ReportInstance.ResolveType.NOREACTION;

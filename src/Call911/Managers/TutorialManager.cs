@@ -83,14 +83,18 @@ namespace Call911.Managers
 
         /// <summary>
         /// Places a search report whose area stays visible, and waits for the player to open it.
+        /// Without the search add-on (no search report type) the search call rings instead.
         /// </summary>
         public void startSearchTutorial()
         {
             searchTutorialEnabled = true;
             gameObject.SetActive(true);
             setState(TUTORIAL_PHASE.START_SEARCH);
-            string search = GameManager.instance.reportGenerator.reportTypes.Values.First(x => x.type == "search").id;
-            GameManager.instance.addReportByID(search);
+            ReportType search = GameManager.instance.reportGenerator.reportTypes.Values.FirstOrDefault(x => x.type == "search");
+            if (search != null)
+                GameManager.instance.addReportByID(search.id);
+            else
+                GameManager.instance.startCall("gensearch");
         }
 
         public bool canStartDeployment()

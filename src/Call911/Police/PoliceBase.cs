@@ -79,14 +79,26 @@ namespace Call911.Police
 
         /// <summary>
         /// The squad has left its report's scene: the assignment ends, and a unit still on site
-        /// goes back to patrol.
+        /// goes to base with the people it carries, or back to patrol. A unit already sent on to
+        /// another report (a revealed search) keeps that order.
         /// </summary>
         public void reportFinished()
         {
+            if (behaviour.getState() is PoliceBehaviourStateOnway)
+            {
+                return;
+            }
             behaviour.removeAssignation();
             if (behaviour.getState() is PoliceBehaviourStateOnsite)
             {
-                behaviour.statePatrol.setActive();
+                if (criminalsInCar.Count + injuriedInCar.Count > 0)
+                {
+                    behaviour.getState().goToBase();
+                }
+                else
+                {
+                    behaviour.statePatrol.setActive();
+                }
             }
         }
 

@@ -164,7 +164,8 @@ namespace Call911.Report
         }
 
         /// <summary>
-        /// Drives to a random road point, then on to the next, for as long as the report exists.
+        /// Drives to a random road point, then on to the next, until a unit reaches it (the unit's
+        /// arrival stops it).
         /// </summary>
         public void startMove()
         {
