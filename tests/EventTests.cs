@@ -264,8 +264,31 @@ namespace Tests
             startDuty();
 
             Assert.Equal(TutorialManager.TUTORIAL_PHASE.START_SEARCH, TutorialManager.instance.state);
-            Assert.Equal("gensearch", game.newCallButton.conversation.id);
+            Conversation call = game.newCallButton.conversation;
+            Assert.Equal("gensearch", call.id);
             Assert.False(game.newCallButton.hidden);
+
+            // Answered and hung up, the call's report is the marker; a right press over a sector
+            // beside the unit on site there (inside its sight) sends it to search that sector.
+            EngineHost.Click(game.newCallButton.gameObject);
+            foreach (string option in new[] { "where", "bye" })
+            {
+                Func<TalkButton> button = () => call.reportInstance.reportWindow.talkDetailsPanel.GetComponentsInChildren<TalkButton>().FirstOrDefault(b => b.getElement().id == option);
+                Assert.True(runUntil(() => button() != null, 20));
+                EngineHost.Click(button().gameObject);
+            }
+            Assert.True(runUntil(() => !call.rolling, 20));
+            ReportBase marker = call.reportInstance.eventScene.reportBase;
+            game.policeList[0].GoToReport(marker);
+            Assert.True(runUntil(() => TutorialManager.instance.state == TutorialManager.TUTORIAL_PHASE.SEND_UNIT_TO_SEARCH, 30));
+            foreach (var (sector, next) in new[] { (new Vector3(-0.5f, 0.5f, 0f), TutorialManager.TUTORIAL_PHASE.NOTFOUND), (new Vector3(0.5f, 0.5f, 0f), TutorialManager.TUTORIAL_PHASE.OFF) })
+            {
+                game.SelectPolice(game.policeList[0]);
+                EngineHost.SetMouse(marker.transform.position + sector);
+                EngineHost.PressMouse(1);
+                Assert.True(runUntil(() => TutorialManager.instance.state == next, 30));
+            }
+            Assert.False(marker.reportInstance.eventScene.elements.ContainsKey("SEARCH"));
         }
 
         [Fact]

@@ -133,7 +133,7 @@ namespace UnityEngine
         /// <summary>
         /// Where the ray, from its origin on, first meets the box: the slab test on each axis.
         /// </summary>
-        private static bool Meets(Ray ray, Bounds box, out float distance)
+        internal static bool Meets(Ray ray, Bounds box, out float distance)
         {
             float[] origin = { ray.origin.x, ray.origin.y, ray.origin.z };
             float[] direction = { ray.direction.x, ray.direction.y, ray.direction.z };
@@ -206,13 +206,19 @@ namespace UnityEngine
 
         /// <summary>
         /// Each frame the collider that the pointer's ray from the main camera hits first gets
-        /// OnMouseOver.
+        /// OnMouseOver, and so does the 2D collider it hits first, as Unity casts for both.
         /// </summary>
         private static void MouseStep()
         {
             Camera camera = Camera.main;
-            Collider under = camera == null ? null : Physics.Nearest(camera.ScreenPointToRay(Input.mousePosition), out _);
-            if (under != null)
+            if (camera == null)
+            {
+                return;
+            }
+            Ray ray = camera.ScreenPointToRay(Input.mousePosition);
+            Collider2D under2D = roots.ToList().SelectMany(r => r.GetComponentsInChildren<Collider2D>(false))
+                .Where(c => c.enabled && Physics.Meets(ray, c.bounds, out _)).OrderBy(c => c.transform.position.z).FirstOrDefault();
+            foreach (Component under in new Component[] { Physics.Nearest(ray, out _), under2D }.Where(c => c != null))
             {
                 foreach (MonoBehaviour mb in under.GetComponents<MonoBehaviour>())
                 {
