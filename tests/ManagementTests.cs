@@ -384,20 +384,38 @@ namespace Tests
         [Fact]
         public void ClosingTheSummaryOfAFinishedCampaignCityOpensTheNextOne()
         {
+            CloseTheSummaryOfAMetTarget(CareerModes.CAMPAIGN);
+
+            Assert.False(PlayerProfileManager.profileInstance.campaign.levelList[1].locked);
+            Assert.Equal("Menu", Application.loadedLevelName);
+            Assert.Equal(LEManager.Get("popup.message.cityUnlocked"), PopUpText());
+        }
+
+        [Fact]
+        public void ClosingTheSummaryOfAMetSingleCityTargetShowsTheNextChapterAndStaysInTheCity()
+        {
+            CloseTheSummaryOfAMetTarget(CareerModes.SINGLECITY);
+
+            Assert.Equal("Game", Application.loadedLevelName);
+            Assert.True(Screen.gameObject.activeSelf);
+            Assert.Equal("Chapter 1", CreditsManager.instance.chapterText.text);
+            Assert.True(CreditsManager.instance.chapterPanel.activeSelf);
+            Assert.True(PlayerProfileManager.profileInstance.campaign.levelList[1].locked);
+        }
+
+        private void CloseTheSummaryOfAMetTarget(CareerModes mode)
+        {
             LevelData.isCareer = true;
-            LevelData.careerMode = CareerModes.CAMPAIGN;
+            LevelData.careerMode = mode;
             GameManager game = OpenGame();
             game.levelData.endCityAfterDuties = 1;
+            game.levelData.endConditions.efficiency = 0;
             StartDuty(game);
 
             game.endDuty();
             EngineHost.RunSeconds(0.5f);
             EngineHost.Click(game.dutySummary.closeButton.gameObject);
             EngineHost.RunSeconds(0.5f);
-
-            Assert.False(PlayerProfileManager.profileInstance.campaign.levelList[1].locked);
-            Assert.Equal("Menu", Application.loadedLevelName);
-            Assert.Equal(LEManager.Get("popup.message.cityUnlocked"), PopUpText());
         }
 
         [Fact]

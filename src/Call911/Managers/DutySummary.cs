@@ -49,7 +49,15 @@ namespace Call911.Managers
                 return;
             canCheckConditions = false;
             if (LevelData.isCareer && !GameManager.instance.checkIfFailure())
-                GameManager.instance.checkIfSuccess(cityDone);
+                GameManager.instance.checkIfSuccess(LevelData.careerMode == CareerModes.SINGLECITY ? chapterDone : cityDone);
+        }
+
+        /// <summary>
+        /// A single city goes on: the chapter it is now in shows its title over the management screen.
+        /// </summary>
+        private void chapterDone()
+        {
+            CreditsManager.instance.LoadChapterAnimation(GameManager.instance.levelData.globalStatistics.chapter, false);
         }
 
         /// <summary>
