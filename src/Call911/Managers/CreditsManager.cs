@@ -7,7 +7,8 @@ namespace Call911.Managers
     using UnityEngine.UI;
 
     /// <summary>
-    /// The chapter title card shown before a career chapter is played again.
+    /// The chapter title card: shown before a career chapter is played again, and when a single
+    /// city reaches its next chapter.
     /// </summary>
     public class CreditsManager : Singleton<CreditsManager>
     {

@@ -53,7 +53,8 @@ namespace Call911.Managers
         }
 
         /// <summary>
-        /// A single city goes on: the chapter it is now in shows its title over the management screen.
+        /// A single city goes on: the chapter it is now in shows its title over the management
+        /// screen.
         /// </summary>
         private void chapterDone()
         {
