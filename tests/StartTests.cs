@@ -103,6 +103,11 @@ namespace Tests
             Assert.True(camera.position.x > start.x && camera.position.y > start.y);
             EngineHost.RunSeconds(2f);
             Assert.Equal(new Vector3(1f, 1.7f, start.z), camera.position);
+
+            // Off the background the camera keeps its last aim.
+            EngineHost.SetMouse(new Vector3(50f, 50f, 0f));
+            EngineHost.RunSeconds(2f);
+            Assert.Equal(new Vector3(1f, 1.7f, start.z), camera.position);
         }
 
         [Fact]
