@@ -110,8 +110,10 @@ public class SquadPanel : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragH
                 }
             }
 
-            // Random.Range with ints excludes the upper bound, so men get "voice1" or "voice2".
-            pSquad.voiceId = pSquad.members[0].appearance.sex == "W" ? "voice3" : "voice" + UnityEngine.Random.Range(1, 3);
+            // Random.Range with ints excludes the upper bound, so men get "voice1" or "voice2". A
+            // squad whose members all went to injured keeps its voice.
+            if (pSquad.members.Count != 0)
+                pSquad.voiceId = pSquad.members[0].appearance.sex == "W" ? "voice3" : "voice" + UnityEngine.Random.Range(1, 3);
         }
     }
 

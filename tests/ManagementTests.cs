@@ -237,6 +237,24 @@ namespace Tests
         }
 
         [Fact]
+        public void ACrewSavedBelowFullHealthGoesToTheStaffWhenTheCityOpensAgain()
+        {
+            GameManager game = OpenGame();
+            int squadNo = Row("police").policeman.assignedTo.squadNo;
+            foreach (TeamMember member in Row("police").policeman.assignedTo.members)
+                member.fighter.healthPoints = 95f;
+            EngineHost.Click(GameObject.Find("UIRoot (Management)/Canvas/SaveButton"));
+
+            game = OpenGame();
+            PoliceSquad squad = game.levelData.squads.First(s => s.squadNo == squadNo);
+            Assert.Empty(squad.members);
+            Assert.Same(squad, squad.squadLabel.policeSquad);
+            Assert.Contains(game.levelData.unassignedPoliceman, m => m.fighter.healthPoints == 95f);
+            Assert.Equal(game.levelData.unassignedPoliceman.Count, Screen.staffGrid.GetComponentsInChildren<DragableTag>().Length);
+            Assert.NotEmpty(Screen.equipmentShop.GetComponentsInChildren<DragableTag>());
+        }
+
+        [Fact]
         public void ASquadCardDroppedOnAnotherTakesItsPlace()
         {
             GameManager game = OpenGame();
