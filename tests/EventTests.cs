@@ -307,6 +307,8 @@ namespace Tests
             Assert.False(UnitsTab.instance.tabController.hidden);
             UnitPanel[] offers = UnitsTab.instance.reinforcementsTab.GetComponentsInChildren<UnitPanel>();
             Assert.Equal(11, offers.Length);
+            // The van leaves less cash than any offer's upkeep.
+            game.levelData.cash = GameContent.instance.allTypeVehicle["ve_policevan"].upkeep + 10;
             int cash = game.levelData.cash;
             EngineHost.Click(offers[1].gameObject);
             Assert.Equal(LEManager.Get("popUp.reinforcements"), PopUpManager.instance.message.text);
@@ -316,6 +318,9 @@ namespace Tests
             EngineHost.Frame();
             Assert.Equal(cash - GameContent.instance.allTypeVehicle["ve_policevan"].upkeep, game.levelData.cash);
             Assert.False(PopUpManager.instance.popUp.activeSelf);
+            // Cash-priced offers are greyed out; the army's (the last), priced in reputation, is not.
+            Assert.False(offers[0].GetComponent<Button>().interactable);
+            Assert.True(offers[10].GetComponent<Button>().interactable);
 
             EngineHost.RunSeconds(3.5f);
             PoliceBase van = game.policeList.Last();

@@ -272,7 +272,7 @@ namespace Call911.GUI
         {
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             RaycastHit hit;
-            // If the ray hits nothing, no vehicle spawns even though it has already been paid for.
+            // If the ray hits nothing, no vehicle spawns and its price is given back.
             if (Physics.Raycast(ray, out hit))
             {
                 double tempLon = 0;
@@ -324,6 +324,16 @@ namespace Call911.GUI
                 GameManager.instance.gameEvents.RaiseOnPoliceSelect(null);
 
             }
+            else
+            {
+                PoliceVehicleType veh = GameContent.instance.getVehicleTypeById(vehicleID);
+                if (veh.type == "army")
+                    GameManager.instance.addReputation(-veh.upkeep, false);
+                else
+                    GameManager.instance.levelData.addCash(veh.upkeep);
+                canAffordForReinforcements();
+                GameManager.instance.infoPanel.UpdateInfoPanel();
+            }
         }
 
         internal void resetSelectedReinforce()
@@ -359,7 +369,9 @@ namespace Call911.GUI
         {
             for (int i = 0; i < activeReinforcements.Count; i++)
             {
-                canBuyReinforcement(activeReinforcements[i], reinforcementContainer.GetChild(i));
+                // Army panels are priced in reputation, so cash never greys them out.
+                if (activeReinforcements[i].type != "army")
+                    canBuyReinforcement(activeReinforcements[i], reinforcementContainer.GetChild(i));
             }
         }
 
