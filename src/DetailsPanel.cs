@@ -10,9 +10,9 @@ public class DetailsPanel : BaseWindow
     internal void configurePanel(ReportWindow dp)
     {
         GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
-        // The world transform is kept while reparenting, so local scale is reset below. Sibling
-        // index 1 places the panel just after the window's first child.
-        this.gameObject.transform.SetParent(dp.transform, true);
+        // The local transform is kept while reparenting, so the anchored position above holds in
+        // the window. Sibling index 1 places the panel just after the window's first child.
+        this.gameObject.transform.SetParent(dp.transform, false);
         this.gameObject.SetActive(true);
         this.transform.SetSiblingIndex(1);
         this.transform.localScale = new Vector3(1f, 1f, 1f);

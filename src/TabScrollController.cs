@@ -119,6 +119,8 @@ public class TabScrollController : MonoBehaviour
 			// sees all of them.
 			GameObject.Destroy(child.gameObject);
 		}
+		// The emptied list is no height, so the panels added next are the whole of it.
+		SetSize(this.container, new Vector2(container.rect.width, 0f));
 		this.thisWindow.anchoredPosition = startPos;
 		hidden = true;
 	}
@@ -136,7 +138,7 @@ public class TabScrollController : MonoBehaviour
 			// Reads vehicles[0], so the squad must have at least one vehicle.
 			pp.setForunit(squa.squadNo, squa.vehicles[0].ofType.type, squa.vehicles[0].ofType.iconSprite, squa.code, ((PoliceBase)blt), 0, 0, null);
 			pp.GetComponent<Button>().onClick.AddListener(pp.clicked);
-			pp.GetComponent<TooltipTrigger>().setTooltip(squa.vehicles[0].ofType.getName() + "\n" + LEManager.Get("management.vehiclelabel.speed").Replace("{1}", squa.vehicles[0].ofType.maxSpeed + "" + getSquadList(squa)));
+			pp.GetComponent<TooltipTrigger>().setTooltip(squa.vehicles[0].ofType.getName() + "\n" + LEManager.Get("management.vehiclelabel.speed").Replace("{1}", squa.vehicles[0].ofType.maxSpeed + "") + getSquadList(squa));
 		}
 		else if (blt.GetType() == typeof(ReportBase))
 		{
