@@ -20,7 +20,7 @@ public class PolicemanSlot : MonoBehaviour, IDropHandler {
 	/// and the new parent's scale would shrink or stretch the tag.
 	/// </summary>
 	public void OnDrop(PointerEventData eventData){
-		if (!item) {
+		if (!item && DragHandeler.instance.tagBeingDragged != null) {
 
 			DragHandeler.instance.tagBeingDragged.transform.SetParent (this.transform);
 			DragHandeler.instance.tagBeingDragged.transform.localScale = Vector3.one;

@@ -22,7 +22,7 @@ public class PolicemanSlotResources : MonoBehaviour, IDropHandler {
 	{
 
 
-		if (!item) {
+		if (!item && DragHandeler.instance.tagBeingDragged != null) {
 
 			DragHandeler.instance.tagBeingDragged.transform.SetParent (this.transform);
 

@@ -20,7 +20,7 @@ public class Slot : MonoBehaviour,IDropHandler
 		}
 	}
 	public virtual void OnDrop(PointerEventData eventData){
-		if (!item) {
+		if (!item && DragHandeler.instance.tagBeingDragged != null) {
 			DragHandeler.instance.tagBeingDragged.transform.SetParent (this.transform);
 		}
 		// Origin becomes the squad list even when the slot was full and the tag was not moved.

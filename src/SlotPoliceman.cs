@@ -17,7 +17,7 @@ public class SlotPoliceman : MonoBehaviour, IDropHandler
 	public void OnDrop(PointerEventData eventData){
 
 		// Only an empty slot takes the tag; Origin is set to the squad list either way.
-		if (!item) {
+		if (!item && DragHandeler.instance.tagBeingDragged != null) {
 		
 			DragHandeler.instance.tagBeingDragged.transform.SetParent(this.transform);
 
