@@ -272,7 +272,7 @@ namespace Call911.GUI
         {
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             RaycastHit hit;
-            // If the ray hits nothing, no vehicle spawns and its price is given back.
+            // If the ray hits nothing, no vehicle spawns even though it has already been paid for.
             if (Physics.Raycast(ray, out hit))
             {
                 double tempLon = 0;
@@ -323,16 +323,6 @@ namespace Call911.GUI
                 pbase.tellOnRadio("reinforcement", 3, true, string.Empty, true);
                 GameManager.instance.gameEvents.RaiseOnPoliceSelect(null);
 
-            }
-            else
-            {
-                PoliceVehicleType veh = GameContent.instance.getVehicleTypeById(vehicleID);
-                if (veh.type == "army")
-                    GameManager.instance.addReputation(-veh.upkeep, false);
-                else
-                    GameManager.instance.levelData.addCash(veh.upkeep);
-                canAffordForReinforcements();
-                GameManager.instance.infoPanel.UpdateInfoPanel();
             }
         }
 
