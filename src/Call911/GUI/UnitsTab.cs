@@ -359,7 +359,9 @@ namespace Call911.GUI
         {
             for (int i = 0; i < activeReinforcements.Count; i++)
             {
-                canBuyReinforcement(activeReinforcements[i], reinforcementContainer.GetChild(i));
+                // Army panels are priced in reputation, so cash never greys them out.
+                if (activeReinforcements[i].type != "army")
+                    canBuyReinforcement(activeReinforcements[i], reinforcementContainer.GetChild(i));
             }
         }
 
