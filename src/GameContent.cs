@@ -158,12 +158,13 @@ public class GameContent : Singleton<GameContent> {
 	}
 
 	public List<string> getAllGenerableOnceConversations() {
-		if (generableOnceConv == null) {
+		if (this.generableOnceConv == null) {
 			groupConversations();
 		}
 
-		// These ids are appended on every call rather than once, so repeated calls grow the list
-		// with duplicates.
+		// These ids go into a copy of the scanned list, so each call returns them once and what a
+		// caller removes from its list stays out of the others.
+		List<string> generableOnceConv = new List<string> (this.generableOnceConv);
 		generableOnceConv.Add ("89");
 		generableOnceConv.Add ("97");
 		generableOnceConv.Add ("81");
@@ -200,17 +201,18 @@ public class GameContent : Singleton<GameContent> {
 
 
 	/// <summary>
-	/// Like the one-time list, every call appends these ids again, and some ids are listed twice.
-	/// Duplicates raise their share in the returned list.
+	/// Like the one-time list, these ids go into a copy of the scanned list, and some ids are listed
+	/// twice. Duplicates raise their share in the returned list.
 	/// </summary>
 	public  List<string> getAllGenerableConversations() {
-		if (generableConv == null) {
+		if (this.generableConv == null) {
 			groupConversations();
 		}
 
  
 
 
+		List<string> generableConv = new List<string> (this.generableConv);
 		generableConv.Add (  "gen10");
 		generableConv.Add (  "gen10_3");
 		generableConv.Add (  "gen11");

@@ -6,7 +6,7 @@ using UnityEngine;
 public class LauncherDownloader : MonoBehaviour
 {
     #region Consts
-    private const string LAUNCHER_SETTINGS_CDN_URL = "http://launcher-cdn.example/launcher/911Operator.json";
+    private const string LAUNCHER_SETTINGS_CDN_URL = "https://launcher-cdn.example/launcher/911Operator.json";
 
     private const string STEAM_ID_FORMAT = "steamID";
     /// <summary>

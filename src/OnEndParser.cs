@@ -56,7 +56,7 @@ class OnEndParser
             {
                 // No panel is passed here. checkAction falls back to the report window's panel
                 // when one exists.
-                checkAction(prop, eventScene.reportInstance, null);
+                checkAction(prop, eventScene.reportInstance, null, caller);
             }
             catch (Exception e)
             {
@@ -83,7 +83,7 @@ class OnEndParser
         else if (caller != null)
         {
             elementId = caller.id;
-            caller.setParameter(prop);
+            caller.setParameter(prop.Substring(prop.IndexOf(".") + 1));
         }
         else
         {
@@ -95,7 +95,7 @@ class OnEndParser
     /// Branches are tried in order and mostly match by substring. The first one whose text appears
     /// wins. Anything containing a dot goes to executeSceneAction before "-&gt;" or "=" are tested.
     /// </summary>
-    private static void checkAction(string prop, ReportInstance ri, TalkDetailsPanel talkDetailsPanel)
+    private static void checkAction(string prop, ReportInstance ri, TalkDetailsPanel talkDetailsPanel, EventElement caller = null)
     {
         Debug.Log("exec action: " + prop);
 
@@ -130,7 +130,7 @@ class OnEndParser
         }
         else if (prop.Contains("."))
         {
-            executeSceneAction(prop, ri.eventScene);
+            executeSceneAction(prop, ri.eventScene, caller);
         }
         else if (prop.Contains("->"))
         {

@@ -56,16 +56,17 @@ public class RoadGraph : NavGraph {
             PointNode pn = nodes[wn.id];
             int num = 0;
 
-            // A null list is only logged; the foreach below then throws.
+            // A null list is logged and taken as empty, so the node stays without links.
             if (wn.neighbours == null)
             {
                 Debug.Log("null neighbours? " + wn.id);
+                wn.neighbours = new List<WayNeighbour>();
             }
-            // First pass counts valid links so the connection array has no empty slots; this pass
-            // does not skip null neighbours while the second does, so a null entry throws here.
+            // First pass counts valid links so the connection array has no empty slots; like the
+            // second pass it skips null neighbours.
             foreach (var n in wn.neighbours)
             {
-                if (n.to == null)
+                if (n == null || n.to == null)
                 {
                     Debug.Log("null to? ");
                     continue;

@@ -106,6 +106,19 @@ namespace Tests
         }
 
         [Fact]
+        public void RoadGraphSkipsAMissingNeighbourListOrNeighbour()
+        {
+            CityData city = openCity(Kapolei);
+            city.wayNodes[0].neighbours = null;
+            city.wayNodes[1].neighbours.Insert(0, null);
+            RoadGraph graph = new RoadGraph { cityData = city };
+
+            graph.Scan();
+            Assert.Empty(graph.nodes[0].connections);
+            Assert.Equal(city.wayNodes[1].neighbours.Skip(1).Select(n => graph.nodes[n.to.id]), graph.nodes[1].connections.Select(c => c.node));
+        }
+
+        [Fact]
         public void MoneyRulesPaySquadsAndWaitingStaffButNotRecruits()
         {
             openCity(Kapolei);

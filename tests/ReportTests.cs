@@ -289,6 +289,18 @@ namespace Tests
         }
 
         [Fact]
+        public void AnElementsEndActionsSetTheElementTheyNameAndWithALeadingDotTheElementItself()
+        {
+            EventScene scene = game.levelData.scenarioConversations.loadConversationByID("gen21").reportInstance.eventScene;
+            EventElement victim = scene.getElement("victim");
+            victim.actionOnEnd = "attacker.active=false;.active=false";
+
+            victim.executeActionsOnEnd();
+            Assert.False(scene.getElement("attacker").isActive);
+            Assert.False(victim.isActive);
+        }
+
+        [Fact]
         public void AnAggressiveCriminalStartsAFightThatEndsWhenHeIsHurt()
         {
             startDuty();

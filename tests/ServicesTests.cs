@@ -148,6 +148,21 @@ namespace Tests
         }
 
         [Fact]
+        public void TheGenerableCallListsHoldTheSameCallsHoweverOftenTheyAreAskedFor()
+        {
+            new GameObject("WorkShopTest").AddComponent<WorkShopTest>();
+            GameContent content = new GameObject("Content").AddComponent<GameContent>();
+            int once = content.getAllGenerableOnceConversations().Count;
+            int repeatable = content.getAllGenerableConversations().Count;
+
+            Assert.Equal(once, content.getAllGenerableOnceConversations().Count);
+            Assert.Equal(repeatable, content.getAllGenerableConversations().Count);
+            // A call one caller draws from its list stays a once-only call to the next.
+            content.getAllGenerableOnceConversations().Remove("89");
+            Assert.Contains("89", content.getAllGenerableOnceConversations());
+        }
+
+        [Fact]
         public void DlcBundleAssetsAreReadFromTheBundleFolderAndAMissingBundleIsNull()
         {
             AssetDLCManager manager = new GameObject("AssetDLCManager", typeof(AssetDLCManager)).GetComponent<AssetDLCManager>();
