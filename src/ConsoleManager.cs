@@ -531,10 +531,10 @@ public class ConsoleManager : Singleton<ConsoleManager>
 
         // Preferences are reloaded after the wipe. cityID is empty at this point, after cleanUp.
         Singleton<PreferencesEdit>.instance.loadPreferences();       
-        Singleton<GUIMenuManager>.instance.addListenerAndTitle("Menu.button.startTutorial");
         LevelData.isCareer = true;
         if (Singleton<GUIMenuManager>.instance)
         {
+            Singleton<GUIMenuManager>.instance.addListenerAndTitle("Menu.button.startTutorial");
             Singleton<GUIMenuManager>.instance.options.init();
             Singleton<GUIMenuManager>.instance.setTutorialToggle();
 

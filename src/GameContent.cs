@@ -64,7 +64,7 @@ public class GameContent : Singleton<GameContent> {
 
 	private void checkCallTypeInPath(string path, string id) {
 		Debug.Log ("checking call id :" + id + "at path: "+path);
-		XmlTextReader reader = new XmlTextReader (path + "/" + id + ".xml"); 
+		using XmlTextReader reader = new XmlTextReader (path + "/" + id + ".xml"); 
 		reader.XmlResolver = null;
 		// Only the first "conversation" element is read, and only its elementProperties attribute
 		// decides the call type.
@@ -425,7 +425,7 @@ public class GameContent : Singleton<GameContent> {
 		string value = null;
 		XmlReaderSettings settings = new XmlReaderSettings();
 		settings.IgnoreWhitespace = true;
-		XmlReader reader = XmlReader.Create (xmlPath, settings);
+		using XmlReader reader = XmlReader.Create (xmlPath, settings);
 		// Only "tag" elements inside the first "city" element are searched, using their k/v
 		// attribute pairs.
 		reader.ReadToFollowing ("city");

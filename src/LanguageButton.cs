@@ -74,7 +74,7 @@ public class LanguageButton : MonoBehaviour
 
                 // The containing folder's name is parsed as the workshop file id. A non-numeric
                 // name throws here.
-                var id = Convert.ToUInt32(new DirectoryInfo(Path.GetDirectoryName(filePath)).Name);
+                var id = Convert.ToUInt64(new DirectoryInfo(Path.GetDirectoryName(filePath)).Name);
 
                 var item = WorkShopTest.instance.CreateWorkshopItem(key, "Language", new List<string> { "Language" },
                     filePath, imagePath, false);

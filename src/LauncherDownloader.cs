@@ -109,7 +109,7 @@ public class LauncherDownloader : MonoBehaviour
             yield break;
         }
 
-        WWW www = new WWW(Launcher.ServerUrl(url));
+        using WWW www = new WWW(Launcher.ServerUrl(url));
 
         while (!www.isDone)
         {

@@ -32,7 +32,11 @@ public class PlayerProfile
 
     internal Achievement getAchivBId(string Id)
     {
-        // An id that matches no entry makes FindIndex return -1, and indexing with -1 throws.
+        // An id missing from a list kept from an older profile is added from the full list first.
+        if (!this.achievementList.Exists((Achievement item) => { return item.id == Id; }))
+        {
+            this.achievementList.Add(Singleton<AchievementManager>.instance.allAchievements[Id]);
+        }
         return this.achievementList[this.achievementList.FindIndex((Achievement item) => { return item.id == Id; })];
     }
     

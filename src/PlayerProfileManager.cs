@@ -114,7 +114,8 @@ public class PlayerProfileManager : Call911.General.Singleton<PlayerProfileManag
 
     /// <summary>
     /// A Stories save counts as complete when dutiesDone &gt;= endCityAfterDuties. A Career save
-    /// counts when reputation &gt;= reputationBorder. A missing file gives false.
+    /// counts when reputation &gt;= reputationBorder. A missing file, or a save missing one of
+    /// these values, gives false.
     /// </summary>
     private bool isPreviousCityCompleted(string path)
     {
@@ -125,15 +126,19 @@ public class PlayerProfileManager : Call911.General.Singleton<PlayerProfileManag
             // The rule is picked from the folder name in the path.
             if (path.Contains("Stories"))
             {
+                int dutiesDone, endCityAfterDuties;
                 open =
-                     int.Parse(getFromXML(path, "globalStatistics", "dutiesDone")) >=
-                     int.Parse(getFromXML(path, "endCityAfterDuties"));
+                     int.TryParse(getFromXML(path, "globalStatistics", "dutiesDone"), out dutiesDone) &&
+                     int.TryParse(getFromXML(path, "endCityAfterDuties"), out endCityAfterDuties) &&
+                     dutiesDone >= endCityAfterDuties;
             }
             else if (path.Contains("Career"))
             {
+                float reputation, reputationBorder;
                 open =
-                     float.Parse(getFromXML(path, "globalStatistics", "reputation"), System.Globalization.CultureInfo.InvariantCulture) >=
-                     float.Parse(getFromXML(path, "reputationBorder"), System.Globalization.CultureInfo.InvariantCulture);
+                     float.TryParse(getFromXML(path, "globalStatistics", "reputation"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out reputation) &&
+                     float.TryParse(getFromXML(path, "reputationBorder"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out reputationBorder) &&
+                     reputation >= reputationBorder;
             }
         }
         return open;
@@ -159,7 +164,7 @@ public class PlayerProfileManager : Call911.General.Singleton<PlayerProfileManag
     public object deserializeXML(string path, Type type) 
 	{
 		XmlSerializer reader = new XmlSerializer(type);
-	    FileStream file = new FileStream(path,FileMode.Open);
+	    using FileStream file = new FileStream(path,FileMode.Open);
 	    object obj = reader.Deserialize(System.Xml.XmlReader.Create(file));
         file.Close();
 	    return obj;
@@ -172,7 +177,7 @@ public class PlayerProfileManager : Call911.General.Singleton<PlayerProfileManag
     /// </summary>
     public string getFromXML(string path, string firstFollow, string secondFollow = null)
     {
-        System.Xml.XmlReader reader = System.Xml.XmlReader.Create(path);
+        using System.Xml.XmlReader reader = System.Xml.XmlReader.Create(path);
         reader.ReadToFollowing(firstFollow);
         if (secondFollow != null)
         {

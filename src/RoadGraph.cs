@@ -159,9 +159,8 @@ public class RoadGraph : NavGraph {
                 minNode = node;
             }
 
-            // With no constraint every node qualifies, so the last non-null node wins rather than
-            // the closest; minNode still holds the closest.
-            if (constraint == null || (dist < minConstDist && dist < maxDistSqr && constraint.Suitable(node)))
+            // With no constraint every node qualifies, so the constrained node is the closest one.
+            if (dist < minConstDist && dist < maxDistSqr && (constraint == null || constraint.Suitable(node)))
             {
                 minConstDist = dist;
                 minConstNode = node;

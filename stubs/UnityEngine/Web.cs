@@ -16,7 +16,7 @@ namespace UnityEngine
     /// Starts the download at once: http(s) in the background through HttpClient, file:// read
     /// from the local disk there and then. error is null on success, else a message (for HTTP, "404 Not Found").
     /// </summary>
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         private static readonly HttpClient client = new HttpClient();
         private readonly Task<byte[]> download;
@@ -84,6 +84,13 @@ namespace UnityEngine
         public AudioClip GetAudioClip(bool threeD)
         {
             return new AudioClip { name = Path.GetFileNameWithoutExtension(new Uri(url).AbsolutePath) };
+        }
+
+        /// <summary>
+        /// The engine frees the request's native memory here; the stand-in holds none.
+        /// </summary>
+        public void Dispose()
+        {
         }
     }
 
