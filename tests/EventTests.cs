@@ -168,6 +168,32 @@ namespace Tests
             Assert.True(runUntil(() => game.newCallButton.conversation != null && game.newCallButton.conversation.id == firstCall, 40));
         }
 
+        [Fact]
+        public void ABlastHurtsALoneCrewOnSiteAndASecondBlastHitsTheInjuredAgain()
+        {
+            openGame();
+            startDuty();
+            game.levelData.scenarioConversations.timeToNextCall = 1000;
+            EventScene scene = game.addReportByID("rep_beating").eventScene;
+            PoliceBase police = game.policeList.First(p => p.squad.vehicles[0].ofType.type == "police");
+            police.behaviour.GoToReport(scene.reportBase);
+            police.behaviour.stateOnsite.setActive();
+            scene.addSquad(police.squad);
+            List<TeamMember> crew = police.squad.members.ToList();
+            crew.ForEach(m => m.fighter.healthPoints = 40f);
+
+            scene.executeBombEffect();
+            Assert.All(crew, m => Assert.True(m.getHealthPoints() <= 30f));
+            Assert.Empty(police.squad.members);
+            Assert.All(crew, m => Assert.Single(game.levelData.unassignedPoliceman, m));
+
+            // The injured lie on the scene sharing the crew's health, so the next blast hits them.
+            var health = crew.Select(m => m.getHealthPoints()).ToList();
+            scene.executeBombEffect();
+            Assert.All(crew.Zip(health), c => Assert.True(c.First.getHealthPoints() <= c.Second - 10f));
+            Assert.All(crew, m => Assert.Single(game.levelData.unassignedPoliceman, m));
+        }
+
         [Theory]
         [InlineData("blizzard", "Audio/bg_blizzard", null)]
         [InlineData("concert", "Audio/bg_festival", "CONCERT")]

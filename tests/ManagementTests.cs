@@ -249,6 +249,22 @@ namespace Tests
         }
 
         [Fact]
+        public void ABoughtVehicleTakesANumberNoSquadHasAndASquadTakesVehiclesUpToItsTypesLimit()
+        {
+            GameManager game = OpenGame();
+            // A level's squads need not be listed in the order of their numbers.
+            game.levelData.squads.Reverse();
+            EngineHost.Click(Screen.vehicleShop.GetComponentInChildren<ShopLabel>().transform.Find("Buy").gameObject);
+            Assert.Equal(game.levelData.squads.Count, game.levelData.squads.Select(s => s.squadNo).Distinct().Count());
+
+            PoliceVehicleType pair = new PoliceVehicleType { id = "ve_pair", maxInTeam = 2 };
+            PoliceSquad squad = new PoliceSquad();
+            Assert.True(squad.assignVehicle(new PoliceVehicleInstance(pair)));
+            Assert.True(squad.assignVehicle(new PoliceVehicleInstance(pair)));
+            Assert.False(squad.assignVehicle(new PoliceVehicleInstance(pair)));
+        }
+
+        [Fact]
         public void DeploymentIsRefusedWithItsReasonUntilTheRosterIsValid()
         {
             GameManager game = OpenGame();

@@ -289,6 +289,28 @@ namespace Tests
         }
 
         [Fact]
+        public void AnOrderedMemberWorksOnWhatHeIsSentToAndLetsGoOfHisFormerTask()
+        {
+            startDuty();
+            EventScene scene = game.addReportByID("rep_beating").eventScene;
+            EventElement suspect = scene.getElement("criminal0");
+            Injuried bystander = new Injuried(scene);
+            scene.addElement("injured1", bystander);
+            TeamMember officer = unit("police").squad.members[0];
+            officer.getBehavior().initiate(scene);
+
+            officer.tryToResolve(bystander);
+            officer.getBehavior().iterate(1);
+            Assert.Equal(MemberBehavior.MemberState.WORKING, officer.getBehavior().state);
+            Assert.Same(bystander, officer.getBehavior().workTarget);
+
+            officer.tryToResolve(suspect);
+            Assert.Same(suspect, officer.getBehavior().workTarget);
+            Assert.Contains(officer, suspect.resolvers);
+            Assert.DoesNotContain(officer, bystander.resolvers);
+        }
+
+        [Fact]
         public void AnAggressiveCriminalStartsAFightThatEndsWhenHeIsHurt()
         {
             startDuty();

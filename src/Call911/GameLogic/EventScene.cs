@@ -141,8 +141,7 @@ namespace Call911.GameLogic
 			}
 			
 			
-			// Starts at index 1, so the first squad on site is never damaged by the blast.
-			for(int i=1;i<this.squadsOnSite.Count;i++)
+			for(int i=0;i<this.squadsOnSite.Count;i++)
 			{
 				//One defuser prevents damage to others
 				var sqmembers=new List<TeamMember>(squadsOnSite[i].members);

@@ -387,7 +387,8 @@ namespace Call911.GameLogic
         /// <summary>
         /// Handles a player order. While fighting, an order on a person only retargets the
         /// shooting. IsSubclassOf does not match EventPerson itself. Otherwise the order is
-        /// accepted only when both efficiency and priority are positive.
+        /// accepted only when both efficiency and priority are positive; it releases the former
+        /// target and sets a waiting member working, while a fighting member keeps fighting.
         /// </summary>
         internal void tryToResolve(EventElement eventElement)
         {
@@ -401,8 +402,12 @@ namespace Call911.GameLogic
             {
                 this.tellOnRadio("roger", 3, true);
 
+                if (this.workTarget != null)
+                    this.workTarget.stopResolveBy(this.member);
                 this.workTarget = eventElement;
                 this.workTarget.startResolveBy(this.member);
+                if (this.state == MemberState.WAITING)
+                    this.state = MemberState.WORKING;
             }
             else
             {

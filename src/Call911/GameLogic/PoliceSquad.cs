@@ -24,12 +24,10 @@ namespace Call911.GameLogic {
 		}
 
 		public PoliceSquad(LevelData ld) {
-		// Bumps num on each match in list order. For example, squads numbered 1, 2 and 3 give 4.
+		// The lowest number that no squad has. For example, squads numbered 3, 1 and 2 give 4.
 		int num = 1;
-			foreach (PoliceSquad item in ld.squads) {
-				if (item.squadNo == num) {
-					num++;
-				}
+			while (ld.squads.Exists(item => item.squadNo == num)) {
+				num++;
 			}
 			base.squadNo = num;
 			// Random.Range excludes its upper bound, so this gives "voice1" or "voice2". "voice3"
@@ -38,7 +36,7 @@ namespace Call911.GameLogic {
 		}
 
 		public bool assignVehicle(PoliceVehicleInstance vehicle) {
-			if ((vehicles.Count > 0 && vehicles [0].ofType.maxInTeam < vehicles.Count && vehicles [0].ofType == vehicle.ofType) || vehicles.Count == 0) {
+			if ((vehicles.Count > 0 && vehicles.Count < vehicles [0].ofType.maxInTeam && vehicles [0].ofType == vehicle.ofType) || vehicles.Count == 0) {
 				base.vehicles.Add (vehicle);
 				vehicle.assignedTo = this;
 				return true;

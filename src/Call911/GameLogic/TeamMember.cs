@@ -187,12 +187,13 @@ namespace Call911.GameLogic
 		}
 
         /// <summary>
-        /// Returning early when the squad no longer lists this member makes a repeated report do
-        /// nothing. That check must come before unassignThis, which clears assignedTo.
+        /// Returning early when the member has no squad any more, or the squad no longer lists
+        /// it, makes a repeated report do nothing. That check must come before unassignThis,
+        /// which clears assignedTo.
         /// </summary>
         private void makeInjuried()
         {            
-            if (!assignedTo.members.Contains(this))
+            if (assignedTo == null || !assignedTo.members.Contains(this))
             {
                 Debug.LogWarning("Not assigned anymore - not doing");                
                 return;
@@ -232,6 +233,7 @@ namespace Call911.GameLogic
             if (behavior ==null)
 		    {
                 Debug.LogError("NULL BEHAVIOR!");
+                behavior = new MemberBehavior();
                 behavior.member = this;
 		    }
 
