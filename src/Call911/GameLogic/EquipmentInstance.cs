@@ -36,10 +36,9 @@ namespace Call911.GameLogic
             {
                 this.ofType = GameContent.instance.getEquipmentTypeById(this.ofTypeId);
             }
-            // Reloads the sprite on every call. Resources.Load returns null when no sprite exists
+            // The shared type reloads its sprite and keeps its default icon when none exists
             // under the id.
-            ofType.icon = Resources.Load<Sprite>("Icons/Equipment/" + ofType.id);
-            return ofType.icon;
+            return ofType.getSprite();
         }
 
         /// <summary>

@@ -66,9 +66,11 @@ namespace Call911.GameLogic
 
         public override Sprite getSprite()
         {
-            // Reloads without the default fallback, so this can replace the constructor's default
-            // icon with null.
-            this.icon = Resources.Load<Sprite>("Icons/Equipment/" + id);
+            // Reloads the sprite named after the id; without one, the icon set before (the
+            // constructor's default) stays.
+            Sprite sprite = Resources.Load<Sprite>("Icons/Equipment/" + id);
+            if (sprite != null)
+                this.icon = sprite;
             return icon;
         }
 

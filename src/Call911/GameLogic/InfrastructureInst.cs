@@ -36,8 +36,7 @@ namespace Call911.GameLogic
 			if(ofType==null)
 				this.ofType = GameContent.instance.getInfastructureTypeById(this.ofTypeId);
 
-			ofType.icon = Resources.Load<Sprite>("Icons/Objects/"+this.ofTypeId);
-			return ofType.icon;
+			return ofType.getSprite();
 		}
 	}
 

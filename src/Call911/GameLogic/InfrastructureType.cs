@@ -88,7 +88,10 @@ namespace Call911.GameLogic
 		
 		public override Sprite getSprite()
 		{
-			icon = Resources.Load<Sprite>("Icons/Objects/"+this.ofTypeId);
+			// Without a sprite named after the id, the icon set by the constructor stays.
+			Sprite sprite = Resources.Load<Sprite>("Icons/Objects/"+this.ofTypeId);
+			if(sprite!=null)
+				icon = sprite;
 			return icon;
 		}
 

@@ -668,7 +668,7 @@ namespace Call911.GameLogic
                 ld.scenarioConversations.conversationsSpec.Add(new ConversationSpec("gen10", 0, 0, new List<string> { "wheny", "injured0", "cars1", "cars2", "injuriesa1", "whoi", "whoduno" }));
                 ld.scenarioConversations.conversationsSpec.Add(new ConversationSpec("gen11_2", 0, 1, new List<string> { "2b", "wheny", "injured1", "injured2", "way3", "weapon1" }));
                 ld.scenarioConversations.conversationsSpec.Add(new ConversationSpec("ksold3", 0, 2));
-                ld.scenarioConversations.conversationsSpec.Add(new ConversationSpec("gen13", 0, 3, new List<string> { "breathyes", " drunkyes", " blockn", " breathsmell", " breathy", " cprno" }));
+                ld.scenarioConversations.conversationsSpec.Add(new ConversationSpec("gen13", 0, 3, new List<string> { "breathyes", "drunkyes", "blockn", "breathsmell", "breathy", "cprno" }));
                 ld.scenarioConversations.conversationsSpec.Add(new ConversationSpec("gen14", 0, 4, new List<string> { "w2", "w3", "ex1" }));
                 ld.scenarioConversations.conversationsSpec.Add(new ConversationSpec("gen16", 1, 0, new List<string> { "now", "idk", "nolegal", "asshole", "noelse", "yesyes", "gta" }));
                 ld.scenarioConversations.conversationsSpec.Add(new ConversationSpec("gen20", 1, 1, new List<string> { "garbage", "room", "nocar", "sbig", "burnout" }));

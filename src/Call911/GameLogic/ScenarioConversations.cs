@@ -325,8 +325,8 @@ namespace Call911.GameLogic {
 				{
 					mode = FileMode.Append;
 				}
-				FileStream txt = new FileStream(topath, mode, FileAccess.Write);
-				StreamWriter writer = new StreamWriter(txt);
+				using FileStream txt = new FileStream(topath, mode, FileAccess.Write);
+				using StreamWriter writer = new StreamWriter(txt);
 				if (!append)
 				{
 					writer.WriteLine("{");
@@ -680,8 +680,8 @@ namespace Call911.GameLogic {
 			
 	        UnityEngine.Debug.LogWarning("Error code - " + errcode);
 	        // Only the workshop and DLC attempts set errcode; a custom or bundled read that throws
-	        // is just logged.
-	        if (errcode == string.Empty)
+	        // is just logged, and an id found in no source gives null.
+	        if (errcode == string.Empty && allConversationsXML.ContainsKey(id))
 	        {
 	            var conv = loadConversationNew(allConversationsXML[id], deactivatedIDs);
 				UnityEngine.Debug.Log("Loading conversation id: " + id + " t: " + (Time.realtimeSinceStartup - tloadstartstamp));

@@ -107,6 +107,9 @@ namespace Call911.GameLogic {
 			// if that squad is on its way somewhere.
 			while (GameManager.instance.timeLeft > 0f) {
 				yield return waitByGameplayTime (30f);
+				// No squad can get stuck when none drives a vehicle slowed by snow.
+				if (blockableSquad.Count == 0)
+					continue;
 				int teamIndex = UnityEngine.Random.Range (0, blockableSquad.Count);
 				PoliceBehaviourComponent randomBlockableSquad = blockableSquad [teamIndex].GetComponent <PoliceBehaviourComponent> ();
 				if (randomBlockableSquad.getState () == randomBlockableSquad.stateOnway) {
