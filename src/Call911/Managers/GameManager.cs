@@ -76,7 +76,7 @@ namespace Call911.Managers
             {
                 // Difficulty is a float, and expert is exactly 4. Anywhere expert applies, pausing
                 // is blocked and overtime pay is doubled.
-                return (double)this.levelData.difficulty == 4.0;
+                return this.levelData.difficulty == 4.0;
             }
         }
 
@@ -85,7 +85,7 @@ namespace Call911.Managers
             GoogleAnalyticsV3.getInstance().LogEvent("GAME", "STARTED", Preferences.cityID, 0L);
             this.dutyUI.gameObject.SetActive(false);
             this.managementUI.gameObject.SetActive(true);
-            ((Camera) Camera.main).GetComponent<Blur>().enabled = true;
+            Camera.main.GetComponent<Blur>().enabled = true;
             this.reportGenerator = new ReportsGenerator();
             if (!Preferences.showTutorial)
                 return;
@@ -96,9 +96,9 @@ namespace Call911.Managers
         /// Loads a scenario conversation by its id and passes it to the new-call button. With
         /// forcereload, the load runs again even if the conversation was loaded before.
         /// </summary>
-        internal void startCall(string v, bool forcereload = false)
+        internal void startCall(string conversationId, bool forcereload = false)
         {
-            Singleton<GameManager>.instance.newCallButton.newCall(this.levelData.scenarioConversations.loadConversationByID(v, null, forcereload));
+            Singleton<GameManager>.instance.newCallButton.newCall(this.levelData.scenarioConversations.loadConversationByID(conversationId, null, forcereload));
         }
 
         private void setForLevelData(LevelData ld)
@@ -165,33 +165,33 @@ namespace Call911.Managers
                 yield break;
             // Paths left over from the last shift are removed before any check runs, so they go
             // even when the deployment is refused.
-            foreach (Transform child in (Transform) this.map.PathsNode)
-                UnityEngine.Object.Destroy((UnityEngine.Object) child.gameObject);
+            foreach (Transform child in this.map.PathsNode)
+                UnityEngine.Object.Destroy(child.gameObject);
             // Each check stops deployment with its own message. A valid roster has at least one
             // squad, valid teams, and at least one police, one medical and one fire vehicle.
             if (levelData.squads.Count == 0)
             {
-                PopUpManager.instance.displayPopUp(LEManager.Get("popup.message.no_team"), (UnityAction)null);
+                PopUpManager.instance.displayPopUp(LEManager.Get("popup.message.no_team"), null);
                 yield break;
             }
             else if (!ManagmentManager.instance.validateTeams())
             {
-                PopUpManager.instance.displayPopUp(LEManager.Get("popup.message.invalidTeams"), (UnityAction) null);
+                PopUpManager.instance.displayPopUp(LEManager.Get("popup.message.invalidTeams"), null);
                 yield break;
             }
             else if (getSpecificTeamCount("police", levelData.squads.ToArray()) < 1)
             {
-                PopUpManager.instance.displayPopUp(LEManager.Get("pol.team.valid"), (UnityAction) null);
+                PopUpManager.instance.displayPopUp(LEManager.Get("pol.team.valid"), null);
                 yield break;
             }
             else if (getSpecificTeamCount("medical", levelData.squads.ToArray()) < 1)
             {
-                PopUpManager.instance.displayPopUp(LEManager.Get("med.team.valid"), (UnityAction) null);
+                PopUpManager.instance.displayPopUp(LEManager.Get("med.team.valid"), null);
                 yield break;
             }
             else if (getSpecificTeamCount("fire", levelData.squads.ToArray()) < 1)
             {
-                PopUpManager.instance.displayPopUp(LEManager.Get("fire.team.valid"), (UnityAction) null);
+                PopUpManager.instance.displayPopUp(LEManager.Get("fire.team.valid"), null);
                 yield break;
             }
             else if (levelData.scenarioConversations.conversations.Count == 0 && levelData.answerCalls)
@@ -210,10 +210,10 @@ namespace Call911.Managers
                         // The first callback closes the warning; closingWarning is expected to
                         // clear warningBeforeStart. The second callback cancels, which stops the
                         // loop below and ends deployment.
-                        PopUpManager.instance.displayPopUp(LEManager.Get(this.levelData.scenarioEventid + ".desc"), (UnityAction) (() =>
+                        PopUpManager.instance.displayPopUp(LEManager.Get(this.levelData.scenarioEventid + ".desc"), () =>
                        {
                            StartCoroutine(this.levelData.scenarioEvent.closingWarning());
-                       }), (UnityAction) (() => canStartDeployment = false));
+                       }, () => canStartDeployment = false);
                         // The loader is hidden so the warning pop-up can be used while the
                         // coroutine waits.
                         TipManager.instance.loader.SetActive(false);
@@ -221,7 +221,7 @@ namespace Call911.Managers
                         {
                             if (!canStartDeployment)
                                 yield break;
-                            yield return (object) null;
+                            yield return null;
                         }
                         
                     }
@@ -243,7 +243,7 @@ namespace Call911.Managers
                 levelData.scenario = new Scenario();
             newCallButton.hideIndicator();
             newReportPanel.GetComponent<Animator>().Play("Hidden");
-            ((Camera) Camera.main).GetComponent<Blur>().enabled = false;
+            Camera.main.GetComponent<Blur>().enabled = false;
             // Deployment runs at ten times speed with buttons unlocked. startDuty then drops this
             // to 1x.
             SetTimeSpeedMx(10f, false);
@@ -301,13 +301,13 @@ namespace Call911.Managers
             // Each squad records where its map unit was left as its assigned place, stored as
             // lat/lon. Matching is by squadNo. A squad with no unit, such as one skipped in a
             // blizzard, keeps its old value.
-            for (int index1 = 0; index1 < this.levelData.squads.Count; ++index1)
+            for (int i = 0; i < this.levelData.squads.Count; ++i)
             {
-                for (int index2 = 0; index2 < this.policeList.Count; ++index2)
+                for (int j = 0; j < this.policeList.Count; ++j)
                 {
-                    if (this.levelData.squads[index1].squadNo == this.policeList[index2].squad.squadNo)
+                    if (this.levelData.squads[i].squadNo == this.policeList[j].squad.squadNo)
                     {
-                        this.levelData.squads[index1].assignedToPlace = VectToLatLon(this.policeList[index2].transform.localPosition.x, this.policeList[index2].transform.localPosition.y);
+                        this.levelData.squads[i].assignedToPlace = VectToLatLon(this.policeList[j].transform.localPosition.x, this.policeList[j].transform.localPosition.y);
                         break;
                     }
                 }
@@ -346,7 +346,7 @@ namespace Call911.Managers
                 // The clock follows game speed, so at 0x it stops and at 4x it runs four times as
                 // fast.
                 timeLeft -= getGameTimeDelta();
-                if ((double)this.timeLeft <= 0.0)
+                if (this.timeLeft <= 0.0)
                 {
                     this.timeLeft = 0.0f;
                     // Once time is up, the shift ends only with no open reports, no call in
@@ -372,7 +372,7 @@ namespace Call911.Managers
                 // true for any value, so the 30-second cutoff near the end of the shift never
                 // takes effect.
                 if (!TutorialManager.instance.isRolling()
-                && this.timeLeft > 0.0 && (this.levelData.difficulty < 3.0 || (double)this.levelData.difficulty > 2.0 && (double)this.timeLeft > 30.0))
+                && this.timeLeft > 0.0 && (this.levelData.difficulty < 3.0 || this.levelData.difficulty > 2.0 && this.timeLeft > 30.0))
                         this.levelData.scenarioConversations.checkConversation();
 
                 // The report list is copied first because iterate can resolve or fail a report,
@@ -408,7 +408,7 @@ namespace Call911.Managers
                     if (DisplayedReport != null  && !DisplayedReport.isRollingConversation())
                         hideDisplayed();
                     else if (SelectedPoliceTeam != null)
-                        this.gameEvents.RaiseOnPoliceSelect((PoliceBase)null);
+                        this.gameEvents.RaiseOnPoliceSelect(null);
                     else if (!this.gamePaused)
                         this.QuitDuty();
                 }
@@ -429,7 +429,7 @@ namespace Call911.Managers
             {
                 // Outside duty, Escape first closes the summary. Only after that does it offer to
                 // quit to the menu.
-                if (((Component)this.dutySummary).gameObject.activeSelf)
+                if (this.dutySummary.gameObject.activeSelf)
                     this.dutySummary.hideSummary();
                 else this.QuitManagement();
             }
@@ -441,24 +441,24 @@ namespace Call911.Managers
         /// </summary>
         private void selectNextUnit()
         {
-            for (int index = 0; index < this.policeList.Count; ++index)
+            for (int i = 0; i < this.policeList.Count; ++i)
             {
-                if (this.policeList[index] == this.SelectedPoliceTeam)
+                if (this.policeList[i] == this.SelectedPoliceTeam)
                 {
-                    int num = index + 1;
-                    if (num >= this.policeList.Count)
-                        num = 0;
+                    int next = i + 1;
+                    if (next >= this.policeList.Count)
+                        next = 0;
                     // Units whose PressGesture is off are show-only and cannot be selected. In
                     // that case selection moves to the unit after the last disabled one, and wraps
                     // to 0 if that index runs past the end.
-                    if (!this.policeList[num].transform.GetChild(0).GetComponentInChildren<PressGesture>().enabled)
+                    if (!this.policeList[next].transform.GetChild(0).GetComponentInChildren<PressGesture>().enabled)
                     {
-                        num = this.policeList.FindLastIndex((Predicate<PoliceBase>) (x => !x.transform.GetChild(0).GetComponentInChildren<PressGesture>().enabled)) + 1;
-                        if (num >= this.policeList.Count)
-                            num = 0;
+                        next = this.policeList.FindLastIndex(x => !x.transform.GetChild(0).GetComponentInChildren<PressGesture>().enabled) + 1;
+                        if (next >= this.policeList.Count)
+                            next = 0;
                     }
-                    this.gameEvents.RaiseOnPoliceSelect(this.policeList[num]);
-                    this.gameEvents.RaiseOnPoliceSelect(this.policeList[num]);
+                    this.gameEvents.RaiseOnPoliceSelect(this.policeList[next]);
+                    this.gameEvents.RaiseOnPoliceSelect(this.policeList[next]);
                     break;
                 }
             }
@@ -469,7 +469,7 @@ namespace Call911.Managers
             if (this.DisplayedReport == null)
                 return;
             DisplayedReport.hideReportWindow();
-            DisplayedReport = (ReportInstance) null;
+            DisplayedReport = null;
         }
 
         internal void removeFromQueue(ReportInstance reportInstance)
@@ -513,7 +513,7 @@ namespace Call911.Managers
             foreach (PoliceBase policeBase in this.policeList)
                 policeBase.GetComponent<PoliceVisual>().showStatus(this.allDisplayed);
             foreach (ObjectBase infastructure in this.infastructureList)
-                ((Component)infastructure.pin).gameObject.SetActive(this.allDisplayed);
+                infastructure.pin.gameObject.SetActive(this.allDisplayed);
         }
 
 
@@ -522,7 +522,7 @@ namespace Call911.Managers
             Debug.Log("GameManager InitializeSingleton");
             SubscribeToEvents(this.gameEvents);
             // Makes sure an AssetDLCManager exists in the scene and creates one if none is found.
-            if(!(bool)(UnityEngine.Object)FindObjectOfType<AssetDLCManager>())
+            if(!FindObjectOfType<AssetDLCManager>())
                 new GameObject("AssetDLCManager", typeof(AssetDLCManager));
         }
 
@@ -574,11 +574,11 @@ namespace Call911.Managers
 
             // The running scenario event moves to its next duty only while dutyNo has not passed
             // the last listed duty, and never during the tutorial.
-            EventLog tmp = levelData.eventsLog.Find(x => x.id == this.levelData.scenarioEventid);
-            if (tmp != null &&
-                ScenarioEvent.getEventByID(tmp.id).duties.Last() >= tmp.dutyNo
+            EventLog runningEvent = levelData.eventsLog.Find(x => x.id == this.levelData.scenarioEventid);
+            if (runningEvent != null &&
+                ScenarioEvent.getEventByID(runningEvent.id).duties.Last() >= runningEvent.dutyNo
                 && !TutorialManager.instance.tutorialBegan)//avoid hurting tutorial
-                tmp.dutyNo++;
+                runningEvent.dutyNo++;
 
 
             // dutiesDone goes up before the efficiency log and the shop and end checks that read
@@ -703,7 +703,7 @@ namespace Call911.Managers
             }
 
             dutyUI.gameObject.SetActive(false);
-            ((Camera) Camera.main).GetComponent<Blur>().enabled = true;
+            Camera.main.GetComponent<Blur>().enabled = true;
             Singleton<ManagmentManager>.instance.gameObject.SetActive(true);
             // Shop unlocks are checked before fillScreen, so the management screen shows the new
             // items straight away.
@@ -825,19 +825,18 @@ namespace Call911.Managers
             //meritorious award
             AchievementManager.instance.setAchievementStat("stat_dutiesDone", 1, "achiv_meritorius");
             //Valor award for succeeding 3 duties in row whitout innocent criminal deaths
-            bool efficientDuty = false;
-                // Any removed report with a final opinion of -3 or below breaks the streak, even
-                // though the flag is named efficientDuty. The streak also needs zero deaths across
-                // all duties, not just this one.
+            bool badOpinionFound = false;
+                // Any removed report with a final opinion of -3 or below breaks the streak. The
+                // streak also needs zero deaths across all duties, not just this one.
                 foreach (ReportInstance report in levelData.statistics.removedReports)
                 {
                     if (report.finalOpinion <= -3.0f)
                     {
-                        efficientDuty = true;
+                        badOpinionFound = true;
                         break;
                     }
                 }
-            if (!efficientDuty && levelData.globalStatistics.death == 0)
+            if (!badOpinionFound && levelData.globalStatistics.death == 0)
             {
                 levelData.succeedDutyInRow++;
                 // The achievement fires only when the streak is exactly 3. Longer streaks do not
@@ -886,10 +885,10 @@ namespace Call911.Managers
                 policeBase.GetComponent<PoliceVisual>().UnSubscribeFromEvents(this.gameEvents);
                 Singleton<PrefabsDatabase>.instance.Despawn(policeBase.gameObject);
             }
-            foreach (Transform child in (Transform)this.map.OtherNode)
-                Destroy((UnityEngine.Object)child.gameObject);
-            foreach (Transform child in (Transform)this.map.PathsNode)
-                Destroy((UnityEngine.Object)child.gameObject);
+            foreach (Transform child in this.map.OtherNode)
+                Destroy(child.gameObject);
+            foreach (Transform child in this.map.PathsNode)
+                Destroy(child.gameObject);
             foreach (ReportBase reportBase in this.reportList)
                 Singleton<PrefabsDatabase>.instance.Despawn(reportBase.gameObject);
             Singleton<UnitsTab>.instance.clearReinforcements();
@@ -907,9 +906,8 @@ namespace Call911.Managers
 
         public void QuitDuty()
         {
-            var sp = timeSpeed;
             // During a conversation the speed is 0.2 after resuming, whatever it was before.
-            float gameSpeed = isRollingConversation() ? 0.2f : sp;
+            float gameSpeed = isRollingConversation() ? 0.2f : timeSpeed;
             // The speed is set to 0 before gamePaused goes true, because SetTimeSpeedMx does
             // nothing once paused.
             SetTimeSpeedMx(0f, isRollingConversation());
@@ -920,12 +918,12 @@ namespace Call911.Managers
             }
             else
             {
-                string mess;
+                string message;
                 if (TutorialManager.instance.searchTutorialEnabled)
-                    mess = LEManager.Get("tutorial.SURESKIP").Split('?')[0]+"?";
+                    message = LEManager.Get("tutorial.SURESKIP").Split('?')[0]+"?";
                 else
-                    mess = LEManager.Get("tutorial.SURESKIP");
-                PopUpManager.instance.displayPopUp(mess, () => TurnOffTutorial(gameSpeed), () => UnPauseGame(gameSpeed));
+                    message = LEManager.Get("tutorial.SURESKIP");
+                PopUpManager.instance.displayPopUp(message, () => TurnOffTutorial(gameSpeed), () => UnPauseGame(gameSpeed));
             }
         }
 
@@ -987,7 +985,7 @@ namespace Call911.Managers
                 // down to 0. The clock widget carries out the change.
                 if (getTimeMultiplexer() == 0f)
                     topPanel.clock.changeTimeRequest(0.2f);
-                else if ((double)getTimeMultiplexer() == 0.2f)
+                else if (getTimeMultiplexer() == 0.2f)
                     topPanel.clock.changeTimeRequest(1f);
                 else if (getTimeMultiplexer() == 1f)
                     topPanel.clock.changeTimeRequest(2f);
@@ -1066,10 +1064,10 @@ namespace Call911.Managers
             }
         }
 
-        public void changeActiveSearchState(bool v)
+        public void changeActiveSearchState(bool visible)
         {
-            foreach (var cmp in this.activeSearchRep.searchAreaPanel.GetComponentsInChildren<Image>())
-                cmp.enabled = v;
+            foreach (var image in this.activeSearchRep.searchAreaPanel.GetComponentsInChildren<Image>())
+                image.enabled = visible;
         }
 
         public void newCallFailed(Conversation c)
@@ -1149,12 +1147,12 @@ namespace Call911.Managers
 
         public void SubscribeToEvents(GameEvents events)
         {
-            events.OnPoliceSelect += new GameEvents.PoliceDelegate(this.SelectPolice);
+            events.OnPoliceSelect += this.SelectPolice;
         }
 
         public void UnSubscribeFromEvents(GameEvents events)
         {
-            events.OnPoliceSelect -= new GameEvents.PoliceDelegate(this.SelectPolice);
+            events.OnPoliceSelect -= this.SelectPolice;
         }
 
         public void SelectPolice(PoliceBase police)
@@ -1172,27 +1170,27 @@ namespace Call911.Managers
             if(TutorialManager.instance.state == TutorialManager.TUTORIAL_PHASE.SEND_UNIT_TO_SEARCH || TutorialManager.instance.state == TutorialManager.TUTORIAL_PHASE.NOTFOUND || TutorialManager.instance.state == TutorialManager.TUTORIAL_PHASE.CLEAR)
                 TutorialManager.instance.unitToSearch = police;
 
-            if ((bool)((UnityEngine.Object)police))
+            if (police)
                 police.selectThis();
         }
 
 
         public PoliceBase CreatePoliceBase(PoliceSquad ps, bool interactable = true, bool reinforcements = false)
         {
-            var OBJ = Singleton<PrefabsDatabase>.instance.Spawn("PoliceBase");
-            if ((UnityEngine.Object) this.map)
-                OBJ.transform.SetParent((Transform) this.map.PoliceNode);
+            var unitObject = Singleton<PrefabsDatabase>.instance.Spawn("PoliceBase");
+            if (this.map)
+                unitObject.transform.SetParent(this.map.PoliceNode);
 
             if (ps.vehicles[0].ofType.terrain == "air")
             {
-                OBJ.AddComponent<AirFollower>();
+                unitObject.AddComponent<AirFollower>();
             }
             else
             {
-                OBJ.AddComponent<GroundFollower>();
+                unitObject.AddComponent<GroundFollower>();
             }
-            this.InitializeObject(OBJ);
-            var component = OBJ.GetComponent<PoliceBase>();
+            this.InitializeObject(unitObject);
+            var component = unitObject.GetComponent<PoliceBase>();
             component.squad = ps;
             component.Follower.maxSpeed = ps.getMaxSpeed() / SPEED_DIVIDOR;
             // Speed and acceleration are scaled down by SPEED_DIVIDOR. Acceleration also grows
@@ -1202,38 +1200,38 @@ namespace Call911.Managers
             ps.uiElement = (object) component;
 
             ps.vehicles[0].ofType.iconSpriteBlack = Resources.Load<Sprite>("Icons/Teams/" + ps.vehicles[0].ofType.icon);
-            Image image = ((Component)component).GetComponent<PoliceVisual>().icon;
+            Image image = component.GetComponent<PoliceVisual>().icon;
             image.sprite = ps.vehicles[0].ofType.iconSpriteBlack;
-            ((Graphic)((Component)component).GetComponent<PoliceVisual>().pin).color = UnitsColors.instance.getColor(ps.vehicles[0].ofType.type);
+            component.GetComponent<PoliceVisual>().pin.color = UnitsColors.instance.getColor(ps.vehicles[0].ofType.type);
 
-            var seatsTransform = ((Component) component).GetComponent<PoliceVisual>().seatsTransform;
+            var seatsTransform = component.GetComponent<PoliceVisual>().seatsTransform;
             if (ps.vehicles[0].ofType.type == "police")
             {
                 // Seats follow capacity: police vehicles get one per criminal they can carry and
                 // medical ones get one per injured person. Other types get none.
                 for (int i = 0; i < ps.getMaxCriminals(); i++)
                 {
-                    ((Component) component).GetComponent<PoliceVisual>().addSeat(seatsTransform, image.color);
+                    component.GetComponent<PoliceVisual>().addSeat(seatsTransform, image.color);
                 }
             }
             if (ps.vehicles[0].ofType.type == "medical")
             {
                 for (int i = 0; i < ps.getMaxInjuried(); i++)
                 {
-                    ((Component) component).GetComponent<PoliceVisual>().addSeat(seatsTransform, image.color);
+                    component.GetComponent<PoliceVisual>().addSeat(seatsTransform, image.color);
                 }
             }
             // Reinforcements skip the default location; the caller positions them.
             if(!reinforcements)
                 component.setDefaultLocation();
 
-            component.behaviour = ((Component) component).GetComponent<PoliceBehaviourComponent>();
-            if ((bool) ((UnityEngine.Object) component))
+            component.behaviour = component.GetComponent<PoliceBehaviourComponent>();
+            if (component)
                 this.policeList.Add(component);
             if (interactable)
                 UnitsTab.instance.tabController.addPanels("UnitPanel", component);
             else
-                (((Component)(((Component) component).transform.GetChild(0))).GetComponentInChildren<PressGesture>()).enabled = false; //show only - loses ability to select
+                component.transform.GetChild(0).GetComponentInChildren<PressGesture>().enabled = false; //show only - loses ability to select
             ps.reinforcements = reinforcements;
             
             CameraWork.instance.setObjectScale(component.transform);
@@ -1247,35 +1245,35 @@ namespace Call911.Managers
                 place = "fire_station";
             if (police.squad.vehicles[0].ofType.type == "medical")
                 place = "hospital";
-            var pl = cityData.POIs[place];
+            var stations = cityData.POIs[place];
             // Falls back to police stations when the city has none of the needed type. It tries up
             // to 10 more picks to avoid stations with an empty name.
-            if(pl.Count == 0)
-                pl = cityData.POIs["police"];
-            var randomStation = pl[UnityEngine.Random.Range(0,pl.Count)];
+            if(stations.Count == 0)
+                stations = cityData.POIs["police"];
+            var randomStation = stations[UnityEngine.Random.Range(0,stations.Count)];
             for(var i = 0; i < 10 && randomStation.name == string.Empty;i ++)
-                randomStation = pl[UnityEngine.Random.Range(0, pl.Count)];
+                randomStation = stations[UnityEngine.Random.Range(0, stations.Count)];
             police.transform.localPosition = latLonToVect(randomStation.lat, randomStation.lon);
         }
 
-        public ObjectBase createInfrastructureBase(InfrastructureInst obj)
+        public ObjectBase createInfrastructureBase(InfrastructureInst building)
         {
-            var OBJ = Singleton<PrefabsDatabase>.instance.Spawn("ObjectBase");
-            OBJ.transform.SetParent(cityData.transform);
-            OBJ.transform.position = latLonToVect(obj.lat, obj.lon);
-            var holder = OBJ.transform.GetComponentInChildren<SpriteRenderer>();
-            holder.sprite = obj.ofType.getSprite();
-            ObjectBase component = OBJ.GetComponent<ObjectBase>();
-            component.infrastructure = obj;
-            this.InitializeObject(OBJ);
+            var buildingObject = Singleton<PrefabsDatabase>.instance.Spawn("ObjectBase");
+            buildingObject.transform.SetParent(cityData.transform);
+            buildingObject.transform.position = latLonToVect(building.lat, building.lon);
+            var holder = buildingObject.transform.GetComponentInChildren<SpriteRenderer>();
+            holder.sprite = building.ofType.getSprite();
+            ObjectBase component = buildingObject.GetComponent<ObjectBase>();
+            component.infrastructure = building;
+            this.InitializeObject(buildingObject);
             this.infastructureList.Add(component);
-            return OBJ.GetComponent<ObjectBase>();
+            return buildingObject.GetComponent<ObjectBase>();
         }
 
         public void destroyObjectBase(ObjectBase obj)
         {
             this.infastructureList.Remove(obj);
-            Destroy((UnityEngine.Object) obj);
+            Destroy(obj);
         }
 
         public ReportBase createReportBase(ReportInstance newestReport)
@@ -1285,13 +1283,13 @@ namespace Call911.Managers
             if (newestReport.eventScene != null)
                 if (newestReport.eventScene.reportBase != null)
                     return null;
-            var OBJ = Singleton<PrefabsDatabase>.instance.Spawn("ReportBase");
-            if ((UnityEngine.Object) this.map)
-                OBJ.transform.SetParent((Transform) this.map.ReportNode);
-            OBJ.transform.position = this.latLonToVect(newestReport.lat, newestReport.lon);
-            this.InitializeObject(OBJ);
-            OBJ.GetComponent<ReportVisual>().icon.sprite = newestReport.ofType.iconSprite;
-            var component = OBJ.GetComponent<ReportBase>();
+            var reportObject = Singleton<PrefabsDatabase>.instance.Spawn("ReportBase");
+            if (this.map)
+                reportObject.transform.SetParent(this.map.ReportNode);
+            reportObject.transform.position = this.latLonToVect(newestReport.lat, newestReport.lon);
+            this.InitializeObject(reportObject);
+            reportObject.GetComponent<ReportVisual>().icon.sprite = newestReport.ofType.iconSprite;
+            var component = reportObject.GetComponent<ReportBase>();
             component.reportInstance = newestReport;
             // A report without a scene gets one built around this component. Either way the scene
             // is pointed back at it.
@@ -1300,7 +1298,7 @@ namespace Call911.Managers
             newestReport.eventScene.reportBase = component;
             component.Follower.maxSpeed = newestReport.ofType.maxSpeed / SPEED_DIVIDOR;
             component.startBehaviour();
-            if((bool)((UnityEngine.Object)component))
+            if(component)
             {
                 reportList.Add(component);
                 // Search reports get no panel in the Reports tab.
@@ -1308,7 +1306,7 @@ namespace Call911.Managers
                     Singleton<ReportsTab>.instance.tabController.addPanels("ReportPanel", component);
             }
 
-            OBJ.GetComponent<GroundFollower>().setAttached();
+            reportObject.GetComponent<GroundFollower>().setAttached();
             
             CameraWork.instance.setObjectScale(component.transform);
             return component;
@@ -1316,11 +1314,11 @@ namespace Call911.Managers
 
         private void InitializeObject(GameObject baseObject)
         {
-            IInitializable[] components1 = baseObject.GetComponents<IInitializable>();
-            foreach (IInitializable initializable in components1)
+            IInitializable[] initializables = baseObject.GetComponents<IInitializable>();
+            foreach (IInitializable initializable in initializables)
                 initializable.Initialize();
-            IEventSubscriber[] components2 = baseObject.GetComponents<IEventSubscriber>();
-            foreach (IEventSubscriber subscriber in components2)
+            IEventSubscriber[] subscribers = baseObject.GetComponents<IEventSubscriber>();
+            foreach (IEventSubscriber subscriber in subscribers)
                 subscriber.SubscribeToEvents(this.gameEvents);
         }
 
@@ -1333,7 +1331,7 @@ namespace Call911.Managers
             who.tellOnRadio("resolved", 3, true, string.Empty, false);
             // This check comes after the report has already been used above, so it only prevents
             // the later steps.
-            if ((UnityEngine.Object) report == (UnityEngine.Object) null)
+            if (report == null)
                 return;
             report.reportInstance.removeFromQueue();
             // A resolved report counts once, adds its final opinion to reputation and is kept for
@@ -1353,11 +1351,11 @@ namespace Call911.Managers
             if (this.DisplayedReport == report.reportInstance)
             {
                 this.hideDisplayed();
-                Singleton<PrefabsDatabase>.instance.Despawn(((Component) report.reportInstance.reportWindow).gameObject);
+                Singleton<PrefabsDatabase>.instance.Despawn(report.reportInstance.reportWindow.gameObject);
             }
             this.reportList.Remove(report);
-            if((bool)(UnityEngine.Object)((Component) report).gameObject)
-            Singleton<PrefabsDatabase>.instance.Despawn(((Component) report).gameObject);
+            if(report.gameObject)
+            Singleton<PrefabsDatabase>.instance.Despawn(report.gameObject);
             Singleton<ReportsTab>.instance.tabController.removeReport(report);
         }
 
@@ -1380,12 +1378,12 @@ namespace Call911.Managers
         {
             // Mapping from lat/lon to the map is linear: x = (lon − xmin)·lonFactor and y = (lat −
             // ymin)·latFactor. VectToLatLon is its inverse, and returns (lon, lat) in x and y.
-            return new Vector3((float) (((double) lon - (double) cityData.xmin) * (double) cityData.lonFactor), (float) (((double) lat - (double) cityData.ymin) * (double) cityData.latFactor), 0.0f);
+            return new Vector3((float) ((lon - cityData.xmin) * cityData.lonFactor), (float) ((lat - cityData.ymin) * cityData.latFactor), 0.0f);
         }
 
         public Vector2 VectToLatLon(double x, double y)
         {
-            return new Vector2((float) ((double) x / (double) cityData.lonFactor + (double) cityData.xmin), (float) ((double) y / (double) cityData.latFactor + (double) cityData.ymin));
+            return new Vector2((float) (x / cityData.lonFactor + cityData.xmin), (float) (y / cityData.latFactor + cityData.ymin));
         }
 
         public bool isRollingConversation()
@@ -1397,12 +1395,12 @@ namespace Call911.Managers
 
         public void fillMemberEvents(TeamMember teamMember, string desc)
         {
-            var timtemp = Singleton<PrefabsDatabase>.instance.Spawn("TeamMemeberSummary");
-            timtemp.transform.SetParent(this.dutySummary.teamMembersParent, false);
-            var tpoliceman = Singleton<ManagmentManager>.instance.createTeamMemberTag(teamMember);
-            tpoliceman.transform.SetParent(timtemp.transform.FindChild("teamMemberSlot"));
-            tpoliceman.transform.localScale = Vector3.one;
-            timtemp.transform.FindChild("information").GetComponent<Text>().text = teamMember.appearance.name + "\n" + LEManager.Get(desc);
+            var summaryRow = Singleton<PrefabsDatabase>.instance.Spawn("TeamMemeberSummary");
+            summaryRow.transform.SetParent(this.dutySummary.teamMembersParent, false);
+            var memberTag = Singleton<ManagmentManager>.instance.createTeamMemberTag(teamMember);
+            memberTag.transform.SetParent(summaryRow.transform.FindChild("teamMemberSlot"));
+            memberTag.transform.localScale = Vector3.one;
+            summaryRow.transform.FindChild("information").GetComponent<Text>().text = teamMember.appearance.name + "\n" + LEManager.Get(desc);
         }
 
         internal void answerCalls(bool answer)
