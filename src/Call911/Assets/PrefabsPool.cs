@@ -59,12 +59,12 @@ namespace Call911.Assets
             {
                 if (!obj)
                     return;
-                int c = GetObjectCount(obj.name);
-                if (c < amount)
+                int stored = GetObjectCount(obj.name);
+                if (stored < amount)
                 {
-                    for (int i = 0; i < amount - c; i++)
+                    for (int i = 0; i < amount - stored; i++)
                     {
-                        GameObject go = GameObject.Instantiate(obj) as GameObject;
+                        GameObject go = GameObject.Instantiate(obj);
                         // Instantiate adds "(Clone)" to the name, so the prefab name is restored
                         // to keep the key that GetFromPool looks up.
                         go.name = obj.name;
@@ -74,7 +74,7 @@ namespace Call911.Assets
                 }
                 else
                 {
-                    for (int i = 0; i < c - amount; i++)
+                    for (int i = 0; i < stored - amount; i++)
                     {
                         GameObject o = GetFromPool(obj.name);
                         Destroy(o);

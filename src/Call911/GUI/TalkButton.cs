@@ -34,7 +34,7 @@ namespace Call911.GUI
 				this.text.text = ce.getButtonText().Substring(0, ce.getButtonText().Substring(70).LastIndexOfAny(this.delims) + 70) + " [...]";
 			}
 			this.conversation = tdp;
-			base.GetComponent<Button>().onClick.AddListener(new UnityAction(this.optionChosen));
+			base.GetComponent<Button>().onClick.AddListener(this.optionChosen);
 		}
 
 		public ConversationElement getElement()

@@ -42,7 +42,7 @@ namespace Call911.General
         /// </summary>
         protected virtual void Awake()
         {
-            instance = InstanceCheck((Singleton<T>) instance) as T;
+            instance = InstanceCheck(instance) as T;
             InitializeSingleton();
         }
 
