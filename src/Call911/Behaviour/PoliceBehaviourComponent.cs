@@ -226,11 +226,11 @@ namespace Call911.Behaviour
 
             // A moving report (one with a path) is chased; a still one is driven to. Throws if the
             // report follower is not a GroundFollower.
-            GroundFollower of = report.Follower as GroundFollower;
-            if (of.myPath!=null)
+            GroundFollower reportFollower = report.Follower as GroundFollower;
+            if (reportFollower.myPath!=null)
             {
                 stateChaseing.setActive();
-                BaseObject.Follower.follow(of);
+                BaseObject.Follower.follow(reportFollower);
             }
             else
             {

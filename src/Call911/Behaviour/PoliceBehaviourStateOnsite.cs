@@ -42,7 +42,7 @@ namespace Call911.Behaviour
             controller.policeBase.tellOnRadio("resolved", 3, true);
             Vector3 nearestPosition = Vector3.zero;
             ObjectBase nearestBase = null;
-            int minDistance = 2147483647;
+            int minDistance = int.MaxValue;
             foreach (ObjectBase building in Singleton<GameManager>.instance.infastructureList)
             {
                 if (building.infrastructure.ofType.homeFor.Equals(controller.policeBase.squad.vehicles[0].ofType.type))

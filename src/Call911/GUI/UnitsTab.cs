@@ -180,14 +180,14 @@ namespace Call911.GUI
                     GameObject newPanel = PrefabsDatabase.instance.Spawn("ReinforcementPanel");
                     newPanel.transform.SetParent(reinforcementContainer, false);
                     PoliceVehicleType vehicle = reinforcementList[i];
-                    int towedD = 0;
+                    int carriedSeats = 0;
                     if (vehicle.type == "police")
                     {
-                        towedD = vehicle.criminalsSeats;
+                        carriedSeats = vehicle.criminalsSeats;
                     }
                     else
                     {
-                        towedD = vehicle.placesInjuried;
+                        carriedSeats = vehicle.placesInjuried;
                     }
                     string price;
                     string descText = vehicle.getName() + "\n" + LocalizationEditor.LEManager.Get("management.vehiclelabel.speed").Replace("{1}", vehicle.maxSpeed.ToString());
@@ -203,7 +203,7 @@ namespace Call911.GUI
                         price = "$" + vehicle.upkeep;
                         canBuyReinforcement(vehicle, newPanel.transform);
                     }
-                    newPanel.GetComponent<UnitPanel>().setForunit(reinforcementContainer.childCount, vehicle.type, vehicle.iconSprite, null, null, vehicle.teammembersSeats, towedD, price);
+                    newPanel.GetComponent<UnitPanel>().setForunit(reinforcementContainer.childCount, vehicle.type, vehicle.iconSprite, null, null, vehicle.teammembersSeats, carriedSeats, price);
                     newPanel.GetComponent<Button>().onClick.AddListener(() =>
                     {
                         // vehicle is declared inside the loop body, so each listener captures its

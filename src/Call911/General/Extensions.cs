@@ -40,9 +40,9 @@ namespace Call911.General
             }
         }
 
-        public static void PerformActionOnComponents<T>(this GameObject component, Action<T> action) where T : class
+        public static void PerformActionOnComponents<T>(this GameObject go, Action<T> action) where T : class
         {
-            IEnumerable<T> components = component.GetComponents(typeof (T)).Cast<T>().Where(obj => obj != null);
+            IEnumerable<T> components = go.GetComponents(typeof (T)).Cast<T>().Where(obj => obj != null);
             foreach (T obj in components)
             {
                 action.Invoke(obj);
