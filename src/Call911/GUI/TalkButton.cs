@@ -8,7 +8,7 @@ namespace Call911.GUI
 
 	public class TalkButton : MonoBehaviour
 	{
-		private TalkDetailsPanel conversation;
+		private TalkDetailsPanel talkPanel;
 
 		private ConversationElement element;
 
@@ -33,7 +33,7 @@ namespace Call911.GUI
 				// at 80.
 				this.text.text = ce.getButtonText().Substring(0, ce.getButtonText().Substring(70).LastIndexOfAny(this.delims) + 70) + " [...]";
 			}
-			this.conversation = tdp;
+			this.talkPanel = tdp;
 			base.GetComponent<Button>().onClick.AddListener(this.optionChosen);
 		}
 
@@ -44,7 +44,7 @@ namespace Call911.GUI
 
 		public void optionChosen()
 		{
-			this.conversation.optionChosen(this.element);
+			this.talkPanel.optionChosen(this.element);
 		}
 	}
 }
