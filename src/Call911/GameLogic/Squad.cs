@@ -18,7 +18,7 @@ namespace Call911.GameLogic
         public Vector2 assignedToPlace;
 
         [XmlIgnore]
-        public dynamic uiElement;
+        public Call911.Police.PoliceBase uiElement;
 
         [XmlIgnore]
         public UnitPanel onSiteUi;

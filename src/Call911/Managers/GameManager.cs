@@ -1199,7 +1199,7 @@ namespace Call911.Managers
             // with the first member's driving skill: skill 0 gives half, skill 0.5 gives the full
             // amount.
             component.Follower.acceleration = ps.vehicles[0].ofType.acceleration * (0.5f + ps.members[0].drivingSkill) / SPEED_DIVIDOR;
-            ps.uiElement = (object) component;
+            ps.uiElement = component;
 
             ps.vehicles[0].ofType.iconSpriteBlack = Resources.Load<Sprite>("Icons/Teams/" + ps.vehicles[0].ofType.icon);
             Image image = ((Component)component).GetComponent<PoliceVisual>().icon;
