@@ -124,9 +124,9 @@ namespace Call911.GameLogic
 			if (this.reportInstance.reportWindow != null) {
 				this.reportInstance.reportWindow.blink ();
 			}
-			var AS=ScenarioEventBehaviour.instance.GetComponent<AudioSource>();
-			AS.clip=Resources.Load<AudioClip> ("Audio/Explosion"+UnityEngine.Random.Range(2,5));
-			AS.Play();
+			var audioSource=ScenarioEventBehaviour.instance.GetComponent<AudioSource>();
+			audioSource.clip=Resources.Load<AudioClip> ("Audio/Explosion"+UnityEngine.Random.Range(2,5));
+			audioSource.Play();
 			
 			var elementsTemp=new LinkedList<EventElement>(elements.Values);
 			foreach(EventElement ee in elementsTemp)
@@ -265,14 +265,14 @@ namespace Call911.GameLogic
 		
 		public List<FireJob> getFirejobs()
 		{
-			List<FireJob> crimsOnScene=new List<FireJob>();
+			List<FireJob> firesOnScene=new List<FireJob>();
 			foreach(EventElement el in elements.Values)
 			{
 				if( el.GetType()==typeof(FireJob) && el.isActive)
-				crimsOnScene.Add( (el as FireJob));
+				firesOnScene.Add( (el as FireJob));
 			}
 			
-			return crimsOnScene;
+			return firesOnScene;
 		}
 		
 		
@@ -281,17 +281,17 @@ namespace Call911.GameLogic
 		/// </summary>
 		internal int countType<T>()
 		{
-			int rc=0;
+			int count=0;
 			foreach(EventElement el in elements.Values)
 			{
 				if(el.GetType()==typeof(T) || el.GetType().IsSubclassOf(typeof(T)))
 				{
 					if(el.isActive && !el.isResolved())
-					rc++;
+					count++;
 				}
 			}
 			
-			return rc;
+			return count;
 		}
 		
 		

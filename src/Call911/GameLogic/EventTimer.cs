@@ -10,7 +10,7 @@ namespace Call911.GameLogic
 	public class EventTimer : EventElement
 	{
 		public float timeLeft; 
-		private int rem=0;
+		private int loggedSecond=0;
 		public EventTimer (EventScene eventScene)
 		{
 			scene = eventScene;
@@ -24,9 +24,9 @@ namespace Call911.GameLogic
 				timeLeft -= virtualTime;
 				// Logs only when the whole-second part changes, e.g. 9.9 to 8.9 logs, 9.9 to 9.2
 				// does not.
-				if(rem!=(int)timeLeft)
+				if(loggedSecond!=(int)timeLeft)
 				{
-				rem=(int)timeLeft;
+				loggedSecond=(int)timeLeft;
 				Debug.Log("Timer "+this.id+" TTL: "+timeLeft);
 				}
 

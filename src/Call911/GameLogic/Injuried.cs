@@ -17,7 +17,7 @@ namespace Call911.GameLogic
         public Fightable whatWasIt;
 
         public float hpChange;
-        float ttshow=1;
+        float timeToShowDamage=1;
 
         public Injuried ()
 		{
@@ -109,11 +109,11 @@ namespace Call911.GameLogic
 		{
 			if(isActive)
 			{
-				ttshow-=virtualTime;
+				timeToShowDamage-=virtualTime;
 				// Shows the bleed amount at most once per second.
-				if(iconObject!=null && ttshow<0 && this.hpChange<0)
+				if(iconObject!=null && timeToShowDamage<0 && this.hpChange<0)
 				{
-					ttshow=1;
+					timeToShowDamage=1;
 					iconObject.showDamage((int)this.hpChange);
 				}
 				// Health only drains while no one is treating the person.

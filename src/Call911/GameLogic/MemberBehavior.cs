@@ -212,7 +212,7 @@ namespace Call911.GameLogic
         /// </summary>
         private void pickElement()
         {
-            EventElement pickedPriority = null;
+            EventElement pickedElement = null;
 
             if (this.scene == null || this.scene.getElements() == null)
             {
@@ -221,23 +221,23 @@ namespace Call911.GameLogic
             }
             foreach (EventElement currentElement in scene.getElements().Values)
             {
-                if (pickedPriority == null && this.priorityFor(currentElement) > 0)
+                if (pickedElement == null && this.priorityFor(currentElement) > 0)
                 {
-                    pickedPriority = currentElement;
+                    pickedElement = currentElement;
                 }
                 else
                 {
-                    if (this.priorityFor(pickedPriority) < this.priorityFor(currentElement))
+                    if (this.priorityFor(pickedElement) < this.priorityFor(currentElement))
                     {
-                        pickedPriority = currentElement;
+                        pickedElement = currentElement;
                     }
                 }
             }
 
-            if (pickedPriority != null)
+            if (pickedElement != null)
             {
                 this.state = MemberState.WORKING;
-                this.workTarget = pickedPriority;
+                this.workTarget = pickedElement;
                 // Registering as a resolver lowers this element's priority by 1 for every member
                 // that evaluates it later.
                 this.workTarget.startResolveBy(this.member);
