@@ -131,7 +131,7 @@ namespace Call911.GameLogic
             die();
         }
 
-        public virtual void notifyIsShotAtBy(Fightable target)
+        public virtual void notifyIsShotAtBy(Fightable shooter)
         {
             throw new NotSupportedException();
         }

@@ -129,9 +129,9 @@ namespace Call911.GameLogic
 		    else if (equip == equipment2) equipment2 = null;
 		}
 
-		internal bool hasEquipment(string v)
+		internal bool hasEquipment(string typeId)
 		{
-			return (equipment1 != null && equipment1.ofTypeId.Equals(v)) || (equipment2 != null && equipment2.ofTypeId.Equals(v));
+			return (equipment1 != null && equipment1.ofTypeId.Equals(typeId)) || (equipment2 != null && equipment2.ofTypeId.Equals(typeId));
 		}
 
 		/// <summary>
@@ -146,9 +146,9 @@ namespace Call911.GameLogic
 			
 		}
 
-		public void notifyIsShotAtBy(Fightable target)
+		public void notifyIsShotAtBy(Fightable shooter)
 		{			
-			getBehavior().attackedBy(target);
+			getBehavior().attackedBy(shooter);
 		}
 
 		/// <summary>
@@ -298,9 +298,9 @@ namespace Call911.GameLogic
 	    /// </summary>
 	    private string getEffFor(string code)
 	    {
-	        float criminalEff = behavior.getEfficiencyFor(code);
-            if (criminalEff>0)
-                return LocalizationEditor.LEManager.GetLocString("eff." + code).Replace("{1}", criminalEff.ToString("n2")) + "\n";
+	        float efficiency = behavior.getEfficiencyFor(code);
+            if (efficiency>0)
+                return LocalizationEditor.LEManager.GetLocString("eff." + code).Replace("{1}", efficiency.ToString("n2")) + "\n";
 
             return string.Empty;
 	    }
@@ -336,18 +336,18 @@ namespace Call911.GameLogic
 		/// </summary>
 		public float getMarksmanship()
         {
-			float m = fighter.marksmanship;
+			float marksmanship = fighter.marksmanship;
 			if (hasEquipment("e_nightvision"))
 			{
-			    float mPart = 0.25f;
-			    if (m + mPart > 1)
+			    float nightVisionBonus = 0.25f;
+			    if (marksmanship + nightVisionBonus > 1)
 			    {
-			        m = 1;
+			        marksmanship = 1;
 			    }
                 else
-			        m += mPart; 
+			        marksmanship += nightVisionBonus; 
 			}
-			return m;
+			return marksmanship;
 		}
 
 		/// <summary>
@@ -379,8 +379,7 @@ namespace Call911.GameLogic
 
 		public override string getName()
 		{
-			string text = appearance.name;
-			return text;
+			return appearance.name;
 		}
 
 		/// <summary>
