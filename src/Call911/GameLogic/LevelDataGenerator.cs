@@ -93,29 +93,29 @@ namespace Call911.GameLogic
         {
             // The squad is created through the level data first, so it belongs to the level before
             // any vehicle or crew is attached.
-            PoliceSquad temp = ld.createPoliceSquad();
+            PoliceSquad squad = ld.createPoliceSquad();
             // The indexer throws if the type id is not a vehicle key in the game content.
-            PoliceVehicleInstance pvi = new PoliceVehicleInstance(Call911.General.Singleton<GameContent>.instance.allTypeVehicle[type]);
-            temp.assignVehicle(pvi);
-            for (int i = 0; i < pvi.ofType.teammembersSeats && i < maxMembers; i++)
+            PoliceVehicleInstance vehicle = new PoliceVehicleInstance(Call911.General.Singleton<GameContent>.instance.allTypeVehicle[type]);
+            squad.assignVehicle(vehicle);
+            for (int i = 0; i < vehicle.ofType.teammembersSeats && i < maxMembers; i++)
             {
                 // If the vehicle category matches none of the branches below, tm stays null and
                 // null is what gets assigned.
                 TeamMember tm = null;
-                if (pvi.ofType.type == "police")
+                if (vehicle.ofType.type == "police")
                 {
                     tm = new Policeman();
                     tm.equipment1 = new EquipmentInstance(Call911.General.Singleton<GameContent>.instance.allTypeEquipent["e_pistol"]);
                 }
-                else if (pvi.ofType.type == "medical")
+                else if (vehicle.ofType.type == "medical")
                 {
                     tm = new Medic();
                 }
-                else if (pvi.ofType.type == "fire")
+                else if (vehicle.ofType.type == "fire")
                 {
                     tm = new Fireman();
                 }
-                else if (pvi.ofType.type == "army")
+                else if (vehicle.ofType.type == "army")
                 {
                     tm = new Policeman();
                     tm.equipment1 = new EquipmentInstance(Call911.General.Singleton<GameContent>.instance.allTypeEquipent["e_rifle"]);
@@ -124,9 +124,9 @@ namespace Call911.GameLogic
 
                 // The flag is true only for the first seat (i == 0). Every later member is
                 // assigned with false.
-                temp.assignPoliceman(tm, i == 0);
+                squad.assignPoliceman(tm, i == 0);
             }
-            return temp;
+            return squad;
         }
 
         /// <summary>
@@ -1688,21 +1688,21 @@ namespace Call911.GameLogic
             // removed, so the squad has one member.
             if (Preferences.cityID == "31888577" || Preferences.cityID == "842246041")
             {
-                PoliceSquad temp = generateRandomSquad(ld, "ve_bicycle", 2);
-                temp.members[0].appearance.photo = "Photos/_FatherMateusz";
-                temp.members[0].appearance.rank = 6;
-                temp.members[0].appearance.hatNo = 0;
-                temp.members[0].drivingSkill = 3f;
-                temp.members[0].equipment1 = null;
-                temp.members[0].experience = 6500;
-                temp.members[0].appearance.name = "Mateusz Ojciec";
+                PoliceSquad squad = generateRandomSquad(ld, "ve_bicycle", 2);
+                squad.members[0].appearance.photo = "Photos/_FatherMateusz";
+                squad.members[0].appearance.rank = 6;
+                squad.members[0].appearance.hatNo = 0;
+                squad.members[0].drivingSkill = 3f;
+                squad.members[0].equipment1 = null;
+                squad.members[0].experience = 6500;
+                squad.members[0].appearance.name = "Mateusz Ojciec";
                 if (Preferences.cityID == "842246041")
                 {
-                    temp.members[0].appearance.name = "Matteo Don";
+                    squad.members[0].appearance.name = "Matteo Don";
                 }
                 // This removal needs the bicycle type to give at least two seats. With one seat,
                 // members[1] does not exist and RemoveAt throws.
-                temp.members.RemoveAt(1);
+                squad.members.RemoveAt(1);
             }
             else if (Call911.General.Singleton<GameContent>.instance.hasDLCELM())
             {
@@ -1839,21 +1839,21 @@ namespace Call911.GameLogic
         /// </summary>
         private static void createMiamiVice(LevelData ld)
         {
-            PoliceSquad temp = generateRandomSquad(ld, "ve_speedcar", 2);
-            temp.members[0].appearance.photo = "Photos/_MiamiVice_01";
-            temp.members[0].appearance.rank = 6;
-            temp.members[0].appearance.hatNo = 0;
-            temp.members[0].experience = 6500;
-            temp.members[0].appearance.name = "James Crockett";
-            temp.members[0].drivingSkill = 1f;
-            temp.members[0].fighter.marksmanship = 1f;
-            temp.members[1].appearance.photo = "Photos/_MiamiVice_02";
-            temp.members[1].appearance.rank = 6;
-            temp.members[1].appearance.hatNo = 0;
-            temp.members[1].experience = 6500;
-            temp.members[1].appearance.name = "Ricardo Tubbs";
-            temp.members[1].drivingSkill = 1f;
-            temp.members[1].fighter.marksmanship = 1f;
+            PoliceSquad squad = generateRandomSquad(ld, "ve_speedcar", 2);
+            squad.members[0].appearance.photo = "Photos/_MiamiVice_01";
+            squad.members[0].appearance.rank = 6;
+            squad.members[0].appearance.hatNo = 0;
+            squad.members[0].experience = 6500;
+            squad.members[0].appearance.name = "James Crockett";
+            squad.members[0].drivingSkill = 1f;
+            squad.members[0].fighter.marksmanship = 1f;
+            squad.members[1].appearance.photo = "Photos/_MiamiVice_02";
+            squad.members[1].appearance.rank = 6;
+            squad.members[1].appearance.hatNo = 0;
+            squad.members[1].experience = 6500;
+            squad.members[1].appearance.name = "Ricardo Tubbs";
+            squad.members[1].drivingSkill = 1f;
+            squad.members[1].fighter.marksmanship = 1f;
         }
 
         /// <summary>
@@ -1872,12 +1872,12 @@ namespace Call911.GameLogic
                 IEnumerator<ReportType> enumerator = Call911.General.Singleton<Call911.Managers.GameManager>.instance.reportGenerator.reportTypes.Values.GetEnumerator();
                 while (enumerator.MoveNext())
                 {
-                    ReportType cur = enumerator.Current;
-                    if (cur.type == "search")
+                    ReportType reportType = enumerator.Current;
+                    if (reportType.type == "search")
                     {
                         // A popularity of 0 keeps the report id in the level's table but leaves it
                         // with no weight.
-                        ld.setReportPopularity(cur.id,0);
+                        ld.setReportPopularity(reportType.id,0);
                     }
                 }
             }

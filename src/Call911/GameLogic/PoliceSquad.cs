@@ -25,11 +25,11 @@ namespace Call911.GameLogic {
 
 		public PoliceSquad(LevelData ld) {
 		// The lowest number that no squad has. For example, squads numbered 3, 1 and 2 give 4.
-		int num = 1;
-			while (ld.squads.Exists(item => item.squadNo == num)) {
-				num++;
+		int number = 1;
+			while (ld.squads.Exists(item => item.squadNo == number)) {
+				number++;
 			}
-			base.squadNo = num;
+			base.squadNo = number;
 			// Random.Range excludes its upper bound, so this gives "voice1" or "voice2". "voice3"
 			// is used only for a female driver.
 			voiceId = "voice" + UnityEngine.Random.Range(1, 3);
@@ -75,9 +75,9 @@ namespace Call911.GameLogic {
 			// The snow slowdown applies only in deployment mode. For example, a maxSpeed of 100,
 			// best skill 0.5 and speedModif 0.6 give 100 × 0.75 × 0.6 = 45.
 			if (ScenarioEvent.isBlizzard() && Singleton<GameManager>.instance.deploymentMode) {
-				return vehicles [0].ofType.maxSpeed * (0.25f + (float)driverSkill) * vehicles [0].ofType.speedModif;
+				return vehicles [0].ofType.maxSpeed * (0.25f + driverSkill) * vehicles [0].ofType.speedModif;
 			}
-			return vehicles [0].ofType.maxSpeed * (0.25f + (float)driverSkill);
+			return vehicles [0].ofType.maxSpeed * (0.25f + driverSkill);
 		}
 
 		public int getMaxPolicemen() {

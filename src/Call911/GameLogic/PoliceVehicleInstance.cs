@@ -54,20 +54,20 @@ namespace Call911.GameLogic
         {
             if (this.assignedTo != null)
             {
-                int criminalsSeets;
+                int places;
                 // The "places" line shows injured places for medical vehicles and criminal seats
                 // for all others.
                 if (this.ofType.type == "medical")
-                    criminalsSeets = this.ofType.placesInjuried;
+                    places = this.ofType.placesInjuried;
                 else
-                    criminalsSeets = this.ofType.criminalsSeats;
+                    places = this.ofType.criminalsSeats;
 
                 string result = this.ofType.name;
                 // Each localized label fills its "{1}" placeholder. Speed comes from the squad,
                 // not the vehicle, and is truncated to int.
                 result += "\n\n" + LocalizationEditor.LEManager.Get("management.vehiclelabel.speed").Replace("{1}", ((int)this.assignedTo.getMaxSpeed()).ToString())
                                  + "\n" + LocalizationEditor.LEManager.Get("management.vehiclelabel.crew").Replace("{1}", this.ofType.teammembersSeats.ToString())
-                                 + "\n" + LocalizationEditor.LEManager.Get("management.vehiclelabel.places").Replace("{1}", criminalsSeets.ToString())
+                                 + "\n" + LocalizationEditor.LEManager.Get("management.vehiclelabel.places").Replace("{1}", places.ToString())
                                  + "\n" + LocalizationEditor.LEManager.Get("management.vehiclelabel.maintenance").Replace("{1}", this.getMaintenance().ToString());
                 return result + "\n\n" + this.ofType.getTooltip();
             }
