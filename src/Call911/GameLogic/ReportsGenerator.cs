@@ -105,24 +105,24 @@ namespace Call911.GameLogic {
 		}
 
 		public ReportInstance getNewRandomReport () {
-			ReportType t;
+			ReportType type;
 			// Retries until a type is found, so at least one positively weighted type must have
 			// its POI available.
 			do {
-				t = getNewReportType ();
-			} while (t == null);
+				type = getNewReportType ();
+			} while (type == null);
 
-			return new ReportInstance (t);
+			return new ReportInstance (type);
 		}
 
 		public ReportType getNewReportType () {
-			// Example: weights 10 and 30 with value 0.5 give pom 20. The first type is skipped,
+			// Example: weights 10 and 30 with value 0.5 give pick 20. The first type is skipped,
 			// leaving 10, which is below 30, so the second is picked. A value of exactly 1 matches
 			// no type and yields null.
-			int pom = (int)(UnityEngine.Random.value * popularitySum);
+			int pick = (int)(UnityEngine.Random.value * popularitySum);
 
 			foreach (ReportType rep in reportTypes.Values) {
-				if (pom < rep.popularity) {
+				if (pick < rep.popularity) {
 					//test is POI has null entries
 
 					if (rep.poi == string.Empty || (GameManager.instance.cityData.POIs.ContainsKey (rep.poi) && GameManager.instance.cityData.POIs [rep.poi].Count > 0)) {
@@ -133,7 +133,7 @@ namespace Call911.GameLogic {
 						return null;
 					}
 				} else {
-					pom -= rep.popularity;
+					pick -= rep.popularity;
 				}
 			}
 

@@ -40,8 +40,8 @@ namespace Call911.GameLogic
 		/// </summary>
 		public bool checkCallsFailed()
 		{
-			int goodLoad = 0;
-			int outOfLoad = 0;
+			int resolvedCount = 0;
+			int removedCount = 0;
 			foreach (ReportInstance report in GameManager.instance.levelData.statistics.removedReports)
 			{
 				if (report.conversation != null)
@@ -50,16 +50,16 @@ namespace Call911.GameLogic
 					{
 						if (report.conversation.id == needed)
 						{
-							outOfLoad++;
+							removedCount++;
 							if (report.wayResolved == ReportInstance.ResolveType.RESOLVED)
 							{
-								goodLoad++;
+								resolvedCount++;
 							}
 						}
 					}
 				}
 			}
-			return (goodLoad < requiredCallsNumber && outOfLoad > 0);
+			return (resolvedCount < requiredCallsNumber && removedCount > 0);
 		}
 	}
 }

@@ -74,12 +74,12 @@ namespace Call911.GameLogic
 			// never spawns and a chance of 1 or more always spawns. eventsTypes must hold at least
 			// one ID.
 			if(spawnChance(hostingEvent, hostingEvent.eventScene.getSquads().ToArray()) > UnityEngine.Random.value){
-				ReportInstance boom = Singleton<GameManager>.instance.reportGenerator.newReportByID(eventsTypes[UnityEngine.Random.Range (0, eventsTypes.Length)]);
-				boom.randomizeLocationNearSimple(hostingEvent, hostingEvent.eventScene.reportBase, 0.008f);
-				ReportBase boomRB = Singleton<GameManager>.instance.addReport(boom);
+				ReportInstance sideReport = Singleton<GameManager>.instance.reportGenerator.newReportByID(eventsTypes[UnityEngine.Random.Range (0, eventsTypes.Length)]);
+				sideReport.randomizeLocationNearSimple(hostingEvent, hostingEvent.eventScene.reportBase, 0.008f);
+				ReportBase sideReportBase = Singleton<GameManager>.instance.addReport(sideReport);
 				// The new base is moved to the nearest free position within 10 so it does not sit
 				// on the same spot as the hosting sprite.
-				boomRB.setNearestPossiblePosition(boomRB.transform.position, 10);//fix samesprite error in riot event
+				sideReportBase.setNearestPossiblePosition(sideReportBase.transform.position, 10);//fix samesprite error in riot event
 			}
 		}
 
@@ -204,20 +204,20 @@ namespace Call911.GameLogic
 		public IEnumerator callSupport(int count, string supportType, bool interactable, ReportBase report){
 			Debug.LogWarning(count+" x "+supportType+" ARRIVED!");
 			for(int i = 0;i < count;i++){
-				PoliceSquad ofertSquad = Singleton<GameManager>.instance.levelData.generateUnassignedRandomSquad(supportType);
+				PoliceSquad supportSquad = Singleton<GameManager>.instance.levelData.generateUnassignedRandomSquad(supportType);
 				// The first crew member gets a driving skill of 1.
-				ofertSquad.members[0].drivingSkill = 1f;
-				supportSquads.Add(ofertSquad);
-				PoliceBase ofertBase = Singleton<GameManager>.instance.CreatePoliceBase(ofertSquad, interactable, true);
+				supportSquad.members[0].drivingSkill = 1f;
+				supportSquads.Add(supportSquad);
+				PoliceBase supportBase = Singleton<GameManager>.instance.CreatePoliceBase(supportSquad, interactable, true);
 				// Riot support units enter from the city's xmax/ymax corner. All other support
 				// units spawn at the report's own position.
 				NearestPoint spawnPoint = report.reportInstance.ofType.id == "riot" ? new NearestPoint(new Vector2((float)Singleton<GameManager>.instance.cityData.xmax,(float)Singleton<GameManager>.instance.cityData.ymax), "spawnpoint") : new NearestPoint(Singleton<GameManager>.instance.VectToLatLon(report.transform.position.x, report.transform.position.y), "spawnpoint");
-				ofertBase.setLocation(spawnPoint.lat, spawnPoint.lon);
+				supportBase.setLocation(spawnPoint.lat, spawnPoint.lon);
 				yield return waitByGameplayTime (1f);
 				// GoToReport is only called if the report still exists after the 1 s wait.
 				// Otherwise the unit stays where it spawned.
 				if (report != null) {
-					ofertBase.GoToReport (report);
+					supportBase.GoToReport (report);
 				}
 			}
 		}

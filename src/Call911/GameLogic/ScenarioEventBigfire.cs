@@ -213,18 +213,18 @@ namespace Call911.GameLogic
         // conpare to the current event type, just and easy trick
         public override float spawnChance(ReportInstance reportInstance, Squad[] squadsOnSite)
         {
-            int fireTruck = GameManager.getSpecificTeamCount("fire", squadsOnSite);
+            int fireTrucks = GameManager.getSpecificTeamCount("fire", squadsOnSite);
             // The main fire spawns less with more fire trucks: 0.9, 0.6, 0.3, then 0.05 at three
             // or more.
             if (reportInstance.ofType.id == fireRepInstance.ofType.id)
             {
-                if (fireTruck >= 3)
+                if (fireTrucks >= 3)
                     return 0.05f;
-                else if (fireTruck == 2)
+                else if (fireTrucks == 2)
                 {
                     return 0.3f;
                 }
-                else if (fireTruck == 1)
+                else if (fireTrucks == 1)
                 {
                     return 0.6f;
                 }
@@ -232,7 +232,7 @@ namespace Call911.GameLogic
             }
             else if (reportInstance.ofType.type == "fire")
             {
-                if (fireTruck > 0)
+                if (fireTrucks > 0)
                     return 0.05f;
                 return 0.9f;
             }

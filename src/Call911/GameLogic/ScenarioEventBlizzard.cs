@@ -51,7 +51,7 @@ namespace Call911.GameLogic {
 			if ((toStart -= GameManager.instance.getGameTimeDelta ()) < 0f) {
 				if (roll && !GameManager.instance.isRollingConversation ()) {
 					roll = false;
-					string[] array = new string[] {
+					string[] crimeTypes = new string[] {
 						"rep_house_invade",
 						"rep_family_abuse",
 						"rep_beating"
@@ -70,7 +70,7 @@ namespace Call911.GameLogic {
 									reportType.popularity = UnityEngine.Random.Range (7, 10);
 								}
 							} else {
-								if (array.Contains (reportType.id)) {
+								if (crimeTypes.Contains (reportType.id)) {
 									reportType.popularity = UnityEngine.Random.Range (1, 7);
 								} else {
 									reportType.popularity = 0;

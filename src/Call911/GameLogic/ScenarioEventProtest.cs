@@ -362,9 +362,9 @@ namespace Call911.GameLogic
         /// Regardless of the given base, a call placed near a report always goes next to the centre
         /// report; reportBase only acts as a flag.
         /// </summary>
-        Conversation getCall(string v, bool callAnswered, ReportBase reportBase= null)
+        Conversation getCall(string callId, bool callAnswered, ReportBase reportBase= null)
         {
-            Conversation bosCall = dutyConversations.Find(x => x.id == v);
+            Conversation bosCall = dutyConversations.Find(x => x.id == callId);
             if (reportBase)
             {
                 bosCall.reportInstance.setCallNextToReport(protestRaports[0].eventScene.reportBase);
