@@ -175,7 +175,7 @@ namespace Call911.GameLogic {
 				UnityEngine.Debug.LogError("NO GENERABLE CONVERSATIONS!");
 				return null;
 			}
-			int tr = 0;
+			int tries = 0;
 			
 			// One roll over both pools: an index past the repeatable list picks from the once-only
 			// list, so each pool's chance grows with its size. With 8 repeatable and 2 once-only
@@ -192,9 +192,9 @@ namespace Call911.GameLogic {
 			{
 				do
 				{
-					tr++;
+					tries++;
 					idx = UnityEngine.Random.Range(0, getGenerableConversations().Count);
-				} while (tr < 10 && (getGenerableConversations()[idx] == lastGenerated || (conversations.Find((item) => { 
+				} while (tries < 10 && (getGenerableConversations()[idx] == lastGenerated || (conversations.Find((item) => { 
 					return 
 				        item != null && areSameGenTypes(item.id, getGenerableConversations()[idx]);
 				}) != null)));
@@ -228,7 +228,7 @@ namespace Call911.GameLogic {
         public IEnumerator loadConversationsNew(ManagmentManager caller)
         {
 	        float tdebug = Time.realtimeSinceStartup;
-            XmlDocument doc1 = new XmlDocument();
+            XmlDocument doc = new XmlDocument();
             UnityEngine.Debug.Log("Loading report conversations... \n ");
 
             // Only in the editor is the bundled rawConversations resource reformatted, split into
@@ -240,7 +240,7 @@ namespace Call911.GameLogic {
                 {
                     string form = formatRawXml(txt.text, true);
                     parseAndSave(form, "Calls");
-                    doc1.LoadXml(form);
+                    doc.LoadXml(form);
                 }
                 else
                 {
@@ -292,9 +292,9 @@ namespace Call911.GameLogic {
 			}
 		}
 
-		public void loadAllFromXML(XmlDocument doc1)
+		public void loadAllFromXML(XmlDocument doc)
 		{
-			XmlElement root = doc1.DocumentElement;
+			XmlElement root = doc.DocumentElement;
 			// Conversations are expected under the first child of the root, the <conversations>
 			// wrapper that formatRawXml and parseAndSave add.
 			XmlNode conversations = root.FirstChild;
@@ -314,9 +314,9 @@ namespace Call911.GameLogic {
 		/// attribute. With append the surrounding braces are left out so several calls can share
 		/// one file.
 		/// </summary>
-		public static void generateLocKeys(XmlDocument doc1, string topath, bool append = false)
+		public static void generateLocKeys(XmlDocument doc, string topath, bool append = false)
 		{
-			XmlElement root = doc1.DocumentElement;
+			XmlElement root = doc.DocumentElement;
 			XmlNode conversations = root.FirstChild;
 			try
 			{
@@ -325,8 +325,8 @@ namespace Call911.GameLogic {
 				{
 					mode = FileMode.Append;
 				}
-				using FileStream txt = new FileStream(topath, mode, FileAccess.Write);
-				using StreamWriter writer = new StreamWriter(txt);
+				using FileStream stream = new FileStream(topath, mode, FileAccess.Write);
+				using StreamWriter writer = new StreamWriter(stream);
 				if (!append)
 				{
 					writer.WriteLine("{");
@@ -346,10 +346,10 @@ namespace Call911.GameLogic {
 						toWrite = "call." + id + ".title\t" + title + "";
 					}
 					writer.WriteLine(toWrite);
-					foreach (XmlElement elements in child.ChildNodes)
+					foreach (XmlElement section in child.ChildNodes)
 					{
-						string eltype = elements.Name;
-						foreach (XmlElement prop in elements.ChildNodes)
+						string eltype = section.Name;
+						foreach (XmlElement prop in section.ChildNodes)
 						{
 							string pid = prop.GetAttribute("id");
 							string ptext = prop.GetAttribute(texten);
@@ -368,7 +368,7 @@ namespace Call911.GameLogic {
 					writer.WriteLine("}");
 				}
 				writer.Close();
-				txt.Close();
+				stream.Close();
 			}
 			catch (Exception e)
 			{
@@ -443,16 +443,16 @@ namespace Call911.GameLogic {
 
 		private string getUngeneratedID()
 		{
-			bool searching = false;
+			bool found = false;
 			string id = string.Empty;
 			// This loops until a fresh id is found, so it does not end if every candidate is used,
 			// and a null id from an empty pool is taken as fresh.
-			while(!searching)
+			while(!found)
 			{
 				id = getNewGenerableCallID();
                 if (conversations.Find((Conversation x) => { return x!=null && x.id == id; }) == null && !generatedOnceCalls.Contains(id))
 				{
-					searching = true;
+					found = true;
 				}
 				else
 				{
@@ -467,7 +467,7 @@ namespace Call911.GameLogic {
 		{
 			EventScene scene = new EventScene();
 			XmlNode context = conversationXML.SelectSingleNode("scene");
-			int names = 1;
+			int unknownNo = 1;
 
 			string conversID = conversationXML.GetAttribute("id");
 			conversID = conversID.ToLower();
@@ -518,30 +518,30 @@ namespace Call911.GameLogic {
 			}
 
 			reportType.description = LocalizationEditor.LEManager.Get("call." + conversID + ".desc").ToUpper();
-			string contextEloments = (context as XmlElement).GetAttribute("elementProperties");
+			string contextProperties = (context as XmlElement).GetAttribute("elementProperties");
 			// Whitespace is stripped so "poi = x ; setInCentre" parses the same as
 			// "poi=x;setInCentre".
-			contextEloments = Regex.Replace(contextEloments, @"\s+", string.Empty);
-			string[] cEl = contextEloments.Split(';');
-			for (int i = 0; i < cEl.Length; i++)
+			contextProperties = Regex.Replace(contextProperties, @"\s+", string.Empty);
+			string[] properties = contextProperties.Split(';');
+			for (int i = 0; i < properties.Length; i++)
 			{
 
-				if (cEl[i].Contains("poi="))
+				if (properties[i].Contains("poi="))
 				{
 					
-					reportType.poi = cEl[i].Split('=')[1];
+					reportType.poi = properties[i].Split('=')[1];
 				}
-				else if (cEl[i] == "setInCentre")
+				else if (properties[i] == "setInCentre")
 				{
 					conversation.reportInstance.inCentre = true;
 				}
-				else if (cEl[i].Contains("searchArea="))
+				else if (properties[i].Contains("searchArea="))
 				{
-					conversation.reportInstance.ofType.searchArea = Convert.ToInt32(cEl[i].Split('=')[1]);
+					conversation.reportInstance.ofType.searchArea = Convert.ToInt32(properties[i].Split('=')[1]);
 				}
-				else if (cEl[i].Contains("searchWork="))
+				else if (properties[i].Contains("searchWork="))
 				{
-					conversation.reportInstance.ofType.searchWork = Convert.ToInt32(cEl[i].Split('=')[1]);
+					conversation.reportInstance.ofType.searchWork = Convert.ToInt32(properties[i].Split('=')[1]);
 				}
 			}
 			foreach (XmlElement element in context.ChildNodes)
@@ -552,7 +552,7 @@ namespace Call911.GameLogic {
 				{
 					// Elements without an id get generated ids "unknown1", "unknown2"… so they can
 					// still be added to the scene.
-					id = "unknown" + names++;
+					id = "unknown" + unknownNo++;
 					UnityEngine.Debug.LogWarning("unset element ID " + id);
 				}
 				string type = element.Name;
@@ -609,11 +609,11 @@ namespace Call911.GameLogic {
 					elem = new EventCriminal(scene);
 				}
 
-				string elem_elementProperties = element.GetAttribute("elementProperties");
-				elem.elementProperties = elem_elementProperties;
-				if (elem_elementProperties != string.Empty)
+				string elementProperties = element.GetAttribute("elementProperties");
+				elem.elementProperties = elementProperties;
+				if (elementProperties != string.Empty)
 				{
-					elem.setParameters(elem_elementProperties);
+					elem.setParameters(elementProperties);
 				}
 
 				elem.blockedByID = element.GetAttribute("blockedBy");
@@ -723,12 +723,12 @@ namespace Call911.GameLogic {
                 UnityEngine.Debug.LogWarning("Reading conv from: " + path);
                 if (xmlText != null)
                 {
-                    XmlDocument doc2 = new XmlDocument();
+                    XmlDocument doc = new XmlDocument();
                     // No external entities or DTDs are resolved when parsing conversation files.
-                    doc2.XmlResolver = null;
-                    doc2.LoadXml(xmlText);
+                    doc.XmlResolver = null;
+                    doc.LoadXml(xmlText);
 
-                    loadAllFromXML(doc2);
+                    loadAllFromXML(doc);
                     allConversationsPaths[id] = path;
 
                 }
@@ -853,17 +853,17 @@ namespace Call911.GameLogic {
                 var resultXmlText = sb.ToString().Replace("&#xD;", "\r").Replace("&#xA;", "\n");
                 File.WriteAllText(directoryName + "/" + id + ".xml", resultXmlText, Encoding.UTF8);
 
-                var doc2 = new XmlDocument();
-                doc2.XmlResolver = null;
-                doc2.LoadXml(resultXmlText);
+                var doc = new XmlDocument();
+                doc.XmlResolver = null;
+                doc.LoadXml(resultXmlText);
 
                 if (destDirectory == "CustomCalls")
                 {
-                    generateLocKeys(doc2, directoryName + "/lang/default.txt", false);
+                    generateLocKeys(doc, directoryName + "/lang/default.txt", false);
                 } 
                 else if (destDirectory == "Calls")
                 {
-                    generateLocKeys(doc2, Application.dataPath + "/langRegen.txt", true);
+                    generateLocKeys(doc, Application.dataPath + "/langRegen.txt", true);
                 }
                 
                 ids.Add(id);
