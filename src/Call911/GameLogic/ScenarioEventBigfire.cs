@@ -166,8 +166,8 @@ namespace Call911.GameLogic
             while (fireRepInstance.wayResolved != ReportInstance.ResolveType.RESOLVED && GameManager.instance.timeLeft > 0)
             {
                 yield return waitByGameplayTime(30);
-                List<ReportBase> listcp = new List<ReportBase>(GameManager.instance.reportList);
-                foreach (ReportBase rb in listcp)
+                List<ReportBase> reportsCopy = new List<ReportBase>(GameManager.instance.reportList);
+                foreach (ReportBase rb in reportsCopy)
                 {
                     checkEventSpawn(rb.reportInstance);
                     yield return waitByGameplayTime(5);

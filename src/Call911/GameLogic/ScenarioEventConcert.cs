@@ -54,13 +54,13 @@ namespace Call911.GameLogic {
 			concertReport.ignorable = false;
 
 			if (Preferences.cityID == "campaign_miami") {
-				List<MapPoint> list = GameManager.instance.cityData.POIs ["park"];
+				List<MapPoint> parks = GameManager.instance.cityData.POIs ["park"];
 				Way parkWay = null;
-				for (int i = 0; i < list.Count; i++) {
-					if (list [i].name == "Bay Front Park II") {
-						parkWay = GameManager.instance.cityData.ways [list [i].wayidx];
-						concertReport.lat = list [i].lat;
-						concertReport.lon = list [i].lon;
+				for (int i = 0; i < parks.Count; i++) {
+					if (parks [i].name == "Bay Front Park II") {
+						parkWay = GameManager.instance.cityData.ways [parks [i].wayidx];
+						concertReport.lat = parks [i].lat;
+						concertReport.lon = parks [i].lon;
 						break;
 					}
 				}
