@@ -54,7 +54,7 @@ public class RoadGraph : NavGraph {
 
             // Throws if wn.id is outside the node array; only neighbour ids are range checked.
             PointNode pn = nodes[wn.id];
-            int num = 0;
+            int numConnections = 0;
 
             // A null list is logged and taken as empty, so the node stays without links.
             if (wn.neighbours == null)
@@ -72,43 +72,41 @@ public class RoadGraph : NavGraph {
                     continue;
                 }
                   if (n.to.id < nodeCount)
-                      num++;
+                      numConnections++;
                   else
                   {
                       Debug.Log("incorrect to id!! " + n.to.id);
                   }
             }
 
-            int numConnections = num;
-
 
             Connection[] connections = new Connection[numConnections];
             uint[] connectionCosts = new uint[numConnections];
 
             var i = 0;
-            foreach (var neighbout in wn.neighbours)
+            foreach (var neighbour in wn.neighbours)
             {
-                if (neighbout == null)
+                if (neighbour == null)
                 {
                     Debug.Log("null neighbour? ");
                     continue;
                 }
-                if (neighbout.to == null)
+                if (neighbour.to == null)
                 {
                     Debug.Log("null to? ");
                     continue;
                 }
                  // Must apply the same filter as the counting pass, otherwise i would run past the
                  // array.
-                 if (neighbout.to.id < nodeCount)
+                 if (neighbour.to.id < nodeCount)
                  {
-                     connections[i].node = nodes[neighbout.to.id];
-                     connections[i].cost = neighbout.cost;
+                     connections[i].node = nodes[neighbour.to.id];
+                     connections[i].cost = neighbour.cost;
                      i++;
                  }
                  else
                  {
-                     Debug.Log("incorrecto to id!! " + neighbout.to.id );
+                     Debug.Log("incorrecto to id!! " + neighbour.to.id );
                 }
 
             }
