@@ -35,19 +35,19 @@ public class SquadPanel : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragH
         // Hooks the first trigger of the EventTrigger above the unit label. A double-click there
         // swaps the label for the rename field.
         unitNo.GetComponentInParent<EventTrigger>().triggers[0].callback.AddListener(delegate(BaseEventData eventData) { clicked(eventData); });
-        inputField.onEndEdit.AddListener(delegate(string arg0) { renameTeam(arg0); });
+        inputField.onEndEdit.AddListener(delegate(string newCode) { renameTeam(newCode); });
 
         squadList = ManagmentManager.instance.SquadList.GetComponent<ScrollRect>();
     }
 
-    void renameTeam(string arg0)
+    void renameTeam(string newCode)
     {
         // Empty input keeps the current code and text. In every case the label comes back and the
         // field is hidden.
-        if (arg0 != string.Empty)
+        if (newCode != string.Empty)
         {
-            this.policeSquad.code = arg0;
-            unitNo.text = arg0;
+            this.policeSquad.code = newCode;
+            unitNo.text = newCode;
         }
 
         unitNo.gameObject.SetActive(true);
@@ -160,17 +160,17 @@ public class SquadPanel : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragH
         transform.SetParent(squadList.transform, false);
         transform.SetAsLastSibling();
 
-        GameObject obj = PrefabsDatabase.instance.Spawn("EmptyPolicemanSlotsPanel");
-        tempLabel = obj.GetComponent<LayoutElement>().transform;
+        GameObject placeholder = PrefabsDatabase.instance.Spawn("EmptyPolicemanSlotsPanel");
+        tempLabel = placeholder.GetComponent<LayoutElement>().transform;
         tempLabel.GetComponent<LayoutElement>().preferredHeight = PrefabsDatabase.instance.GetPrefabTemplate("TeamLabel").GetComponent<LayoutElement>().preferredHeight;
         tempLabel.SetParent(ManagmentManager.instance.SquadsGrid, false);
     }
 
     public void OnDrag(PointerEventData eventData)
     {
-        Vector3 tempVec = transform.position;
-        tempVec.y = Input.mousePosition.y;
-        transform.position = tempVec;
+        Vector3 position = transform.position;
+        position.y = Input.mousePosition.y;
+        transform.position = position;
 
         // Near the bottom edge (below -650) or top edge (above -90) the list scrolls toward that
         // end at 3 normalized units per second.
