@@ -75,7 +75,7 @@ public class TabScrollController : MonoBehaviour
 		}
 	}
 
-	internal void moveTo(Vector2 currpos, Action onEnd)
+	internal void moveTo(Vector2 target, Action onEnd)
 	{
 		// null, if never startedd
 		// not null, if currently running
@@ -86,21 +86,21 @@ public class TabScrollController : MonoBehaviour
 			StopCoroutine(currentCoroutine);
 			currentCoroutine = null;
 		}
-		currentCoroutine = StartCoroutine(animateTo(currpos, onEnd));
+		currentCoroutine = StartCoroutine(animateTo(target, onEnd));
 	}
 
-	internal IEnumerator animateTo(Vector2 currpos, Action onEnd)
+	internal IEnumerator animateTo(Vector2 target, Action onEnd)
 	{
 		this.clicker.interactable = false;
 		coroutineRunning = true;
 		yield return new WaitForSeconds(0.1f);
-		while (this.thisWindow.anchoredPosition != currpos)
+		while (this.thisWindow.anchoredPosition != target)
 		{
 			// Moves at most 50 units per frame, so a slide of 240 takes 5 frames. MoveTowards
 			// lands exactly on the target, so the equality check ends the loop.
-			this.thisWindow.anchoredPosition = Vector3.MoveTowards(this.thisWindow.anchoredPosition, currpos, 50);
+			this.thisWindow.anchoredPosition = Vector3.MoveTowards(this.thisWindow.anchoredPosition, target, 50);
 
-			if (this.thisWindow.anchoredPosition == currpos)
+			if (this.thisWindow.anchoredPosition == target)
 				break;
 
 			yield return null;
@@ -133,12 +133,12 @@ public class TabScrollController : MonoBehaviour
 		// container.
 		if (blt.GetType() == typeof(PoliceBase))
 		{
-			Squad squa = ((PoliceBase)blt).squad;
-			UnitPanel pp = panel.GetComponent<UnitPanel>();
+			Squad squad = ((PoliceBase)blt).squad;
+			UnitPanel unitPanel = panel.GetComponent<UnitPanel>();
 			// Reads vehicles[0], so the squad must have at least one vehicle.
-			pp.setForunit(squa.squadNo, squa.vehicles[0].ofType.type, squa.vehicles[0].ofType.iconSprite, squa.code, ((PoliceBase)blt), 0, 0, null);
-			pp.GetComponent<Button>().onClick.AddListener(pp.clicked);
-			pp.GetComponent<TooltipTrigger>().setTooltip(squa.vehicles[0].ofType.getName() + "\n" + LEManager.Get("management.vehiclelabel.speed").Replace("{1}", squa.vehicles[0].ofType.maxSpeed + "") + getSquadList(squa));
+			unitPanel.setForunit(squad.squadNo, squad.vehicles[0].ofType.type, squad.vehicles[0].ofType.iconSprite, squad.code, ((PoliceBase)blt), 0, 0, null);
+			unitPanel.GetComponent<Button>().onClick.AddListener(unitPanel.clicked);
+			unitPanel.GetComponent<TooltipTrigger>().setTooltip(squad.vehicles[0].ofType.getName() + "\n" + LEManager.Get("management.vehiclelabel.speed").Replace("{1}", squad.vehicles[0].ofType.maxSpeed + "") + getSquadList(squad));
 		}
 		else if (blt.GetType() == typeof(ReportBase))
 		{
@@ -161,24 +161,24 @@ public class TabScrollController : MonoBehaviour
 	{
 		string txt = "\n\n" + LEManager.Get("Management.Button.Staff") + ":\n";
 
-		for (int i1 = 0; i1 < squad.members.Count; i1 = i1 + 1)
+		for (int i = 0; i < squad.members.Count; i = i + 1)
 		{
-			TeamMember t1 = squad.members[i1];
-			txt = txt + "-" + t1.getName().ToUpper() + " ";
+			TeamMember member = squad.members[i];
+			txt = txt + "-" + member.getName().ToUpper() + " ";
 
-			if (t1.equipment1 != null || t1.equipment2 != null)
+			if (member.equipment1 != null || member.equipment2 != null)
 			{
 				txt = txt + "\n" + LEManager.Get("Management.Button.Equipment") + ": ";
-				if (t1.equipment1 != null)
+				if (member.equipment1 != null)
 				{
-					txt = txt + t1.equipment1.ofType.getName();
+					txt = txt + member.equipment1.ofType.getName();
 				}
-				if (t1.equipment2 != null)
+				if (member.equipment2 != null)
 				{
-					txt = txt + ", " + t1.equipment2.ofType.getName();
+					txt = txt + ", " + member.equipment2.ofType.getName();
 				}
 			}
-			if (i1 < squad.members.Count - 1)
+			if (i < squad.members.Count - 1)
 			{
 				txt = txt + "\n\n";
 			}
