@@ -43,12 +43,12 @@ public class ConversationElement : Call911.GameLogic.ComplexEditorElement
     {
         // The match is greedy and removes everything from the first "{" to the last "}", so "Go
         // {a} now {b}" leaves "Go ".
-        string reetxt = System.Text.RegularExpressions.Regex.Replace(text, @"\{.*\}", string.Empty); //removing buttontext
+        string convText = System.Text.RegularExpressions.Regex.Replace(text, @"\{.*\}", string.Empty); //removing buttontext
 
-        reetxt = reetxt.Replace("[[ADDRESS]]", conversation.reportInstance.address);
-        if (reetxt.Contains("[[PLATES]]")) reetxt = reetxt.Replace("[[PLATES]]", getRandomPlates());
-        if (reetxt.Contains("[[AGE]]")) reetxt = reetxt.Replace("[[AGE]]", UnityEngine.Random.Range(65, 97).ToString());
-        return reetxt;
+        convText = convText.Replace("[[ADDRESS]]", conversation.reportInstance.address);
+        if (convText.Contains("[[PLATES]]")) convText = convText.Replace("[[PLATES]]", getRandomPlates());
+        if (convText.Contains("[[AGE]]")) convText = convText.Replace("[[AGE]]", UnityEngine.Random.Range(65, 97).ToString());
+        return convText;
     }
 
     private string getRandomPlates()
@@ -56,19 +56,18 @@ public class ConversationElement : Call911.GameLogic.ComplexEditorElement
         string chars = "ABCDEFGHJKLMNOPQRSTUVWXYZ";
         // Range's int upper bound is exclusive, so indices 0 to 24 cover all 25 letters and the
         // number runs 100 to 99999, for example "KTR4821".
-        string output = string.Empty + chars[UnityEngine.Random.Range(0, 25)] + chars[UnityEngine.Random.Range(0, 25)] + chars[UnityEngine.Random.Range(0, 25)] + UnityEngine.Random.Range(100, 100000);
-        return output;
+        return string.Empty + chars[UnityEngine.Random.Range(0, 25)] + chars[UnityEngine.Random.Range(0, 25)] + chars[UnityEngine.Random.Range(0, 25)] + UnityEngine.Random.Range(100, 100000);
     }
 
     public string getButtonText()
     {
         // "Go {Yes} now" gives "[Yes]". Text without braces does not match and is returned
         // unchanged.
-        string retxt = System.Text.RegularExpressions.Regex.Replace(text, @".*\{(.*)\}.*", @"[$1]");
+        string buttonText = System.Text.RegularExpressions.Regex.Replace(text, @".*\{(.*)\}.*", @"[$1]");
 
-        if (retxt == string.Empty) retxt = text;
-        retxt = retxt.Replace("[[ADDRESS]]", conversation.reportInstance.address);
-        return retxt;
+        if (buttonText == string.Empty) buttonText = text;
+        buttonText = buttonText.Replace("[[ADDRESS]]", conversation.reportInstance.address);
+        return buttonText;
     }
 
     public void addAnswerByAttribute(string ids)
