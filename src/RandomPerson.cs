@@ -23,11 +23,11 @@ public class RandomPerson
 
     public RandomPerson() { }
 
-    public RandomPerson(string v1, string v2, string v3, string v4)
+    public RandomPerson(string name, string surename, string sex, string photoName)
     {
-        this.name = v1;
-        this.surename = v2;
-        this.sex = v3;
-        this.photoName = v4;
+        this.name = name;
+        this.surename = surename;
+        this.sex = sex;
+        this.photoName = photoName;
     }
 }

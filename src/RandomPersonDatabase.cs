@@ -65,10 +65,9 @@ public class RandomPersonDatabase
 
         // Drops people whose photo is already in the level's generatedFaces, so a face is not
         // reused. This requires GameManager.instance.levelData to be set.
-        foreach (string cur in GameManager.instance.levelData.generatedFaces)
+        foreach (string face in GameManager.instance.levelData.generatedFaces)
         {
-            var v = cur;
-            result.randomizablePeople.RemoveAll(item => item.photoName == v);
+            result.randomizablePeople.RemoveAll(item => item.photoName == face);
         }
     }
 
