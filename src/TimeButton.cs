@@ -26,10 +26,10 @@ public class TimeButton : Button
     {
     }
 
-    public void setHightlight(bool v)
+    public void setHightlight(bool highlighted)
     {
-        isHighlighted = v;
-        if (v)
+        isHighlighted = highlighted;
+        if (highlighted)
         {
             // ColorBlock is a struct, so it is copied, changed and assigned back; the graphic is
             // colored directly so the change shows at once.
