@@ -87,11 +87,11 @@ public class NewCallInd : BaseWindow
     /**
 	 *  Description: Function gets new call info, spawns and updates indicator.
 	 *  Parameters:
-	 *  Conversation ri - the incoming call.
+	 *  Conversation call - the incoming call.
 	 */
-    public void newCall(Conversation ri)
+    public void newCall(Conversation call)
     {
-        this.conversation = ri;
+        this.conversation = call;
         // Resets game speed to 1 before the countdown starts.
         GameManager.instance.SetTimeSpeedMx(1f, false);
         Enqued();
