@@ -21,7 +21,7 @@ public class SearchCollider : MonoBehaviour {
 		if (Singleton<PreferencesEdit>.instance.timeToSearch == 0) {
 			Singleton<PreferencesEdit>.instance.timeToSearch = 6;
 		}
-		setTimeToSearch ((float) Singleton<PreferencesEdit>.instance.timeToSearch);
+		setTimeToSearch (Singleton<PreferencesEdit>.instance.timeToSearch);
 	}
 
 	void setTimeToSearch(float value) {
