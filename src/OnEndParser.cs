@@ -151,15 +151,15 @@ class OnEndParser
         else if (prop.Contains("="))
         {
             // For "+=" the first "=" is the one in "+=", so the value still starts right after it.
-            int start_bool = prop.IndexOf("=") + 1;
+            int valueStart = prop.IndexOf("=") + 1;
 
             if (prop.Contains("achiv"))
             {
-                AchievementManager.instance.unlockAchievement("achiv_" + prop.Substring(start_bool));
+                AchievementManager.instance.unlockAchievement("achiv_" + prop.Substring(valueStart));
             }
             else if (prop.Contains("opinioneffect"))
             {
-                var value = float.Parse(prop.Substring(start_bool));
+                var value = float.Parse(prop.Substring(valueStart));
 
                 // "+=" adds to the opinion. A plain "=" sets it and tracks the largest absolute
                 // value seen. Example: "=-3" then "=2" keeps 3 as the maximum. The first
@@ -187,7 +187,7 @@ class OnEndParser
             }
             else if (prop.Contains("onignore"))
             {
-                var value = float.Parse(prop.Substring(start_bool));
+                var value = float.Parse(prop.Substring(valueStart));
                 if (prop.Contains("+="))
                 {
                     ri.onIgnoreOpinion += value;
@@ -201,7 +201,7 @@ class OnEndParser
             }
             else if (prop.Contains("speed"))
             {
-                var speedValue = float.Parse(prop.Substring(start_bool));
+                var speedValue = float.Parse(prop.Substring(valueStart));
                 // The script speed is divided by SPEED_DIVIDOR. onRunAlready is 1 only for a
                 // positive speed.
                 ri.ofType.maxSpeed = speedValue / GameManager.SPEED_DIVIDOR;
@@ -216,11 +216,11 @@ class OnEndParser
             }
             else if (prop.Contains("dir"))
             {
-                var dirValue = prop.Substring(start_bool);
+                var dirValue = prop.Substring(valueStart);
             }
             else if (prop.Contains("bgsound"))
             {
-                var soundValue = prop.Substring(start_bool);
+                var soundValue = prop.Substring(valueStart);
                 talkDetailsPanel.setBackgroundSound(soundValue, 0);
             }
             else if (prop.Contains("type"))
@@ -229,11 +229,11 @@ class OnEndParser
             }
             else if (prop.Contains("searcharea"))
             {
-                ri.ofType.searchArea = int.Parse(prop.Substring(start_bool));
+                ri.ofType.searchArea = int.Parse(prop.Substring(valueStart));
             }
             else if (prop.Contains("searchwork"))
             {
-                ri.ofType.searchWork = int.Parse(prop.Substring(start_bool));
+                ri.ofType.searchWork = int.Parse(prop.Substring(valueStart));
             }
         }
         else
