@@ -54,11 +54,11 @@ public class PlayerProfileManager : Call911.General.Singleton<PlayerProfileManag
     /// </summary>
     private void checkScenarioDifference()
     {
-        bool con = false;
+        bool changed = false;
 
-        List<Scenario> avaiableCities = profileInstance.CreateScenario();
+        List<Scenario> availableCities = profileInstance.CreateScenario();
         
-        for (int i = 0; i < avaiableCities.Count; i++) 
+        for (int i = 0; i < availableCities.Count; i++) 
         {
             for(int j =0 ; j < profileInstance.campaign.levelList.Count ; j++)
             {
@@ -67,7 +67,7 @@ public class PlayerProfileManager : Call911.General.Singleton<PlayerProfileManag
                 {
                     string cityIdFromSave =  profileInstance.campaign.levelList[j].cityId;
                     //if cities are the same
-                    if (avaiableCities[i].cityId == cityIdFromSave)
+                    if (availableCities[i].cityId == cityIdFromSave)
                     {
                        //info aout unlocked cities is saving properly
                         break;
@@ -79,9 +79,9 @@ public class PlayerProfileManager : Call911.General.Singleton<PlayerProfileManag
                         {
                             profileInstance.campaign.levelList.RemoveAt(j);
                         }
-                        else if(dlcInSave.Exists(x => x.cityId == avaiableCities[i].cityId))
+                        else if(dlcInSave.Exists(x => x.cityId == availableCities[i].cityId))
                         {
-                            Scenario newDlcCity = avaiableCities[i];
+                            Scenario newDlcCity = availableCities[i];
                             // The new bonus city starts unlocked only if the saved entry before it
                             // is unlocked and completed.
                             if (isNewCityUnlocked(profileInstance.campaign.levelList[j-1]))
@@ -90,12 +90,12 @@ public class PlayerProfileManager : Call911.General.Singleton<PlayerProfileManag
                             }
                             profileInstance.campaign.levelList.Insert(i, newDlcCity);
                         }
-                        con = true;
+                        changed = true;
                     }
                 }
             }
          }
-        if (con)
+        if (changed)
         {
             profileInstance.Save();
         }
