@@ -93,7 +93,7 @@ public class SlotVehicleSquad : Slot
 		
 		Transform parent = squadPanel.policemanLabels;
 		
-		int units = squadPanel.policeSquad.members.Count;
+		int memberCount = squadPanel.policeSquad.members.Count;
 		//Destroy the slots that are not the original
 		foreach (Transform item in parent.transform) {
 			if(!item.Find("PolicemanSlot_1/DragableTagPoliceman")){
@@ -103,8 +103,8 @@ public class SlotVehicleSquad : Slot
 		}
 		// With more members than seats, only empty rows are added: 3 members add 1. No member rows
 		// are removed.
-		if (units <= membersSeats) {
-			for (int i = units; i < membersSeats; i++) {
+		if (memberCount <= membersSeats) {
+			for (int i = memberCount; i < membersSeats; i++) {
 				Singleton<ManagmentManager>.instance.spawnMemberSlot (parent, squadPanel.policeSquad);
 			}
 			for(int i = membersSeats; i<4; i++)
@@ -114,7 +114,7 @@ public class SlotVehicleSquad : Slot
 
 		} else {
 			
-			for (int i = 0; i < 4-units; i++) {
+			for (int i = 0; i < 4-memberCount; i++) {
 				addEmptySlot (parent);
 			}
 		}
