@@ -100,10 +100,10 @@ public class LauncherDownloader : MonoBehaviour
 
     private IEnumerator DownloadFileToTemp(string url, string fullFileName, bool count = false)
     {
-        string tempSettingPath = Path.Combine(LAUNCHER_TEMP_PATH, fullFileName);
+        string tempFilePath = Path.Combine(LAUNCHER_TEMP_PATH, fullFileName);
         // A name that resolves outside the temp folder, such as an id containing "..", is skipped
         // without downloading but still counted so the wait loop can end.
-        if (!IsInTempFolder(tempSettingPath))
+        if (!IsInTempFolder(tempFilePath))
         {
             if (count) { downloadedGraphics++; }
             yield break;
@@ -122,9 +122,9 @@ public class LauncherDownloader : MonoBehaviour
             yield break;
         }
 
-        File.WriteAllBytes(tempSettingPath, www.bytes);
+        File.WriteAllBytes(tempFilePath, www.bytes);
 
-        while (!File.Exists(tempSettingPath))
+        while (!File.Exists(tempFilePath))
         {
             yield return null;
         }
