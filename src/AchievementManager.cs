@@ -178,23 +178,23 @@ using Random = UnityEngine.Random;
         /// The achievement is set and stored only when Steam reports it locked, so repeated calls
         /// change nothing. Failures are logged, not thrown.
         /// </summary>
-        internal void unlockAchievement(string v)
+        internal void unlockAchievement(string achivID)
         {
             try
             {
                 bool unlocked;
-                SteamUserStats.GetAchievement(v,out unlocked);
+                SteamUserStats.GetAchievement(achivID,out unlocked);
                 if (!unlocked)
                 {
-                    Debug.LogWarning("achivement added! " + v);
-                    checkAchievementState(v);
-                    SteamUserStats.SetAchievement(v);
+                    Debug.LogWarning("achivement added! " + achivID);
+                    checkAchievementState(achivID);
+                    SteamUserStats.SetAchievement(achivID);
                     SteamUserStats.StoreStats();
                 }
             }
             catch (Exception e)
             {
-                Debug.LogError("Error adding achievement "+v+"\n"+e);
+                Debug.LogError("Error adding achievement "+achivID+"\n"+e);
                 
             }
         }
