@@ -360,8 +360,8 @@ public class ConsoleManager : Singleton<ConsoleManager>
         {
             // The id is the text after "startevent " (11 characters), prefixed with "event_". The
             // event is applied only when it exists and is among the level's possible events.
-            string evId = cmd.Substring(11);
-            string evid = "event_" + evId;
+            string eventName = cmd.Substring(11);
+            string evid = "event_" + eventName;
           
             //hack
             ScenarioEvent scEvent = ScenarioEvent.getEventByID(evid);
@@ -523,11 +523,11 @@ public class ConsoleManager : Singleton<ConsoleManager>
 
         // seenELM and seenSAR survive the wipe: they are read before DeleteAll and written back
         // after. A missing key reads as 0.
-        int seenELM = PlayerPrefs.GetInt("seenELM");
-        int seenSAR = PlayerPrefs.GetInt("seenSAR");
+        int seenELM = PlayerPrefs.GetInt(Preferences.seenELMKey);
+        int seenSAR = PlayerPrefs.GetInt(Preferences.seenSARKey);
         PlayerPrefs.DeleteAll();
-        PlayerPrefs.SetInt("seenELM", seenELM);
-        PlayerPrefs.SetInt("seenSAR", seenSAR);
+        PlayerPrefs.SetInt(Preferences.seenELMKey, seenELM);
+        PlayerPrefs.SetInt(Preferences.seenSARKey, seenSAR);
 
         // Preferences are reloaded after the wipe. cityID is empty at this point, after cleanUp.
         Singleton<PreferencesEdit>.instance.loadPreferences();       
