@@ -251,10 +251,7 @@ public class TalkDetailsPanel : DetailsPanel
         CurrentBcgAudioSource.volume=startvol;
 
         
-        AudioClip testClip = ResourcesLoader.getAudioClip(filename, conversation.loadedFromPath);
-
-        
-        CurrentBcgAudioSource.clip = testClip;
+        CurrentBcgAudioSource.clip = ResourcesLoader.getAudioClip(filename, conversation.loadedFromPath);
         CurrentBcgAudioSource.loop = true;
         CurrentBcgAudioSource.Play();
         CurrentBcgAudioSource.playOnAwake = false;
@@ -474,8 +471,7 @@ public class TalkDetailsPanel : DetailsPanel
             {
                 if (options.childCount == 0)
                 {
-                    ConversationElement ce = conversation.lce["end"];
-                    printOperator(ce);
+                    printOperator(conversation.lce["end"]);
                 }
                 else
                 {
