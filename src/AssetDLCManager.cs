@@ -55,8 +55,7 @@ public class AssetDLCManager : Singleton<AssetDLCManager>
                 loadedAssetBundles.Add(aFilePath, bundle);
             }
 
-            var asset = optionId == null ? bundle.LoadAsset<T>(assetId) : bundle.LoadAsset<T>(optionId);
-            return asset;
+            return optionId == null ? bundle.LoadAsset<T>(assetId) : bundle.LoadAsset<T>(optionId);
         }
         else
         {
