@@ -21,7 +21,7 @@ public class Launcher : MonoBehaviour
     /// <summary>
     /// Setting "launcherServer": the server the launcher files come from, in place of the hosts
     /// fixed in LauncherDownloader; each file keeps the path it has there. By default it is the
-    /// server stand-in beside the build; an empty value leaves the fixed hosts.
+    /// LauncherServer folder beside the build; an empty value leaves the fixed hosts.
     /// </summary>
     public static string ServerUrl(string url)
     {
