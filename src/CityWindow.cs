@@ -241,36 +241,36 @@ public class CityWindow : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDr
     private City spawnCareerCity(string cityName, string id)
     {
         
-        var c = PrefabsDatabase.instance.Spawn("City").GetComponent<City>();
-        c.cityName = cityName;
-        c.cityId = id;
-        c.checkiIfDownloaded();
-        return c;
+        var city = PrefabsDatabase.instance.Spawn("City").GetComponent<City>();
+        city.cityName = cityName;
+        city.cityId = id;
+        city.checkiIfDownloaded();
+        return city;
     }
 
     private void addSingleCityRunWindow(string cityName, string id)
     {
-        var c = spawnCareerCity(cityName, id);
-        c.singleCareerMode = true;
+        var city = spawnCareerCity(cityName, id);
+        city.singleCareerMode = true;
         var key = "career.citydesc." + id;
-        c.description.GetComponent<LELocalize>().localized_string_key = key;
-        c.description.text = LEManager.Get(key);
+        city.description.GetComponent<LELocalize>().localized_string_key = key;
+        city.description.text = LEManager.Get(key);
 
-        c.transform.SetParent(singleCitiesContainer, false);
+        city.transform.SetParent(singleCitiesContainer, false);
         // Makes sure the per-city folder under oneCityDirectory exists.
         var dir = Path.Combine(PlayerProfileManager.oneCityDirectory, id);
         if (!Directory.Exists(dir)) Directory.CreateDirectory(dir);
     }
 
-    public void addRegularCityLevels(string cityname, Scenario sm)
+    public void addRegularCityLevels(string cityname, Scenario scenario)
     {
-        var c = spawnCareerCity(cityname, sm.cityId);
-        c.singleCareerMode = false;
+        var city = spawnCareerCity(cityname, scenario.cityId);
+        city.singleCareerMode = false;
         // The scenario keeps a reference to its menu entry so locking can act on it.
-        sm.menuUIelement = c;
-        c.scenario = sm;
-        if (sm.locked) sm.menuUIelement.lockImg();
-        c.transform.SetParent(regularCareerCities, false);
+        scenario.menuUIelement = city;
+        city.scenario = scenario;
+        if (scenario.locked) scenario.menuUIelement.lockImg();
+        city.transform.SetParent(regularCareerCities, false);
     }
 
     
