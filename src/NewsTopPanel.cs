@@ -39,11 +39,11 @@ public class NewsTopPanel : MonoBehaviour
         // only fills latest.
         if (latest.gameObject.activeSelf)
         {
-            var no = PrefabsDatabase.instance.Spawn("NewsButtonDown");
-            no.transform.SetParent(restContainer, false);
-            no.transform.SetAsFirstSibling();
-            no.GetComponentInChildren<Text>(true).text = latest.GetComponentInChildren<Text>().text;
-            no.GetComponent<NewsButton>().reporter = latest.GetComponent<NewsButton>().reporter;
+            var entry = PrefabsDatabase.instance.Spawn("NewsButtonDown");
+            entry.transform.SetParent(restContainer, false);
+            entry.transform.SetAsFirstSibling();
+            entry.GetComponentInChildren<Text>(true).text = latest.GetComponentInChildren<Text>().text;
+            entry.GetComponent<NewsButton>().reporter = latest.GetComponent<NewsButton>().reporter;
             // After inserting at the top, a 15th entry is despawned from the end, leaving 14.
             if (restContainer.childCount >= 15) { PrefabsDatabase.instance.Despawn(restContainer.GetChild(14).gameObject); }
         }
