@@ -105,9 +105,9 @@ using Random = UnityEngine.Random;
         /// </summary>
         void addAchievements(Achievement item)
         {
-            GameObject obj = PrefabsDatabase.instance.Spawn("BadgePanel");
-            obj.transform.SetParent(badgesGrid.transform, false);
-            Badge badge = obj.GetComponent<Badge>();
+            GameObject badgePanel = PrefabsDatabase.instance.Spawn("BadgePanel");
+            badgePanel.transform.SetParent(badgesGrid.transform, false);
+            Badge badge = badgePanel.GetComponent<Badge>();
             badge.title.GetComponent<LELocalize>().localized_string_key = item.id + "_name";
             badge.description.GetComponent<LELocalize>().localized_string_key = item.id + "_desc";
             if (item.unlocked)
